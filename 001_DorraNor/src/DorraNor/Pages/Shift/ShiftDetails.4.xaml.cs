@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace DorraNor.Pages.Shift
+{
+    [QueryProperty(nameof(ShiftId), "shiftId")]
+    [QueryProperty(nameof(ShiftEmployeeId), "shiftEmployeeId")]
+    [QueryProperty(nameof(ReadOnly), "readOnly")]
+    public partial class ShiftDetails : ContentPage
+    {
+    }
+}

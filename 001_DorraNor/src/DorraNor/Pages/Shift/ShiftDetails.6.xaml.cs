@@ -1,0 +1,57 @@
+using Forms = Xamarin.Forms;
+
+namespace DorraNor.Pages.Shift
+{
+    public partial class ShiftDetails : Forms.ContentPage
+    {
+        private Forms.DataTemplate CreateDocumentTemplate()
+        {
+            // The factory runs once per realized list cell, so each entry gets its own grid, label
+            // and separator; nothing here may be shared between cells.
+            return new Forms.DataTemplate(() =>
+            {
+                var grid = new Forms.Grid
+                {
+                    Margin = new Forms.Thickness(0, 2, 0, 2),
+                };
+                grid.RowDefinitions.Add(new Forms.RowDefinition { Height = Forms.GridLength.Auto });
+                // Fixed two-unit row holds the separator, keeping its thickness independent of the
+                // title height.
+                grid.RowDefinitions.Add(new Forms.RowDefinition { Height = new Forms.GridLength(2) });
+                grid.ColumnDefinitions.Add(new Forms.ColumnDefinition { Width = Forms.GridLength.Star });
+
+                var title = AddTitle();
+                Forms.Grid.SetRow(title, 0);
+                grid.Children.Add(title);
+
+                var separator = AddSeparator();
+                Forms.Grid.SetRow(separator, 1);
+                grid.Children.Add(separator);
+
+                return grid;
+            });
+        }
+        private Forms.Label AddTitle()
+        {
+            // Resources lookup throws if "dt" is not defined on this page.
+            var label = new Forms.Label
+            {
+                Style = (Forms.Style)Resources["dt"],
+                VerticalTextAlignment = Forms.TextAlignment.Center,
+                Margin = new Forms.Thickness(0, 10, 0, 0),
+            };
+            // Path is resolved against each cell's BindingContext, so every item in the list must
+            // expose ArrowBoard.
+            label.SetBinding(Forms.Label.TextProperty, new Forms.Binding("ArrowBoard"));
+            return label;
+        }
+        private Forms.BoxView AddSeparator()
+        {
+            var separator = new Forms.BoxView
+            {
+                Style = (Forms.Style)Resources["separator"]
+            };
+            return separator;
+        }
+    }
+}
