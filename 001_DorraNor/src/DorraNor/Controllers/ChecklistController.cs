@@ -6,7 +6,6 @@ using RennoNia.Models;
 using RennoNia.Models.Checklist;
 using RennoNia.Models.Core;
 
-using Constants = DorraNor.ApplicationModule.Constants;
 using RennoNia.Models.Document;
 
 namespace DorraNor.Controllers

@@ -1,4 +1,3 @@
-using Syncfusion.Licensing;
 using System;
 using DorraNor.ViewModels.Account;
 using Xamarin.Essentials;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using DorraNor.Models;
 using DorraNor.Services;
 using DorraNor.ViewModels.Account;
 using Xamarin.Essentials;

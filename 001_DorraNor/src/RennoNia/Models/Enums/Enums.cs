@@ -1,5 +1,3 @@
-using System.Security.Cryptography.X509Certificates;
-
 namespace RennoNia.Models.Enums
 {
 	public enum LeaveStatus
@@ -42,5 +40,64 @@ namespace RennoNia.Models.Enums
         /// as flags.
         /// </summary>
         DayAndNightShift = 3
+    }
+
+    /// <summary>
+    /// Message names sent through MessagingCenter between view models and pages.
+    /// </summary>
+    public enum MessageTypes
+    {
+        PushNotificationRegistrationCompleted,
+        ForegroundPushNotificationReceived,
+        LoadShifts,
+        LoadShiftDetails,
+        ConfirmShift,
+        DeclineShift,
+        LoadDocket,
+        LoadDocketApproval,
+        ApproveDocketConfirmation,
+        DocketConcurrencyError,
+        OnChecklistCreated,
+        OnChecklistSaved,
+        ChecklistSectionSelected,
+        DeleteChecklistSectionConfirmation
+    }
+
+    public enum PushNotificationRegistrationStatus
+    {
+        InProgress,
+        Successful,
+        Failed,
+        PushChannelTokenSetButNotUploaded
+    }
+
+    /// <summary>
+    /// Checklist answer types, numbered as the server's ChecklistAnswerTypeId.
+    /// </summary>
+    public enum DataTypes
+    {
+        Text = 1,
+        TextMultiLine = 2,
+        Number = 3,
+        Date = 4,
+        Time = 5,
+        Tickbox = 6,
+        MultiSelectTickBoxes = 7,
+        OptionButtons = 8,
+        DropDownList = 9,
+        Signature = 10,
+        Drawing = 11,
+        UniqueId = 12,
+        Document = 13
+    }
+
+    /// <summary>
+    /// Record types named in LinkedItem.Entity.
+    /// </summary>
+    public enum Entities
+    {
+        Employee,
+        ShiftDocket,
+        Checklist
     }
 }
