@@ -1,5 +1,6 @@
 using System;
 using DorraNor.Pages;
+using DorraNor.Pages.Shift;
 using DorraNor.Providers;
 using Xamarin.Forms;
 
@@ -16,6 +17,8 @@ namespace DorraNor
             var main = new FlyoutItem { Title = "Home", FlyoutDisplayOptions = FlyoutDisplayOptions.AsMultipleItems };
             Items.Add(main);
             AddTab(main, "Profile", "User", typeof(Profile));
+
+            Routing.RegisterRoute("ShiftDetails", typeof(ShiftDetails));
         }
 
         private static void AddTab(FlyoutItem item, string title, string icon, Type pageType)

@@ -82,6 +82,12 @@ namespace DorraNor.ViewModels
         }
 
         /// <summary>
+        /// Whether the page loads its data the next time it appears; a page sets it back to true
+        /// when it skipped a load.
+        /// </summary>
+        public bool LoadOnAppearing { get; set; } = true;
+
+        /// <summary>
         /// The wrappers checked by Validate, in the order they were added.
         /// </summary>
         public List<IValidate> Validatables { get; } = new List<IValidate>();

@@ -1,40 +1,7 @@
-using System.Net.Http;
 using Xamarin.Forms;
-using RennoNia.Models;
-using RennoNia.Services;
-using DorraNor.MVVMHelpers;
-using DorraNor.Services;
-using DorraNor.Utils;
-using DorraNor.ViewModels.Shift;
-using static Syncfusion.Licensing.SyncfusionLicenseProvider;
-using Xamarin.Essentials;
-using System.Timers;
-using DorraNor.Utils.Analytics;
-using DorraNor.Entities;
-using DorraNor.Entities.Checklist;
-using DorraNor.Enums;
-using DorraNor.Models;
-using RennoNia.DataStore;
-using SignaturePad.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace DorraNor.Pages.Shift
 {
-    [QueryProperty
-    (
-        nameof(ShiftId),
-        "shiftId"
-    )]
-    [QueryProperty
-    (
-        nameof(ShiftEmployeeId),
-        "shiftEmployeeId"
-    )]
-    [QueryProperty
-    (
-        nameof(ReadOnly),
-        "readOnly"
-    )]
     public partial class ShiftDetails : ContentPage
     {
         private DataTemplate CreateGroupHeaderTemplate()

@@ -4,7 +4,7 @@ namespace DorraNor.Pages.Shift
 {
     public partial class ShiftDetails : ContentPage
     {
-        private object LoadDataTemplate()
+        private object LoadVehicleTemplate()
         {
             var stack = new StackLayout();
             stack.Style = FindStaticResource<Style>("sl-listitem");

@@ -4,7 +4,7 @@ namespace DorraNor.Pages.Shift
 {
     public partial class ShiftDetails : Forms.ContentPage
     {
-        private Forms.DataTemplate CreateDocumentTemplate()
+        private Forms.DataTemplate CreateArrowBoardTemplate()
         {
             // The factory runs once per realized list cell, so each entry gets its own grid, label
             // and separator; nothing here may be shared between cells.
@@ -33,10 +33,10 @@ namespace DorraNor.Pages.Shift
         }
         private Forms.Label AddTitle()
         {
-            // Resources lookup throws if "dt" is not defined on this page.
+            // "dt" is an application style, so the lookup falls back to the application's resources.
             var label = new Forms.Label
             {
-                Style = (Forms.Style)Resources["dt"],
+                Style = FindStaticResource<Forms.Style>("dt"),
                 VerticalTextAlignment = Forms.TextAlignment.Center,
                 Margin = new Forms.Thickness(0, 10, 0, 0),
             };
@@ -49,7 +49,7 @@ namespace DorraNor.Pages.Shift
         {
             var separator = new Forms.BoxView
             {
-                Style = (Forms.Style)Resources["separator"]
+                Style = FindStaticResource<Forms.Style>("separator")
             };
             return separator;
         }

@@ -7,6 +7,13 @@ namespace DorraNor.Pages.Shift
     {
         private sealed partial class ChecklistItemTemplate
         {
+            private readonly ShiftDetails root;
+
+            public ChecklistItemTemplate(ShiftDetails root)
+            {
+                this.root = root;
+            }
+
             /// <summary>
             /// Builds one checklist row with four rows: title and start time, creator, status with
             /// action buttons, and a 2-unit separator. Column 1 is fixed at 80 units so start times

@@ -61,9 +61,21 @@ namespace DorraNor.Pages.Shift
             }
         }
 
+        /// <summary>
+        /// Shell navigation fills ShiftId, ShiftEmployeeId and ReadOnly from the matching query
+        /// keys.
+        /// </summary>
         public ShiftDetails()
         {
+            // Builds the XAML resources, including the worker row template, before anything binds
+            // to them.
             InitializeComponent();
+
+            // The rows that are built in code
+            lvTrafficControllers.GroupHeaderTemplate = CreateGroupHeaderTemplate();
+            lvVehicles.ItemTemplate = new DataTemplate(LoadVehicleTemplate);
+            cvArrowBoards.ItemTemplate = CreateArrowBoardTemplate();
+            BindableLayout.SetItemTemplate(slChecklistItems, new DataTemplate(new ChecklistItemTemplate(this).LoadDataTemplate));
 
             shiftDetailsViewModel = new ShiftDetailsViewModel();
 
@@ -136,13 +148,15 @@ namespace DorraNor.Pages.Shift
             // Load the Docket Approval
             MessagingCenter.Subscribe<ShiftDetailsViewModel>(this, MessageTypes.LoadDocketApproval.ToString(), async (vm) =>
             {
-                shiftDetailsViewModel.Busy = true;
+                // Like LoadDocket, a message without a docket id is ignored.
+                if (vm.ShiftDocketId != null)
+                {
+                    shiftDetailsViewModel.Busy = true;
 
-                // Unlike LoadDocket, this handler does not check ShiftDocketId, so .Value throws
-                // InvalidOperationException when the id is null.
-                await NavigationService.NavigateTo($"ShiftDocketApproval?shiftDocketId={vm.ShiftDocketId.Value}");
+                    await NavigationService.NavigateTo($"ShiftDocketApproval?shiftDocketId={vm.ShiftDocketId.Value}");
 
-                shiftDetailsViewModel.Busy = false;
+                    shiftDetailsViewModel.Busy = false;
+                }
             });
 
             // Create the Checklist

@@ -16,11 +16,12 @@ using RennoNia.Models.Shift;
 using RennoNia.Models.Shift.Docket;
 using DorraNor.ApplicationModule;
 using DorraNor.Models;
+using DorraNor.Providers;
 using DorraNor.Services;
 using DorraNor.ViewModels.Checklist;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static RennoNia.Models.Enums;
+using RennoNia.Models.Enums;
 using static DorraNor.Providers.AppSetupProvider;
 
 namespace DorraNor.ViewModels.Shift
@@ -1334,7 +1335,7 @@ namespace DorraNor.ViewModels.Shift
                     if (model != null)
                     {
                         ShiftDocketId = model.ShiftDocketId;
-                        EditShiftDocket(model);
+                        EditShiftDocket();
                     }
                     else
                     {
@@ -1348,7 +1349,7 @@ namespace DorraNor.ViewModels.Shift
             }
         }
 
-        public void EditShiftDocket(ShiftDocketModel model)
+        public void EditShiftDocket()
         {
             // An approved docket opens the approval page instead of the editable docket page.
             // Subscribers of either message are expected to use this view model as the sender.
@@ -2034,9 +2035,9 @@ namespace DorraNor.ViewModels.Shift
                 ClearMessage();
                 try
                 {
-                    // PhoneDialer throws on an empty or invalid number or where dialling is
-                    // unsupported. Every such failure shows the same message.
-                    PhoneDialer.Open(phoneNumber);
+                    // The call goes through the platform's call provider. Every failure shows the
+                    // same message.
+                    DependencyService.Get<ICallProvider>().MakeCall(phoneNumber);
                 }
                 catch
                 {

@@ -57,5 +57,13 @@ namespace RennoNia.Models.Extensions
         {
             return item != null && item.Id.HasValue;
         }
+
+        /// <summary>
+        /// Joins the values with the separator, leaving out the empty ones when removeEmpty is set.
+        /// </summary>
+        public static string Concat(string separator, bool removeEmpty, params string[] values)
+        {
+            return string.Join(separator, removeEmpty ? Array.FindAll(values, v => !string.IsNullOrEmpty(v)) : values);
+        }
     }
 }
