@@ -44,17 +44,17 @@ namespace RennoNiaServer
                 var shift = ShiftDetailsActions.CrewShift(ctx, checklist?.ShiftId);
                 if (shift == null)
                 {
-                    return Fail("Checklist not found.");
+                    return ShiftDetailsActions.Refuse("Checklist not found.");
                 }
                 // As the app's rule: a supervisor, or a team leader of a shift without one.
                 var me = shift.Crew.First(c => c.EmployeeId == ctx.EmployeeId);
                 if (!me.Supervisor && !(me.TeamLeader && !shift.Crew.Any(c => c.Supervisor)))
                 {
-                    return Fail("Only a supervisor or team leader can delete a checklist.");
+                    return ShiftDetailsActions.Refuse("Only a supervisor or team leader can delete a checklist.");
                 }
                 if (!string.IsNullOrEmpty(checklist.FinishDateTime))
                 {
-                    return Fail("A submitted checklist cannot be deleted.");
+                    return ShiftDetailsActions.Refuse("A submitted checklist cannot be deleted.");
                 }
                 checklists.Remove(checklist);
                 return Ok(true);

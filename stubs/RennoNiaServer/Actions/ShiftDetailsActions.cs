@@ -145,6 +145,17 @@ namespace RennoNiaServer
             });
         }
 
+        /// <summary>
+        /// A refusal of an action whose model is a bool: the API's result then carries false, which
+        /// the app reads (null is no bool).
+        /// </summary>
+        public static Reply Refuse(string message)
+        {
+            var reply = Fail(message);
+            reply.Model = false;
+            return reply;
+        }
+
         public static Dictionary<int, ShiftDetailsSeed> Shifts(Context ctx) => ctx.Data<Dictionary<int, ShiftDetailsSeed>>("ShiftDetails");
 
         /// <summary>
@@ -184,11 +195,11 @@ namespace RennoNiaServer
             var shift = CrewShift(ctx, request?.ShiftId);
             if (shift == null || !shift.EnableShiftPermit)
             {
-                return Fail("This shift has no permit.");
+                return Refuse("This shift has no permit.");
             }
             if (activate ? shift.PermitActivation != null : shift.PermitActivation == null || shift.PermitDeactivation != null)
             {
-                return Fail(activate ? "The permit has already been activated." : shift.PermitActivation == null ? "The permit has not been activated." : "The permit has already been deactivated.");
+                return Refuse(activate ? "The permit has already been activated." : shift.PermitActivation == null ? "The permit has not been activated." : "The permit has already been deactivated.");
             }
             if (activate)
             {
