@@ -1,5 +1,6 @@
 using System;
 using DorraNor.Pages;
+using DorraNor.Pages.PlannerChecklist;
 using DorraNor.Providers;
 using Xamarin.Forms;
 
@@ -15,6 +16,10 @@ namespace DorraNor
         {
             var main = new FlyoutItem { Title = "Home", FlyoutDisplayOptions = FlyoutDisplayOptions.AsMultipleItems };
             Items.Add(main);
+            if (AppSetupProvider.AppSetupModel?.ShowNonShiftChecklistTab == true)
+            {
+                AddTab(main, "Checklists", "Check", typeof(GeneralChecklists));
+            }
             AddTab(main, "Profile", "User", typeof(Profile));
         }
 

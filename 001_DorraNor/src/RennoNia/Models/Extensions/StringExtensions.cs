@@ -20,6 +20,22 @@ namespace RennoNia.Models.Extensions
             return null;
         }
 
+        /// <summary>
+        /// Writes a date in the given format (the day's date by default), the form the API reads.
+        /// </summary>
+        public static string ToDateString(this DateTime value, string format = "dd/MM/yyyy")
+        {
+            return value.ToString(format, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// As above; null when there is no date.
+        /// </summary>
+        public static string ToDateString(this DateTime? value, string format = "dd/MM/yyyy")
+        {
+            return value?.ToDateString(format);
+        }
+
         public static string ToStringValue(this Enum value)
         {
             return value.ToString();
