@@ -172,7 +172,9 @@ namespace RennoNiaServer
         {
             http.Response.StatusCode = status;
             http.Response.ContentType = "application/json; charset=utf-8";
-            return http.Response.WriteAsync(JsonConvert.SerializeObject(body));
+            // Nulls are left out, so a failed reply's Model reads as its type's default (false, 0)
+            // in the app, as a real server's typed reply would give.
+            return http.Response.WriteAsync(JsonConvert.SerializeObject(body, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }));
         }
     }
 }

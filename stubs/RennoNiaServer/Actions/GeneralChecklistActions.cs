@@ -76,8 +76,7 @@ namespace RennoNiaServer
                     Depots = depots,
                     // The templates of the first depot, the one a checklist gets when none is picked.
                     ChecklistTemplates = depots.Count > 0 ? Templates(data, depots[0].Id) : new List<PhraseItemModel>(),
-                    ChecklistItems = Items(ctx, data, date),
-                    EmployeeActiveShifts = 0
+                    ChecklistItems = Items(ctx, data, date)
                 });
             });
             Post<object>("Checklist", "GeneralChecklistItems", (ctx, request) =>
