@@ -95,15 +95,20 @@ namespace RennoNiaServer
             });
             Post<CreateChecklistRequest>("Checklist", "CreateShiftCheckList", (ctx, request) => CreateGeneralChecklist(ctx, request) ?? Fail("Shift not found."));
             Post<LinkedItem>("Checklist", "DeleteChecklist", (ctx, request) => DeleteGeneralChecklist(ctx, request) ?? Fail("Checklist not found."));
-            Post<DownloadDocumentRequest>("Checklist", "DownloadChecklistDocument", (ctx, request) =>
+            Post<DownloadDocumentRequest>("Checklist", "DownloadChecklistDocument", (ctx, request) => DownloadGeneralChecklistReport(ctx, request?.DocumentRecord) ?? Fail("Checklist not found."));
+        }
+
+        /// <summary>
+        /// The report PDF of a general checklist (null when the record is no general checklist).
+        /// </summary>
+        public static Reply DownloadGeneralChecklistReport(Context ctx, LinkedItem record)
+        {
+            var checklist = Data(ctx).Checklists.FirstOrDefault(c => c.ChecklistId == record?.Id);
+            if (checklist == null)
             {
-                var checklist = Data(ctx).Checklists.FirstOrDefault(c => c.ChecklistId == request?.DocumentRecord?.Id);
-                if (checklist == null)
-                {
-                    return Fail("Checklist not found.");
-                }
-                return checklist.ReportFileName == null ? Fail("The checklist report has not been made yet.") : Ok(Report(ctx, checklist));
-            });
+                return null;
+            }
+            return checklist.ReportFileName == null ? Fail("The checklist report has not been made yet.") : Ok(Report(ctx, checklist));
         }
 
         /// <summary>
