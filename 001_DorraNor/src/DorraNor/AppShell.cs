@@ -1,5 +1,6 @@
 using System;
 using DorraNor.Pages;
+using DorraNor.Pages.PlannerChecklist;
 using DorraNor.Pages.Shift;
 using DorraNor.Providers;
 using Xamarin.Forms;
@@ -16,6 +17,10 @@ namespace DorraNor
         {
             var main = new FlyoutItem { Title = "Home", FlyoutDisplayOptions = FlyoutDisplayOptions.AsMultipleItems };
             Items.Add(main);
+            if (AppSetupProvider.AppSetupModel?.ShowNonShiftChecklistTab == true)
+            {
+                AddTab(main, "Checklists", "Check", typeof(GeneralChecklists));
+            }
             AddTab(main, "Profile", "User", typeof(Profile));
 
             Routing.RegisterRoute("ShiftDetails", typeof(ShiftDetails));
