@@ -93,9 +93,9 @@ namespace RennoNiaServer
                 var data = Data(ctx);
                 return data.Depots.Any(d => d.Id == request?.Id) ? Ok(Templates(data, request.Id.Value)) : Fail("Depot not found.");
             });
-            Post<CreateChecklistRequest>("Checklist", "CreateShiftCheckList", (ctx, request) => CreateGeneralChecklist(ctx, request) ?? Fail("Shift not found."));
-            Post<LinkedItem>("Checklist", "DeleteChecklist", (ctx, request) => DeleteGeneralChecklist(ctx, request) ?? Fail("Checklist not found."));
-            Post<DownloadDocumentRequest>("Checklist", "DownloadChecklistDocument", (ctx, request) => DownloadGeneralChecklistReport(ctx, request?.DocumentRecord) ?? Fail("Checklist not found."));
+            Post<CreateChecklistRequest>("Checklist", "CreateShiftCheckList", (ctx, request) => CreateGeneralChecklist(ctx, request) ?? ChecklistListActions.CreateShiftChecklist(ctx, request));
+            Post<LinkedItem>("Checklist", "DeleteChecklist", (ctx, request) => DeleteGeneralChecklist(ctx, request) ?? ChecklistListActions.DeleteShiftChecklist(ctx, request));
+            Post<DownloadDocumentRequest>("Checklist", "DownloadChecklistDocument", (ctx, request) => DownloadGeneralChecklistReport(ctx, request?.DocumentRecord) ?? ShiftDetailsActions.DownloadShiftChecklistReport(ctx, request?.DocumentRecord));
         }
 
         /// <summary>

@@ -114,8 +114,8 @@ namespace RennoNiaServer
                 return shift == null ? Fail("Shift not found.") : Ok(shift.Documents);
             });
 
-            Post<DownloadDocumentRequest>("Shift", "DownloadShiftDocument", (ctx, request) => Download(ctx, request?.DocumentRecord));
-            Post<DownloadDocumentRequest>("Checklist", "DownloadChecklistDocument", (ctx, request) => Download(ctx, request?.DocumentRecord));
+            Post<DownloadDocumentRequest>("Shift", "DownloadShiftDocument", (ctx, request) =>
+                request?.DocumentRecord?.Entity == "Checklist" ? DownloadShiftChecklistReport(ctx, request.DocumentRecord) : Download(ctx, request?.DocumentRecord));
 
             Post<LinkedItem>("Shift", "TakeOverLinkedShiftDocket", (ctx, request) =>
             {
@@ -143,17 +143,6 @@ namespace RennoNiaServer
                 var shift = CrewShift(ctx, request?.Id);
                 return shift == null ? Fail("Shift not found.") : Ok(ChecklistsOf(ctx, shift.ShiftModel.ShiftID));
             });
-        }
-
-        /// <summary>
-        /// A refusal of an action whose model is a bool: the API's result then carries false, which
-        /// the app reads (null is no bool).
-        /// </summary>
-        public static Reply Refuse(string message)
-        {
-            var reply = Fail(message);
-            reply.Model = false;
-            return reply;
         }
 
         public static Dictionary<int, ShiftDetailsSeed> Shifts(Context ctx) => ctx.Data<Dictionary<int, ShiftDetailsSeed>>("ShiftDetails");
@@ -195,11 +184,11 @@ namespace RennoNiaServer
             var shift = CrewShift(ctx, request?.ShiftId);
             if (shift == null || !shift.EnableShiftPermit)
             {
-                return Refuse("This shift has no permit.");
+                return Fail("This shift has no permit.");
             }
             if (activate ? shift.PermitActivation != null : shift.PermitActivation == null || shift.PermitDeactivation != null)
             {
-                return Refuse(activate ? "The permit has already been activated." : shift.PermitActivation == null ? "The permit has not been activated." : "The permit has already been deactivated.");
+                return Fail(activate ? "The permit has already been activated." : shift.PermitActivation == null ? "The permit has not been activated." : "The permit has already been deactivated.");
             }
             if (activate)
             {
@@ -213,24 +202,29 @@ namespace RennoNiaServer
         }
 
         /// <summary>
-        /// A shift document by its record, or a submitted checklist's report (made from the checklist).
+        /// A submitted shift checklist's report, made from the checklist (also served by
+        /// Checklist/DownloadChecklistDocument, see GeneralChecklistActions).
+        /// </summary>
+        public static Reply DownloadShiftChecklistReport(Context ctx, LinkedItem record)
+        {
+            var checklist = Checklists(ctx).FirstOrDefault(c => c.ChecklistId == record?.Id);
+            if (checklist == null || CrewShift(ctx, checklist.ShiftId) == null)
+            {
+                return Fail("Checklist not found.");
+            }
+            if (string.IsNullOrEmpty(checklist.ChecklistReportFileName))
+            {
+                return Fail("The checklist has no report yet.");
+            }
+            return Ok(Pdf.Make(checklist.ChecklistTemplateTitle, "Checklist " + checklist.ChecklistId,
+                "Started " + checklist.StartDateTime + " by " + checklist.CreatedByEmployeeName, "Submitted " + checklist.FinishDateTime));
+        }
+
+        /// <summary>
+        /// A shift document by its record.
         /// </summary>
         private static Reply Download(Context ctx, LinkedItem record)
         {
-            if (record?.Entity == "Checklist")
-            {
-                var checklist = Checklists(ctx).FirstOrDefault(c => c.ChecklistId == record.Id);
-                if (checklist == null || CrewShift(ctx, checklist.ShiftId) == null)
-                {
-                    return Fail("Checklist not found.");
-                }
-                if (string.IsNullOrEmpty(checklist.ChecklistReportFileName))
-                {
-                    return Fail("The checklist has no report yet.");
-                }
-                return Ok(Pdf.Make(checklist.ChecklistTemplateTitle, "Checklist " + checklist.ChecklistId,
-                    "Started " + checklist.StartDateTime + " by " + checklist.CreatedByEmployeeName, "Submitted " + checklist.FinishDateTime));
-            }
             var document = Shifts(ctx).Values.Where(s => s.Crew.Any(c => c.EmployeeId == ctx.EmployeeId)).SelectMany(s => s.Documents)
                 .FirstOrDefault(d => d.Document.Id == record?.Id && d.Document.Entity == record?.Entity);
             if (document == null)
