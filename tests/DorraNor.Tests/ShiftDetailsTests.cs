@@ -47,7 +47,7 @@ namespace DorraNor.Tests
             var (test, screen) = OpenShift("shiftId=104&shiftEmployeeId=1004");
             using var _ = test;
 
-            InOrder(screen, "# Shift Details", "Transport for NSW", "Elizabeth St, Sydney", "Start Depot", "06:15", "Team Leader",
+            InOrder(screen, "# Shift Details", "Metro Roads", "Parramatta Rd, Annandale", "Start Depot", "05:30", "Team Leader",
                 "Hard hat, Hi-vis vest", "Collect the permit from the depot office.", "Road Occupancy Licence", "[Button Activate Permit]", "[Button Go to Docket]");
             InOrder(test.Do("tap Team"), "Supervisors", "Sam Taylor", "Team Leaders", "John Smith", "Traffic Controllers", "Mei Chen", "TC 15015");
             InOrder(test.Do("tap Vehicles"), "UTE 12 - ABC123", "Truck 3 - XYZ789", "Stays on the project site", "Mei Chen", "Takes Sam Taylor");
@@ -125,7 +125,7 @@ namespace DorraNor.Tests
             Assert.Equal("android.intent.action.VIEW tel:0400 111 015", test.Phone.Intents.Last().ToString());
 
             test.Do("tap Details", "tap Map");
-            Assert.Equal("[map] -33.8731,151.2099 Elizabeth St, Sydney", StubLog.Opened.Last());
+            Assert.Equal("[map] -33.883,151.17 Parramatta Rd, Annandale", StubLog.Opened.Last());
         }
 
         [Fact]
@@ -202,7 +202,7 @@ namespace DorraNor.Tests
             using var __ = test;
 
             var screen = test.Do("tap Checklists");
-            InOrder(screen, "Site Safety Check", "06:50", "Vehicle Pre-Start", "(created by: Mei Chen)", "Submitted", Open);
+            InOrder(screen, "Site Safety Check", "06:20", "Vehicle Pre-Start", "(created by: Mei Chen)", "Submitted", Open);
             screen = test.Do("tap " + Open);
             Assert.Contains("# Document Viewer", screen);
             Assert.Contains("PDF: 1 page", screen);
@@ -213,9 +213,9 @@ namespace DorraNor.Tests
         }
 
         [Fact]
-        public void TeamLeaderWithoutSupervisorDeletesAnOpenChecklist()
+        public void SupervisorDeletesAnOpenChecklist()
         {
-            var (test, _) = OpenShift("shiftId=102&shiftEmployeeId=1002");
+            var (test, _) = OpenShift("shiftId=103&shiftEmployeeId=1003");
             using var __ = test;
 
             Assert.Contains("ALERT Delete", test.Do("tap Checklists", "tap " + Delete));
@@ -239,7 +239,7 @@ namespace DorraNor.Tests
             Assert.Contains("PDF: 1 page", test.Do("tap " + Open + " #2"));
 
             // Submitted on another phone after the list loaded.
-            MainQueue.Post(() => Shell.Current.GoToAsync("ShiftDetails?shiftId=102&shiftEmployeeId=1002"));
+            MainQueue.Post(() => Shell.Current.GoToAsync("ShiftDetails?shiftId=103&shiftEmployeeId=1003"));
             test.Phone.Screen();
             test.Do("tap Checklists");
             Checklists(test).Single(c => c.ChecklistId == 503).FinishDateTime = "14/12/2026 10:00:00";
