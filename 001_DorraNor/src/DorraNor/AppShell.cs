@@ -1,6 +1,9 @@
 using System;
 using DorraNor.Pages;
+using DorraNor.Pages.Employee;
+using DorraNor.Pages.SMS;
 using DorraNor.Providers;
+using DorraNor.ViewModels.Account;
 using Xamarin.Forms;
 
 namespace DorraNor
@@ -15,7 +18,19 @@ namespace DorraNor
         {
             var main = new FlyoutItem { Title = "Home", FlyoutDisplayOptions = FlyoutDisplayOptions.AsMultipleItems };
             Items.Add(main);
+            AddTab(main, "Messages", "Mail", typeof(EmployeeSMSes));
             AddTab(main, "Profile", "User", typeof(Profile));
+
+            // Leave shows only for users whose profile allows leave requests in the app.
+            var leave = AddItem("Leave", typeof(EmployeeLeaveList));
+            leave.IsVisible = false;
+            var profile = new UserProfileViewModel();
+            leave.SetBinding(IsVisibleProperty, new Binding(nameof(UserProfileViewModel.ShowAppLeaveRequest), source: profile));
+            profile.GetUserProfile();
+            AddItem("Work Times", typeof(EmployeeWorkTime));
+            AddItem("Document Wallet", typeof(DocumentWallet));
+
+            Routing.RegisterRoute("EmployeeLeaveEntry", typeof(EmployeeLeaveEntry));
         }
 
         private static void AddTab(FlyoutItem item, string title, string icon, Type pageType)

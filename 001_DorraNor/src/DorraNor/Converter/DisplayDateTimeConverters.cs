@@ -66,4 +66,8 @@ namespace DorraNor.Converter
     {
         protected override string Format => (USCulture ? "MM/dd/yyyy " : "dd/MM/yyyy ") + TimeFormat;
     }
+
+    public class DisplayDateTimeTextConverter : DisplayDateTimeConverter
+    {
+    }
 }

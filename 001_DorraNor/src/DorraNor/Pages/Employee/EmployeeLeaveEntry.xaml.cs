@@ -1,8 +1,5 @@
 using System;
-using DorraNor.Controls.Events;
-using DorraNor.Models.Employee;
 using DorraNor.Services;
-using DorraNor.Utils.Extensions;
 using DorraNor.ViewModels.Employee;
 using Xamarin.Forms;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using RennoNia.Models.Core;
 
 namespace RennoNia.Models.Extensions
 {
@@ -23,6 +24,36 @@ namespace RennoNia.Models.Extensions
         public static string ToStringValue(this Enum value)
         {
             return value.ToString();
+        }
+
+        /// <summary>
+        /// Writes a date as the API reads it: dd/MM/yyyy unless another format is given.
+        /// </summary>
+        public static string ToDateString(this DateTime value, string format = "dd/MM/yyyy")
+        {
+            return value.ToString(format, CultureInfo.InvariantCulture);
+        }
+
+        public static string ToDateString(this DateTime? value, string format = "dd/MM/yyyy")
+        {
+            return value?.ToDateString(format);
+        }
+
+        /// <summary>
+        /// True when the item points at a record.
+        /// </summary>
+        public static bool HasValue(this LinkedItem item)
+        {
+            return item != null && item.Id.HasValue;
+        }
+
+        /// <summary>
+        /// The item's id, entity and signature as a URL query under the given keys, each value
+        /// escaped, e.g. id=801&amp;e=Employee&amp;s=...
+        /// </summary>
+        public static string ToQueryString(this LinkedItem item, string idKey, string entityKey, string signatureKey)
+        {
+            return $"{idKey}={item.Id}&{entityKey}={Uri.EscapeDataString(item.Entity ?? string.Empty)}&{signatureKey}={Uri.EscapeDataString(item.Signature ?? string.Empty)}";
         }
     }
 }
