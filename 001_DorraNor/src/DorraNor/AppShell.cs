@@ -25,7 +25,7 @@ namespace DorraNor
             var leave = AddItem("Leave", typeof(EmployeeLeaveList));
             leave.IsVisible = false;
             var profile = new UserProfileViewModel();
-            leave.SetBinding(IsVisibleProperty, new Binding(nameof(UserProfileViewModel.ShowAppLeaveRequest), source: profile));
+            leave.SetBinding(BaseShellItem.IsVisibleProperty, new Binding(nameof(UserProfileViewModel.ShowAppLeaveRequest), source: profile));
             profile.GetUserProfile();
             AddItem("Work Times", typeof(EmployeeWorkTime));
             AddItem("Document Wallet", typeof(DocumentWallet));
