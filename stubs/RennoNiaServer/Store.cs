@@ -56,14 +56,8 @@ namespace RennoNiaServer
 
         public List<Company> Companies { get; }
 
-        /// <summary>
-        /// The folder of the seed files, which also holds the files that actions serve.
-        /// </summary>
-        public string DataFolder { get; }
-
         public Store(string dataFolder)
         {
-            DataFolder = dataFolder;
             foreach (var file in Directory.GetFiles(dataFolder, "*.json").OrderBy(f => f, StringComparer.Ordinal))
             {
                 seed.Merge(JObject.Parse(File.ReadAllText(file)));

@@ -1,6 +1,6 @@
 // Stands in for the web API's Employee controller (the app's EmployeeController): the employee's
 // leave requests with their pick lists (seed section "Leave"), work times by day ("WorkTimes") and
-// document wallet ("Wallet", its files in Data/Wallet), all from Data/employee.json.
+// document wallet ("Wallet", its files in Data/Files), all from Data/employee.json.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -209,7 +209,7 @@ namespace RennoNiaServer
                 {
                     Document = new LinkedItem { Entity = "EmployeeDocument", Name = w.Name },
                     Name = w.Name,
-                    FileSize = new FileInfo(WalletFile(ctx, w.Name)).Length,
+                    FileSize = new FileInfo(WalletFile(w.Name)).Length,
                     UploadedDateTime = DateTime.Today.AddDays(w.UploadedDayOffset).AddHours(9).ToString(Constants.DefaultDateTimeFormat, CultureInfo.InvariantCulture)
                 }).ToList()
             }));
@@ -221,7 +221,7 @@ namespace RennoNiaServer
                 {
                     return Fail("Invalid document. Document does not exist.");
                 }
-                return Ok(File.ReadAllBytes(WalletFile(ctx, document.Name)));
+                return Ok(File.ReadAllBytes(WalletFile(document.Name)));
             });
         }
 
@@ -304,6 +304,6 @@ namespace RennoNiaServer
             return item;
         }
 
-        private static string WalletFile(Context ctx, string name) => Path.Combine(ctx.Store.DataFolder, "Wallet", Path.GetFileName(name));
+        private static string WalletFile(string name) => Path.Combine(AppContext.BaseDirectory, "Data", "Files", Path.GetFileName(name));
     }
 }

@@ -1,16 +1,17 @@
 using System;
-using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 
 namespace DorraNor.Bindings
 {
     /// <summary>
-    /// Date picker whose NullableDate stays null until a date is picked (the platform renderer
-    /// shows Placeholder meanwhile); a picked date is copied to NullableDate and back.
+    /// Date picker whose date can be empty: NullableDate follows the picked Date, and a date set
+    /// on NullableDate is shown; Placeholder is the text for no date.
     /// </summary>
     public class ExtendedDatePicker : DatePicker
     {
-        public static readonly BindableProperty NullableDateProperty = BindableProperty.Create(nameof(NullableDate), typeof(DateTime?), typeof(ExtendedDatePicker), null, BindingMode.TwoWay);
+        public static readonly BindableProperty NullableDateProperty = BindableProperty.Create(nameof(NullableDate), typeof(DateTime?), typeof(ExtendedDatePicker), null, BindingMode.TwoWay, propertyChanged: OnNullableDateChanged);
+
+        public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(ExtendedDatePicker), string.Empty);
 
         public DateTime? NullableDate
         {
@@ -18,26 +19,23 @@ namespace DorraNor.Bindings
             set => SetValue(NullableDateProperty, value);
         }
 
-        public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(ExtendedDatePicker), default(string));
-
         public string Placeholder
         {
-            get => GetValue(PlaceholderProperty) as string;
+            get => (string)GetValue(PlaceholderProperty);
             set => SetValue(PlaceholderProperty, value);
         }
 
-        protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        public ExtendedDatePicker()
         {
-            base.OnPropertyChanged(propertyName);
-            // Closing the picker on the date it already showed changes no Date, so that counts
-            // as picking it too.
-            if (propertyName == DateProperty.PropertyName || (propertyName == IsFocusedProperty.PropertyName && !IsFocused && NullableDate == null))
+            // Date is kept within MinimumDate and MaximumDate, so the date handed on is one allowed.
+            DateSelected += (s, e) => NullableDate = e.NewDate;
+        }
+
+        private static void OnNullableDateChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            if (newValue is DateTime date)
             {
-                NullableDate = Date;
-            }
-            else if (propertyName == NullableDateProperty.PropertyName && NullableDate.HasValue)
-            {
-                Date = NullableDate.Value;
+                ((ExtendedDatePicker)bindable).Date = date;
             }
         }
     }
