@@ -1,6 +1,7 @@
 using System;
 using DorraNor.Pages;
 using DorraNor.Pages.Employee;
+using DorraNor.Pages.PlannerChecklist;
 using DorraNor.Pages.SMS;
 using DorraNor.Providers;
 using DorraNor.ViewModels.Account;
@@ -18,6 +19,10 @@ namespace DorraNor
         {
             var main = new FlyoutItem { Title = "Home", FlyoutDisplayOptions = FlyoutDisplayOptions.AsMultipleItems };
             Items.Add(main);
+            if (AppSetupProvider.AppSetupModel?.ShowNonShiftChecklistTab == true)
+            {
+                AddTab(main, "Checklists", "Check", typeof(GeneralChecklists));
+            }
             AddTab(main, "Messages", "Mail", typeof(EmployeeSMSes));
             AddTab(main, "Profile", "User", typeof(Profile));
 
