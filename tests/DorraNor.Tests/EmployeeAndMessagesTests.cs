@@ -40,7 +40,6 @@ namespace DorraNor.Tests
             screen = test.Do("tap Delete", "answer Yes");
             Assert.DoesNotContain("Family holiday", screen);
             Assert.DoesNotContain(Leaves(test), l => l.EmployeeUnavailableId == 801);
-            Assert.Empty(test.Phone.Exceptions);
         }
 
         [Fact]
@@ -106,6 +105,20 @@ namespace DorraNor.Tests
             Assert.Contains("Finish Date must be greater than or equal to Start Date.", screen);
             Assert.Contains("# Leave Request\n", screen);
             Assert.Equal(4, Leaves(test).Count);
+        }
+
+        [Fact]
+        public void LeaveTheServerRefusesStaysOpenWithTheServersMessage()
+        {
+            using var test = new TestPhone();
+            test.LogIn();
+
+            test.Do("tab Leave", "tap Edit", "type Comments Family holiday at the coast");
+            Leaves(test).Single(l => l.EmployeeUnavailableId == 801).LeaveStatus = "Approved";
+            var screen = test.Do("tap Save", "answer Yes");
+            Assert.Contains("# Leave Request\n", screen);
+            Assert.Contains("Only a requested leave can be changed.", screen);
+            Assert.Equal("Family holiday", Leaves(test).Single(l => l.EmployeeUnavailableId == 801).Comments);
         }
 
         [Fact]

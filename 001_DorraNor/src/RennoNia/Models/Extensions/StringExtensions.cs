@@ -43,19 +43,6 @@ namespace RennoNia.Models.Extensions
         }
 
         /// <summary>
-        /// Writes a date as the API reads it: dd/MM/yyyy unless another format is given.
-        /// </summary>
-        public static string ToDateString(this DateTime value, string format = "dd/MM/yyyy")
-        {
-            return value.ToString(format, CultureInfo.InvariantCulture);
-        }
-
-        public static string ToDateString(this DateTime? value, string format = "dd/MM/yyyy")
-        {
-            return value?.ToDateString(format);
-        }
-
-        /// <summary>
         /// True when the item points at a record.
         /// </summary>
         public static bool HasValue(this LinkedItem item)
