@@ -28,7 +28,6 @@ namespace DorraNor
 
             // Leave shows only for users whose profile allows leave requests in the app.
             var leave = AddItem("Leave", typeof(EmployeeLeaveList));
-            leave.IsVisible = false;
             var profile = new UserProfileViewModel();
             leave.SetBinding(BaseShellItem.IsVisibleProperty, new Binding(nameof(UserProfileViewModel.ShowAppLeaveRequest), source: profile));
             profile.GetUserProfile();
