@@ -1,7 +1,10 @@
 using System;
 using DorraNor.Pages;
+using DorraNor.Pages.Employee;
 using DorraNor.Pages.PlannerChecklist;
+using DorraNor.Pages.SMS;
 using DorraNor.Providers;
+using DorraNor.ViewModels.Account;
 using Xamarin.Forms;
 
 namespace DorraNor
@@ -20,7 +23,18 @@ namespace DorraNor
             {
                 AddTab(main, "Checklists", "Check", typeof(GeneralChecklists));
             }
+            AddTab(main, "Messages", "Mail", typeof(EmployeeSMSes));
             AddTab(main, "Profile", "User", typeof(Profile));
+
+            // Leave shows only for users whose profile allows leave requests in the app.
+            var leave = AddItem("Leave", typeof(EmployeeLeaveList));
+            var profile = new UserProfileViewModel();
+            leave.SetBinding(BaseShellItem.IsVisibleProperty, new Binding(nameof(UserProfileViewModel.ShowAppLeaveRequest), source: profile));
+            profile.GetUserProfile();
+            AddItem("Work Times", typeof(EmployeeWorkTime));
+            AddItem("Document Wallet", typeof(DocumentWallet));
+
+            Routing.RegisterRoute("EmployeeLeaveEntry", typeof(EmployeeLeaveEntry));
         }
 
         private static void AddTab(FlyoutItem item, string title, string icon, Type pageType)
