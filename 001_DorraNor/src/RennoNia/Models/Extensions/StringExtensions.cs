@@ -54,7 +54,7 @@ namespace RennoNia.Models.Extensions
         #endregion
 
         /// <summary>
-        /// True when the reference points at a record (has an id).
+        /// True when the item points at a record.
         /// </summary>
         public static bool HasValue(this LinkedItem item)
         {
@@ -67,6 +67,15 @@ namespace RennoNia.Models.Extensions
         public static string Concat(string separator, bool removeEmpty, params string[] values)
         {
             return string.Join(separator, removeEmpty ? Array.FindAll(values, v => !string.IsNullOrEmpty(v)) : values);
+        }
+
+        /// <summary>
+        /// The item's id, entity and signature as a URL query under the given keys, each value
+        /// escaped, e.g. id=801&amp;e=Employee&amp;s=...
+        /// </summary>
+        public static string ToQueryString(this LinkedItem item, string idKey, string entityKey, string signatureKey)
+        {
+            return $"{idKey}={item.Id}&{entityKey}={Uri.EscapeDataString(item.Entity ?? string.Empty)}&{signatureKey}={Uri.EscapeDataString(item.Signature ?? string.Empty)}";
         }
     }
 }
