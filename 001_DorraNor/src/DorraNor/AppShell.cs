@@ -3,6 +3,7 @@ using DorraNor.Pages;
 using DorraNor.Pages.Employee;
 using DorraNor.Pages.PlannerChecklist;
 using DorraNor.Pages.SMS;
+using DorraNor.Pages.Shift;
 using DorraNor.Providers;
 using DorraNor.ViewModels.Account;
 using Xamarin.Forms;
@@ -35,6 +36,7 @@ namespace DorraNor
             AddItem("Document Wallet", typeof(DocumentWallet));
 
             Routing.RegisterRoute("EmployeeLeaveEntry", typeof(EmployeeLeaveEntry));
+            Routing.RegisterRoute("ShiftDetails", typeof(ShiftDetails));
         }
 
         private static void AddTab(FlyoutItem item, string title, string icon, Type pageType)
