@@ -5,6 +5,8 @@ using DorraNor.Droid.Notifications;
 using DorraNor.Notifications;
 using DorraNor.Droid.Providers;
 using DorraNor.Providers;
+using DorraNor.Droid.Services;
+using DorraNor.Services;
 using Xamarin.Forms;
 
 namespace DorraNor.Droid
@@ -21,6 +23,7 @@ namespace DorraNor.Droid
             // The platform services that the shared code gets from DependencyService.
             DependencyService.Register<IPushNotificationService, AndroidPushNotificationService>();
             DependencyService.Register<ICallProvider, CallProvider>();
+            DependencyService.Register<IImageResizerService, ImageResizerService>();
 
             LoadApplication(new App());
         }

@@ -36,6 +36,11 @@ namespace SignaturePad.Forms
 
         public event EventHandler Cleared;
 
+        /// <summary>
+        /// Raised once the pad has been laid out at a new size (the real pad is a Grid).
+        /// </summary>
+        public event EventHandler LayoutChanged;
+
         public Color StrokeColor
         {
             get => (Color)GetValue(StrokeColorProperty);
@@ -152,6 +157,12 @@ namespace SignaturePad.Forms
                     return Task.FromResult<Stream>(new MemoryStream(data.ToArray()));
                 }
             }
+        }
+
+        protected override void OnSizeAllocated(double width, double height)
+        {
+            base.OnSizeAllocated(width, height);
+            LayoutChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private static SKColor ToSKColor(Color color, SKColor fallback)

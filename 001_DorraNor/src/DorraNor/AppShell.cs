@@ -16,6 +16,7 @@ namespace DorraNor
             var main = new FlyoutItem { Title = "Home", FlyoutDisplayOptions = FlyoutDisplayOptions.AsMultipleItems };
             Items.Add(main);
             AddTab(main, "Profile", "User", typeof(Profile));
+            Routing.RegisterRoute("Checklist", typeof(Pages.Checklist.Checklist));
         }
 
         private static void AddTab(FlyoutItem item, string title, string icon, Type pageType)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Plugin.Settings;
 using DorraNor.Models;
@@ -170,7 +171,7 @@ namespace DorraNor.ViewModels
             await Launcher.OpenAsync(new OpenFileRequest { File = new ReadOnlyFile(filePath) });
         }
 
-        public void OnPropertyChanged(string propertyName)
+        public void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }

@@ -1,4 +1,3 @@
-using Microsoft.AppCenter.Crashes;
 using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using System;
@@ -14,9 +13,11 @@ using DorraNor.Models;
 using DorraNor.Services;
 using DorraNor.ViewModels.Checklist;
 using RennoNia.Models.Enums;
+using DorraNor.DataTemplateSelectors;
 
 namespace DorraNor.Pages.Checklist
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     [QueryProperty(nameof(ChecklistId), "checklistId")]
     [QueryProperty(nameof(SupervisorTeamLeaderEdit), "supervisorTeamLeaderEdit")]
     public partial class Checklist : ContentPage
@@ -56,6 +57,24 @@ namespace DorraNor.Pages.Checklist
         public Checklist()
         {
             InitializeComponent();
+
+            // The text template is AnswerTemplate of the XAML; the others are built in Checklist.cs.
+            var questionTypeTemplateSelector = (QuestionTypeTemplateSelector)Resources["questionTypeTemplateSelector"];
+            questionTypeTemplateSelector.DefaultTemplate = CreateUnsupportedQuestionTemplate();
+            questionTypeTemplateSelector.EditorTemplate = new DataTemplate(LoadTextAnswerTemplate);
+            questionTypeTemplateSelector.NumberTemplate = new DataTemplate(LoadNumberTemplate);
+            questionTypeTemplateSelector.DateTemplate = new DataTemplate(LoadDateTemplate);
+            questionTypeTemplateSelector.TimeTemplate = new DataTemplate(LoadTimeTemplate);
+            questionTypeTemplateSelector.TickTemplate = new DataTemplate(CreateBooleanAnswerView);
+            questionTypeTemplateSelector.TickBoxesTemplate = new DataTemplate(LoadTickBoxesTemplate);
+            questionTypeTemplateSelector.OptionButtonsTemplate = new DataTemplate(LoadAnswerChoicesTemplate);
+            questionTypeTemplateSelector.DropDownListTemplate = new DataTemplate(LoadDropDownListTemplate);
+            questionTypeTemplateSelector.SignatureTemplate = new DataTemplate(LoadSignatureTemplate);
+            questionTypeTemplateSelector.DrawingTemplate = CreateDrawingAnswerTemplate();
+            questionTypeTemplateSelector.UniqueIdTemplate = CreateTextAnswerTemplate();
+            questionTypeTemplateSelector.DocumentTemplate = CreateChecklistQuestionDocumentTemplate();
+            BindableLayout.SetItemTemplate(slSectionHeaders, CreateSectionHeaderTemplate());
+
             BindingContext = checklistEntryViewModel = new ChecklistEntryViewModel();
             Shell.SetNavBarIsVisible(this, false);
         }
@@ -305,7 +324,7 @@ namespace DorraNor.Pages.Checklist
                 // replaces the stored file instead of adding a new one; a first drawing gets a
                 // fresh GUID name.
                 var fileName = string.IsNullOrEmpty(selectedDrawingAnswer.DrawingStorageUrl)
-                    ? $"{Guid.NewGuid()}.jpg"
+                    ? $"{Guid.NewGuid()}.png"
                     : selectedDrawingAnswer.DrawingStorageUrl.ToFileName();
 
                 checklistEntryViewModel.UploadDrawingImage(fileName, stream, (result) =>

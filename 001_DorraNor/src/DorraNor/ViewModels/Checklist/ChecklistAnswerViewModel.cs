@@ -1183,7 +1183,7 @@ namespace DorraNor.ViewModels.Checklist
                 // Sections whose visibility depends on this question are refreshed too, but this
                 // answer's own section is excluded so a question cannot toggle the section that
                 // contains it.
-                var sections = section.checklistEntryViewModel.CheckListSections.Where(c => c.VisibleQuestionId == ChecklistQuestionId && c.ChecklistSectionId != ChecklistSectionId).ToList();
+                var sections = section.checklistEntryViewModel.CheckListSections.Where(c => c.VisibleQuestionId == ChecklistQuestionId && c != section).ToList();
 
                 foreach (var viewModel in sections)
                 {

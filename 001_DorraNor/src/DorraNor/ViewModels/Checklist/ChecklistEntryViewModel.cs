@@ -707,6 +707,7 @@ namespace DorraNor.ViewModels.Checklist
             ChecklistTemplateId = model.ChecklistTemplateId;
             ChecklistTemplateTitle = model.ChecklistTemplateTitle;
             StartDateTime = model.StartDateTime.ToDateTime(Constants.DefaultDateTimeFormat);
+            CreatedByEmployeeID = model.CreatedByEmployeeID;
             CreatedByEmployeeName = model.CreatedByEmployeeName;
             // The submit option is available only to the checklist's creator or when a supervisor
             // or team leader is editing.

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 
 namespace RennoNia.Models.Extensions
 {
@@ -24,5 +25,66 @@ namespace RennoNia.Models.Extensions
         {
             return value.ToString();
         }
+
+        #region Dates as the API sends them (dd/MM/yyyy unless a format is given)
+
+        private const string DefaultDateFormat = "dd/MM/yyyy";
+
+        public static DateTime? ToDateTime(this string value)
+        {
+            return value.ToDateTime(DefaultDateFormat);
+        }
+
+        public static string ToDateString(this DateTime value, string format = DefaultDateFormat)
+        {
+            return value.ToString(format, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Null when there is no date.
+        /// </summary>
+        public static string ToDateString(this DateTime? value, string format = DefaultDateFormat)
+        {
+            return value?.ToDateString(format);
+        }
+
+        #endregion
+
+        #region Checklist answers
+
+        public static string ToTimeString(this TimeSpan? value, string format)
+        {
+            return value?.ToString(format, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// A time of day such as "14:30"; null when it is empty or doesn't parse.
+        /// </summary>
+        public static TimeSpan? ToTimeSpan(this string value)
+        {
+            if (TimeSpan.TryParse(value, CultureInfo.InvariantCulture, out var result))
+            {
+                return result;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Flags are sent as "1" and "0".
+        /// </summary>
+        public static bool ToBooleanValue(this string value)
+        {
+            return value == "1";
+        }
+
+        /// <summary>
+        /// The file name at the end of a path or URL, without the URL's query.
+        /// </summary>
+        public static string ToFileName(this string value)
+        {
+            return Path.GetFileName(value.Split('?')[0]);
+        }
+
+        #endregion
     }
 }
