@@ -174,7 +174,7 @@ namespace Xamarin.Forms
             return new MemoryStream(await client.GetByteArrayAsync(uri, cancellationToken));
         }
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("No isolated storage on the phone.");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new PhoneIsolatedStorage();
 
         public void OpenUriAction(Uri uri)
         {
@@ -280,12 +280,31 @@ namespace Xamarin.Forms.Platform.Android
                 throw new InvalidOperationException("Call Forms.Init() before LoadApplication()");
             Xamarin.Forms.Application.Current = application ?? throw new ArgumentNullException(nameof(application));
             LoadedApplication = application;
+            application.DescendantAdded += (s, e) =>
+            {
+                if (e.Element is ScrollView scrollView)
+                {
+                    scrollView.ScrollToRequested -= OnScrollToRequested;
+                    scrollView.ScrollToRequested += OnScrollToRequested;
+                }
+            };
             PendingDialog.CloseAll();
             MainQueue.Post(() =>
             {
                 application.SendStart();
                 MainQueue.Track(Firebase.Iid.FirebaseInstanceId.NotifyIfNew());
             });
+        }
+
+        /// <summary>
+        /// What the scroll view's renderer does: the scroll asked for is done at once, and finished.
+        /// </summary>
+        static void OnScrollToRequested(object sender, ScrollToRequestedEventArgs e)
+        {
+            var controller = (IScrollViewController)sender;
+            if (e.Mode == ScrollToMode.Position)
+                controller.SetScrolledPosition(e.ScrollX, e.ScrollY);
+            controller.SendScrollFinished();
         }
     }
 }

@@ -131,7 +131,7 @@ namespace DorraNor.Phone
                 dialog.Text = rest;
                 return null;
             }
-            if (dialog != null && new[] { "tap", "type", "pick", "tab", "back", "refresh" }.Contains(verb))
+            if (dialog != null && new[] { "tap", "type", "pick", "tab", "back", "refresh", "sign", "draw" }.Contains(verb))
                 return $"an alert is open: answer it first ({string.Join(", ", dialog.Buttons)})";
             if (Displayed().Count == 0)
                 return "the app shows no page";
@@ -143,7 +143,9 @@ namespace DorraNor.Phone
                 case "tab": return Tab(rest);
                 case "back": return Back();
                 case "refresh": return Refresh();
-                default: return $"unknown command \"{verb}\" (tap, type, pick, tab, back, answer, refresh, show, quit)";
+                case "sign": return Sign(rest);
+                case "draw": return Draw();
+                default: return $"unknown command \"{verb}\" (tap, type, pick, tab, back, answer, refresh, sign, draw, show, quit)";
             }
         }
 
@@ -325,7 +327,7 @@ namespace DorraNor.Phone
                 items.Where(i => (i.Element is Switch || i.Element is CheckBox || i.Element is RadioButton) && i.Names.Any(name => Eq(name, text)))
                     .Select(i => (Func<string>)(() => Toggle((VisualElement)i.Element))).ToList(),
                 rows.Select(r => (Func<string>)(() => TapRow(r))).ToList(),
-                items.Where(i => (i.Element is Image || i.Element is ImageButton) && (Eq(i.Text, text) || Eq(i.Element.AutomationId, text)))
+                items.Where(i => (i.Element is Image || i.Element is ImageButton) && (Eq(i.Text, text) || Eq(i.Element.AutomationId, text) || Eq(i.Element.StyleId, text)))
                     .Select(i => (Func<string>)(() => i.Element is ImageButton ? Click((VisualElement)i.Element) : Tapped((View)i.Element))).ToList()
             };
             var found = kinds.FirstOrDefault(k => k.Count > 0);
@@ -474,6 +476,38 @@ namespace DorraNor.Phone
                     controller.SetValueFromRenderer(TimePicker.TimeProperty, time);
                     return null;
             }
+        }
+
+        /// <summary>
+        /// Signs the signature pad named by the text shown last before it (or its x:Name) with one
+        /// stroke. The pad is laid out first, as the screen has done by the time a finger is on it.
+        /// </summary>
+        string Sign(string name)
+        {
+            var items = Read();
+            var pads = items.Select((i, k) => (i, k)).Where(x => x.i.Element is SignaturePad.Forms.SignaturePadView)
+                .Where(x => Eq(x.i.Element.StyleId, name) || Eq(items.Take(x.k).LastOrDefault(i => i.Element is Label && i.Text != null)?.Text?.TrimEnd('*', ' '), name)).ToList();
+            if (pads.Count == 0)
+                return $"no signature pad called \"{name}\"";
+            var pad = (SignaturePad.Forms.SignaturePadView)pads[0].i.Element;
+            if (pad.Width <= 0)
+                pad.Layout(new Rectangle(0, 0, 300, 150));
+            return pad.AddStroke(new[] { new Point(20, 100), new Point(60, 40), new Point(100, 110), new Point(150, 50) }) ? null : "it is disabled";
+        }
+
+        /// <summary>
+        /// Draws one stroke with a finger across the drawing canvas on the screen.
+        /// </summary>
+        string Draw()
+        {
+            var canvas = Read().Select(i => i.Element).OfType<SkiaSharp.Views.Forms.SKCanvasView>().FirstOrDefault();
+            if (canvas == null)
+                return "no drawing canvas on the screen";
+            var points = new[] { new SkiaSharp.SKPoint(40, 40), new SkiaSharp.SKPoint(120, 90), new SkiaSharp.SKPoint(200, 60) };
+            for (var k = 0; k < points.Length; k++)
+                canvas.SendTouch(new SkiaSharp.Views.Forms.SKTouchEventArgs(1, k == 0 ? SkiaSharp.Views.Forms.SKTouchAction.Pressed : SkiaSharp.Views.Forms.SKTouchAction.Moved, points[k], true));
+            canvas.SendTouch(new SkiaSharp.Views.Forms.SKTouchEventArgs(1, SkiaSharp.Views.Forms.SKTouchAction.Released, points[points.Length - 1], false));
+            return null;
         }
 
         string Tab(string title)

@@ -91,6 +91,9 @@ namespace DorraNor.Phone
                     Field(item, "Switch", null, sw.IsToggled ? "on" : "off", false);
                     break;
                 case CheckBox cb:
+                    // A tick box with its text to its right in a grid row is named by that text.
+                    if (cb.Parent is Grid grid && grid.Children.OfType<Label>().FirstOrDefault(l => Grid.GetRow(l) == Grid.GetRow(cb) && Grid.GetColumn(l) > Grid.GetColumn(cb)) is Label right)
+                        label = LabelText(right);
                     Field(item, "CheckBox", null, cb.IsChecked ? "checked" : "unchecked", false);
                     break;
                 case RadioButton rb:

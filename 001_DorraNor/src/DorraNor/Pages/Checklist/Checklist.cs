@@ -70,41 +70,41 @@ namespace DorraNor.Pages.Checklist
             return layout;
         }
 
-        object LoadNumberTemplate ()
+        object LoadNumberTemplate()
         {
-            var root = new StackLayout ();
-            root.SetBinding (VisualElement.IsVisibleProperty, "IsVisible");
+            var root = new StackLayout();
+            root.SetBinding(VisualElement.IsVisibleProperty, "IsVisible");
             root.HorizontalOptions = LayoutOptions.FillAndExpand;
             root.VerticalOptions = LayoutOptions.StartAndExpand;
             root.Orientation = StackOrientation.Vertical;
             root.Spacing = 5.0;
 
-            var checklistAnswerHeader = new ChecklistAnswerHeader ();
-            checklistAnswerHeader.SetBinding (BindableObject.BindingContextProperty, ".");
-            root.Children.Add (checklistAnswerHeader);
+            var checklistAnswerHeader = new ChecklistAnswerHeader();
+            checklistAnswerHeader.SetBinding(BindableObject.BindingContextProperty, ".");
+            root.Children.Add(checklistAnswerHeader);
 
             var entry = new Entry { HorizontalOptions = LayoutOptions.FillAndExpand };
             entry.Keyboard = Keyboard.Numeric;
-            entry.SetBinding (Entry.TextProperty, "NumberValue.Value");
-            entry.SetBinding (VisualElement.IsEnabledProperty, "CanEdit");
-            var state = new VisualState () { Name = "Disabled" };
-            var setter = new Setter () { Property = VisualElement.BackgroundColorProperty };
-            setter.Value = FindTemplateResource ("colorSecondary");
-            state.Setters.Add (setter);
-            var group = new VisualStateGroup ();
-            group.States.Add (state);
-            VisualStateManager.GetVisualStateGroups (entry).Add (group);
-            root.Children.Add (entry);
+            entry.SetBinding(Entry.TextProperty, "NumberValue.Value");
+            entry.SetBinding(VisualElement.IsEnabledProperty, "CanEdit");
+            var state = new VisualState { Name = "Disabled" };
+            var setter = new Setter { Property = VisualElement.BackgroundColorProperty };
+            setter.Value = FindTemplateResource("colorSecondary");
+            state.Setters.Add(setter);
+            var group = new VisualStateGroup();
+            group.States.Add(state);
+            VisualStateManager.GetVisualStateGroups(entry).Add(group);
+            root.Children.Add(entry);
 
-            var label = new Label ();
-            label.SetBinding (Label.TextProperty, new Binding ("NumberValue.Errors", converter: (IValueConverter)FindTemplateResource ("FirstValidationErrorConverter")));
-            label.SetBinding (VisualElement.IsVisibleProperty, new Binding ("NumberValue.Errors", converter: (IValueConverter)FindTemplateResource ("ValidationErrorVisibilityConverter")));
-            label.Style = (Style)FindTemplateResource ("error");
-            root.Children.Add (label);
+            var label = new Label();
+            label.SetBinding(Label.TextProperty, new Binding("NumberValue.Errors", converter: (IValueConverter)FindTemplateResource("FirstValidationErrorConverter")));
+            label.SetBinding(VisualElement.IsVisibleProperty, new Binding("NumberValue.Errors", converter: (IValueConverter)FindTemplateResource("ValidationErrorVisibilityConverter")));
+            label.Style = (Style)FindTemplateResource("error");
+            root.Children.Add(label);
 
-            var checklistAnswerFooter = new ChecklistAnswerFooter ();
-            checklistAnswerFooter.SetBinding (BindableObject.BindingContextProperty, ".");
-            root.Children.Add (checklistAnswerFooter);
+            var checklistAnswerFooter = new ChecklistAnswerFooter();
+            checklistAnswerFooter.SetBinding(BindableObject.BindingContextProperty, ".");
+            root.Children.Add(checklistAnswerFooter);
             return root;
         }
 
@@ -171,8 +171,10 @@ namespace DorraNor.Pages.Checklist
             return answerLayout;
         }
 
-        private object LoadTimeTemplate() {
-            var answerLayout = new StackLayout {
+        private object LoadTimeTemplate()
+        {
+            var answerLayout = new StackLayout
+            {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.StartAndExpand,
                 Orientation = StackOrientation.Vertical,
@@ -194,7 +196,8 @@ namespace DorraNor.Pages.Checklist
             timePicker.SetBinding(VisualElement.IsEnabledProperty, "CanEdit");
 
             var disabledState = new VisualState { Name = "Disabled" };
-            disabledState.Setters.Add(new Setter {
+            disabledState.Setters.Add(new Setter
+            {
                 Property = VisualElement.BackgroundColorProperty,
                 Value = FindTemplateResource("colorSecondary")
             });
@@ -203,7 +206,8 @@ namespace DorraNor.Pages.Checklist
             VisualStateManager.GetVisualStateGroups(timePicker).Add(stateGroup);
             timeLayout.Children.Add(timePicker);
 
-            var clearImage = new Image {
+            var clearImage = new Image
+            {
                 Source = new ImageSourceConverter().ConvertFromInvariantString("Delete.png") as ImageSource,
                 WidthRequest = 36d,
                 HeightRequest = 36d

@@ -1,0 +1,366 @@
+// Stands in for the web API's Checklist controller for answering a checklist (the app's
+// ChecklistController as the checklist page calls it): a checklist built from its template's
+// sections and questions with the saved answers, saving and submitting it, deleting a section, and
+// the files of photos, drawings and question documents (seed section "Checklists" in
+// Data/checklists.json). Files are kept by name; the URLs handed out name them under
+// {companyUrl}/ChecklistFiles/, which this stub does not serve.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using RennoNia.Models;
+using RennoNia.Models.Checklist;
+using RennoNia.Models.Core;
+using RennoNia.Models.Document;
+using RennoNia.Models.Enums;
+
+namespace RennoNiaServer
+{
+    public class ChecklistData
+    {
+        public List<ChecklistTemplate> Templates { get; set; } = new List<ChecklistTemplate>();
+        public List<StoredChecklist> Checklists { get; set; } = new List<StoredChecklist>();
+        public Dictionary<string, byte[]> QuestionFiles { get; set; } = new Dictionary<string, byte[]>();
+        public Dictionary<string, byte[]> AnswerFiles { get; set; } = new Dictionary<string, byte[]>();
+        public int NextSectionId { get; set; } = 5101;
+        public int NextAnswerId { get; set; } = 51001;
+        public int NextPhotoId { get; set; } = 1;
+    }
+
+    public class ChecklistTemplate
+    {
+        public int Id { get; set; }
+        public string Title { get; set; }
+        public List<TemplateSection> Sections { get; set; } = new List<TemplateSection>();
+    }
+
+    /// <summary>
+    /// A section of a template; its questions carry the question details of ChecklistAnswerModel
+    /// (QuestionDrawingFileName names the question's picture among the question files).
+    /// </summary>
+    public class TemplateSection
+    {
+        public int ChecklistTemplateSectionId { get; set; }
+        public string SectionText { get; set; }
+        public bool AllowMultiple { get; set; }
+        public int? VisibleQuestionId { get; set; }
+        public string VisibleAnswerValue { get; set; }
+        public bool EditableByTC { get; set; }
+        public bool AllowMultiplePerTC { get; set; }
+        public List<TemplateQuestion> Questions { get; set; } = new List<TemplateQuestion>();
+    }
+
+    public class TemplateQuestion : ChecklistAnswerModel
+    {
+        public string QuestionDrawingFileName { get; set; }
+    }
+
+    /// <summary>
+    /// A checklist; the seed gives its start as DayOffset from today and StartTime (HH:mm). Null
+    /// Sections: never saved, so every template section is still unsaved.
+    /// </summary>
+    public class StoredChecklist
+    {
+        public int ChecklistId { get; set; }
+        public int? ShiftId { get; set; }
+        public int ChecklistTemplateId { get; set; }
+        public int DayOffset { get; set; }
+        public string StartTime { get; set; }
+        public int? CreatedByEmployeeID { get; set; }
+        public string CreatedByEmployeeName { get; set; }
+        public string FinishDateTime { get; set; }
+        public decimal? Latitude { get; set; }
+        public decimal? Longitude { get; set; }
+        public string Address { get; set; }
+        public List<StoredSection> Sections { get; set; }
+    }
+
+    public class StoredSection
+    {
+        public int? ChecklistSectionId { get; set; }
+        public int ChecklistTemplateSectionId { get; set; }
+        public short? MultiNumber { get; set; }
+        public int? CreatedByEmployeeID { get; set; }
+        public List<StoredAnswer> Answers { get; set; } = new List<StoredAnswer>();
+    }
+
+    public class StoredAnswer
+    {
+        public int? ChecklistAnswerId { get; set; }
+        public int ChecklistQuestionId { get; set; }
+        public string Answer { get; set; }
+        public int? ChecklistMultiChoiceAnswerId { get; set; }
+        public List<int> SelectedChoiceIds { get; set; } = new List<int>();
+        public byte[] AnswerBinary { get; set; }
+        public string SignaturePoints { get; set; }
+        public string DrawingStorageUrl { get; set; }
+        public List<ChecklistAnswerPhotoModel> Photos { get; set; } = new List<ChecklistAnswerPhotoModel>();
+    }
+
+    public class ChecklistActions : Actions
+    {
+        protected override void Register()
+        {
+            Post<ChecklistEntryRequest>("Checklist", "GetChecklist", (ctx, request) =>
+            {
+                var data = Data(ctx);
+                var checklist = data.Checklists.FirstOrDefault(c => c.ChecklistId == request?.ChecklistId);
+                return checklist == null ? Fail("Checklist not found.") : Ok(Entry(ctx, data, checklist));
+            });
+            Post<SaveChecklistRequest>("Checklist", "SaveCheckList", (ctx, request) =>
+            {
+                var data = Data(ctx);
+                var checklist = data.Checklists.FirstOrDefault(c => c.ChecklistId == request?.ChecklistId);
+                if (checklist == null)
+                {
+                    return Fail("Checklist not found.");
+                }
+                if (checklist.FinishDateTime != null)
+                {
+                    return Fail("The checklist has been submitted and can no longer be changed.");
+                }
+                var sections = checklist.Sections ?? Template(data, checklist).Sections.Select(t => new StoredSection { ChecklistTemplateSectionId = t.ChecklistTemplateSectionId, CreatedByEmployeeID = checklist.CreatedByEmployeeID }).ToList();
+                foreach (var model in request.CheckListSections ?? new List<ChecklistSectionModel>())
+                {
+                    // A new section takes the place of the unsaved one of its template section
+                    // and number, if there is one.
+                    var section = model.ChecklistSectionId.HasValue
+                        ? sections.FirstOrDefault(s => s.ChecklistSectionId == model.ChecklistSectionId)
+                        : sections.FirstOrDefault(s => s.ChecklistSectionId == null && s.ChecklistTemplateSectionId == model.ChecklistTemplateSectionId && s.MultiNumber == model.MultiNumber);
+                    if (model.ChecklistSectionId.HasValue && section == null)
+                    {
+                        return Fail("Checklist section not found.");
+                    }
+                    if (section == null)
+                    {
+                        sections.Add(section = new StoredSection { ChecklistTemplateSectionId = model.ChecklistTemplateSectionId });
+                    }
+                    section.ChecklistSectionId ??= data.NextSectionId++;
+                    section.MultiNumber = model.MultiNumber;
+                    section.CreatedByEmployeeID = model.CreatedByEmployeeID ?? ctx.EmployeeId;
+                    section.Answers = (model.Answers ?? new List<ChecklistAnswerModel>()).Select(a => Store(data, checklist, section, a)).ToList();
+                }
+                var order = Template(data, checklist).Sections.Select(t => t.ChecklistTemplateSectionId).ToList();
+                checklist.Sections = sections.OrderBy(s => order.IndexOf(s.ChecklistTemplateSectionId)).ThenBy(s => s.MultiNumber ?? 0).ToList();
+                return Ok(Entry(ctx, data, checklist));
+            });
+            Post<SubmitChecklistRequest>("Checklist", "SubmitCheckList", (ctx, request) =>
+            {
+                var checklist = Data(ctx).Checklists.FirstOrDefault(c => c.ChecklistId == request?.ChecklistId);
+                if (checklist == null)
+                {
+                    return Fail("Checklist not found.");
+                }
+                if (checklist.FinishDateTime != null)
+                {
+                    return Fail("The checklist has already been submitted.");
+                }
+                if (string.IsNullOrEmpty(request.FinishDateTime))
+                {
+                    return Fail("Finish date and time are required.");
+                }
+                checklist.FinishDateTime = request.FinishDateTime;
+                checklist.Latitude = request.Latitude;
+                checklist.Longitude = request.Longitude;
+                checklist.Address = request.Address;
+                return Ok(true);
+            });
+            Post<DeleteChecklistSectionRequest>("Checklist", "DeleteChecklistSection", (ctx, request) =>
+            {
+                var checklist = Data(ctx).Checklists.FirstOrDefault(c => c.Sections != null && c.Sections.Any(s => s.ChecklistSectionId == request?.ChecklistSectionId));
+                if (checklist == null)
+                {
+                    return Fail("Checklist section not found.");
+                }
+                var section = checklist.Sections.First(s => s.ChecklistSectionId == request.ChecklistSectionId);
+                var copies = checklist.Sections.Where(s => s.ChecklistTemplateSectionId == section.ChecklistTemplateSectionId).ToList();
+                if (checklist.FinishDateTime != null || copies.Count < 2)
+                {
+                    return Fail(checklist.FinishDateTime != null ? "The checklist has been submitted and can no longer be changed." : "The last copy of a section cannot be deleted.");
+                }
+                checklist.Sections.Remove(section);
+                copies.Remove(section);
+                // The copies left are numbered again from 1; a single one has no number.
+                for (var i = 0; i < copies.Count; i++)
+                {
+                    copies[i].MultiNumber = copies.Count > 1 ? (short?)(i + 1) : null;
+                }
+                return Ok(true);
+            });
+            Upload("Checklist", "UploadChecklistPhoto", (ctx, request) =>
+            {
+                string checklistId = null;
+                if (request.Parameters?.TryGetValue("ChecklistId", out checklistId) != true || !Data(ctx).Checklists.Any(c => c.ChecklistId.ToString() == checklistId))
+                {
+                    return Fail("Checklist not found.");
+                }
+                return Ok(Keep(ctx, request));
+            });
+            Upload("Checklist", "UploadChecklistAnswerDrawingImage", (ctx, request) => Ok(Keep(ctx, request)));
+            Post<DeleteChecklistPhotoRequest>("Checklist", "DeleteChecklistPhoto", (ctx, request) =>
+            {
+                var data = Data(ctx);
+                var checklist = data.Checklists.FirstOrDefault(c => c.ChecklistId == request?.CheckListId);
+                if (checklist == null || string.IsNullOrEmpty(request.FileName) || !data.AnswerFiles.Remove(request.FileName))
+                {
+                    return Fail("Photo not found.");
+                }
+                foreach (var answer in (checklist.Sections ?? new List<StoredSection>()).SelectMany(s => s.Answers))
+                {
+                    answer.Photos.RemoveAll(p => p.FileName == request.FileName);
+                }
+                return Ok(new FileDeleteResult { Deleted = true });
+            });
+            Post<DrawingImageRequest>("Checklist", "GetChecklistDrawingImage", (ctx, request) =>
+            {
+                var data = Data(ctx);
+                var files = request?.AnswerImage == true ? data.AnswerFiles : data.QuestionFiles;
+                return request?.FileName != null && files.TryGetValue(request.FileName, out var bytes) ? Ok(bytes) : Fail("Drawing not found.");
+            });
+            Post<DownloadDocumentRequest>("Checklist", "DownloadChecklistQuestionDocument", (ctx, request) =>
+            {
+                var data = Data(ctx);
+                var asked = data.Templates.SelectMany(t => t.Sections).SelectMany(s => s.Questions)
+                    .Any(q => q.ChecklistQuestionId == request?.DocumentRecord?.Id && q.DocumentFileName == request.DocumentName);
+                return asked && data.QuestionFiles.TryGetValue(request.DocumentName, out var bytes) ? Ok(bytes) : Fail("Document not found.");
+            });
+        }
+
+        private static ChecklistData Data(Context ctx) => ctx.Data<ChecklistData>("Checklists");
+
+        private static ChecklistTemplate Template(ChecklistData data, StoredChecklist checklist) => data.Templates.First(t => t.Id == checklist.ChecklistTemplateId);
+
+        private static string FileUrl(Context ctx, string fileName) => ctx.ApiUrl + "/ChecklistFiles/" + fileName;
+
+        /// <summary>
+        /// Keeps the uploaded file under its name (the same name replaces it); an empty file is refused.
+        /// </summary>
+        private static FileUploadResult Keep(Context ctx, FileUploadRequest request)
+        {
+            var item = request.FileUploadItems.FirstOrDefault(i => i.FileStream != null);
+            if (item == null || item.FileStream.Length == 0 || string.IsNullOrEmpty(item.FileName))
+            {
+                return new FileUploadResult { Uploaded = false, UploadError = "No file was uploaded." };
+            }
+            var bytes = new byte[item.FileStream.Length];
+            item.FileStream.ReadExactly(bytes);
+            Data(ctx).AnswerFiles[item.FileName] = bytes;
+            return new FileUploadResult { Uploaded = true, FileName = item.FileName, FileUrl = FileUrl(ctx, item.FileName), FileSize = bytes.Length };
+        }
+
+        /// <summary>
+        /// The answer as saved: ids for a new one, the picked choices, and the photos tied to it.
+        /// </summary>
+        private static StoredAnswer Store(ChecklistData data, StoredChecklist checklist, StoredSection section, ChecklistAnswerModel model)
+        {
+            var answer = new StoredAnswer
+            {
+                ChecklistAnswerId = model.ChecklistAnswerId ?? data.NextAnswerId++,
+                ChecklistQuestionId = model.ChecklistQuestionId,
+                Answer = model.Answer,
+                ChecklistMultiChoiceAnswerId = model.ChecklistMultiChoiceAnswerId,
+                SelectedChoiceIds = (model.AnswerChoices ?? new List<PhraseItemModel>()).Where(c => c.Selected).Select(c => c.Id).ToList(),
+                AnswerBinary = model.AnswerBinary,
+                SignaturePoints = model.SignaturePoints,
+                DrawingStorageUrl = model.DrawingStorageUrl,
+                Photos = model.Photos ?? new List<ChecklistAnswerPhotoModel>()
+            };
+            // A unique id is given by the server to a section's first save.
+            if (model.ChecklistAnswerTypeId == (byte)DataTypes.UniqueId && string.IsNullOrEmpty(answer.Answer))
+            {
+                answer.Answer = $"SSC-{checklist.ChecklistId}-{section.ChecklistSectionId}";
+            }
+            foreach (var photo in answer.Photos)
+            {
+                photo.ChecklistPhotoId ??= data.NextPhotoId++;
+                photo.ChecklistId = checklist.ChecklistId;
+                photo.ChecklistSectionId = section.ChecklistSectionId;
+                photo.ChecklistAnswerId = answer.ChecklistAnswerId;
+            }
+            return answer;
+        }
+
+        /// <summary>
+        /// The checklist as the app shows it: each section with its template's questions and the
+        /// saved answers (an unsaved section has no ids and no answers yet).
+        /// </summary>
+        private static ChecklistEntryModel Entry(Context ctx, ChecklistData data, StoredChecklist checklist)
+        {
+            var template = Template(data, checklist);
+            var start = DateTime.Today.AddDays(checklist.DayOffset).Add(TimeSpan.ParseExact(checklist.StartTime, @"hh\:mm", CultureInfo.InvariantCulture));
+            var sections = checklist.Sections ?? template.Sections.Select(t => new StoredSection { ChecklistTemplateSectionId = t.ChecklistTemplateSectionId, CreatedByEmployeeID = checklist.CreatedByEmployeeID }).ToList();
+            short number = 1;
+            return new ChecklistEntryModel
+            {
+                ChecklistId = checklist.ChecklistId,
+                ShiftId = checklist.ShiftId,
+                ChecklistTemplateId = template.Id,
+                ChecklistTemplateTitle = template.Title,
+                StartDateTime = start.ToString(Constants.DefaultDateTimeFormat, CultureInfo.InvariantCulture),
+                CreatedByEmployeeID = checklist.CreatedByEmployeeID,
+                CreatedByEmployeeName = checklist.CreatedByEmployeeName,
+                CheckListSections = sections.Select(section =>
+                {
+                    var templateSection = template.Sections.First(t => t.ChecklistTemplateSectionId == section.ChecklistTemplateSectionId);
+                    return new ChecklistSectionModel
+                    {
+                        ChecklistSectionId = section.ChecklistSectionId,
+                        ChecklistId = checklist.ChecklistId,
+                        ChecklistTemplateSectionId = templateSection.ChecklistTemplateSectionId,
+                        SectionNumber = number++,
+                        SectionText = templateSection.SectionText,
+                        AllowMultiple = templateSection.AllowMultiple,
+                        MultiNumber = section.MultiNumber,
+                        VisibleQuestionId = templateSection.VisibleQuestionId,
+                        VisibleAnswerValue = templateSection.VisibleAnswerValue,
+                        EditableByTC = templateSection.EditableByTC,
+                        AllowMultiplePerTC = templateSection.AllowMultiplePerTC,
+                        CreatedByEmployeeID = section.CreatedByEmployeeID,
+                        Answers = templateSection.Questions.Select((question, i) => Answer(ctx, section, templateSection, question, (short)(i + 1))).ToList()
+                    };
+                }).ToList()
+            };
+        }
+
+        private static ChecklistAnswerModel Answer(Context ctx, StoredSection section, TemplateSection templateSection, TemplateQuestion question, short sortOrder)
+        {
+            var saved = section.Answers.FirstOrDefault(a => a.ChecklistQuestionId == question.ChecklistQuestionId) ?? new StoredAnswer { Answer = question.DefaultValue };
+            return new ChecklistAnswerModel
+            {
+                ChecklistAnswerId = saved.ChecklistAnswerId,
+                ChecklistSectionId = section.ChecklistSectionId,
+                Answer = saved.Answer,
+                ChecklistMultiChoiceAnswerId = saved.ChecklistMultiChoiceAnswerId,
+                AnswerBinary = saved.AnswerBinary,
+                SignaturePoints = saved.SignaturePoints,
+                SortOrder = sortOrder,
+                DrawingStorageUrl = saved.DrawingStorageUrl,
+                ChecklistTemplateSectionId = templateSection.ChecklistTemplateSectionId,
+                ChecklistQuestionId = question.ChecklistQuestionId,
+                ChecklistQuestion = new LinkedItem { Id = question.ChecklistQuestionId, Name = question.QuestionText, Entity = "ChecklistQuestion" },
+                QuestionText = question.QuestionText,
+                AdditionalLabel = question.AdditionalLabel,
+                TextLines = question.TextLines,
+                ChecklistAnswerTypeId = question.ChecklistAnswerTypeId,
+                ChecklistMultiChoiceId = question.AnswerChoices == null ? null : question.ChecklistQuestionId,
+                VisibleQuestionId = question.VisibleQuestionId,
+                VisibleAnswerValue = question.VisibleAnswerValue,
+                IsRequired = question.IsRequired,
+                IsRangeRequired = question.IsRangeRequired,
+                MinimumValue = question.MinimumValue,
+                MaximumValue = question.MaximumValue,
+                RangeWarning = question.RangeWarning,
+                AllowDecimal = question.AllowDecimal,
+                AllowPhotos = question.AllowPhotos,
+                AllowChecklistCameraRoll = question.AllowChecklistCameraRoll,
+                RequiredPhotos = question.RequiredPhotos,
+                DefaultValue = question.DefaultValue,
+                QuestionDrawingStorageUrl = question.QuestionDrawingFileName == null ? null : FileUrl(ctx, question.QuestionDrawingFileName),
+                DrawingColor = question.DrawingColor,
+                DocumentFileName = question.DocumentFileName,
+                Photos = saved.Photos,
+                AnswerChoices = question.AnswerChoices?.Select(c => new PhraseItemModel { Id = c.Id, Text = c.Text, FormattedText = c.Text, Value = c.Value, Selected = saved.SelectedChoiceIds.Contains(c.Id) }).ToList()
+            };
+        }
+    }
+}
