@@ -82,7 +82,7 @@ namespace DorraNor.Phone
         public string Screen() => OnPhoneThread(Render);
 
         /// <summary>
-        /// Runs one command (tap, type, pick, tab, back, answer, refresh, show) and returns the new
+        /// Runs one command (tap, type, pick, sign, draw, tab, back, answer, refresh, show) and returns the new
         /// screen, with an "[error] ..." line first when the command could not be done.
         /// </summary>
         public string Do(string command) => OnPhoneThread(() =>
@@ -479,20 +479,19 @@ namespace DorraNor.Phone
         }
 
         /// <summary>
-        /// Signs the signature pad named by the text shown last before it (or its x:Name) with one
-        /// stroke. The pad is laid out first, as the screen has done by the time a finger is on it.
+        /// A finger's short stroke on the signature pad named by its AutomationId, StyleId or the label above it.
+        /// The pad is laid out first, as the screen has done by the time a finger is on it.
         /// </summary>
         string Sign(string name)
         {
             var items = Read();
-            var pads = items.Select((i, k) => (i, k)).Where(x => x.i.Element is SignaturePad.Forms.SignaturePadView)
-                .Where(x => Eq(x.i.Element.StyleId, name) || Eq(items.Take(x.k).LastOrDefault(i => i.Element is Label && i.Text != null)?.Text?.TrimEnd('*', ' '), name)).ToList();
-            if (pads.Count == 0)
+            var pad = items.Select((i, k) => (i, k)).Where(x => x.i.Element is SignaturePad.Forms.SignaturePadView v && (Eq(v.AutomationId, name) || Eq(v.StyleId, name)
+                || items.Take(x.k).LastOrDefault(l => l.Element is Label && l.Text != null) is ScreenItem l && Eq(l.Text.TrimEnd(':', '*'), name))).Select(x => x.i.Element).FirstOrDefault();
+            if (pad == null)
                 return $"no signature pad called \"{name}\"";
-            var pad = (SignaturePad.Forms.SignaturePadView)pads[0].i.Element;
-            if (pad.Width <= 0)
-                pad.Layout(new Rectangle(0, 0, 300, 150));
-            return pad.AddStroke(new[] { new Point(20, 100), new Point(60, 40), new Point(100, 110), new Point(150, 50) }) ? null : "it is disabled";
+            if (((View)pad).Width <= 0)
+                ((View)pad).Layout(new Rectangle(0, 0, 300, 150));
+            return ((SignaturePad.Forms.SignaturePadView)pad).AddStroke(new[] { new Point(10, 40), new Point(40, 10), new Point(70, 40), new Point(100, 10) }) ? null : "it is disabled";
         }
 
         /// <summary>

@@ -151,6 +151,25 @@ namespace DorraNor.Tests
         }
 
         [Fact]
+        public void CancelAndClearDropTheMarksAndCloseUploadsNothing()
+        {
+            using var test = new TestPhone();
+            Open(test);
+            bool marked() => Data(test).AnswerFiles.Values.Select(bytes => SKBitmap.Decode(bytes)).Single().Pixels.Contains(SKColors.Blue);
+
+            test.Do("tap Sign Off", "tap imgDrawing", "draw", "tap Cancel", "tap Update");
+            Assert.False(marked());
+            test.Do("tap imgDrawing", "draw", "tap Close");
+            Assert.False(marked());
+            test.Do("tap imgDrawing", "draw", "tap Update");
+            Assert.True(marked());
+            // The answer's marked drawing is reloaded; Clear goes back to the question's picture,
+            // and the update replaces the answer's file.
+            test.Do("tap imgDrawing", "tap Clear", "tap Update");
+            Assert.False(marked());
+        }
+
+        [Fact]
         public void SignatureIsSavedWithItsPointsWhichTheNextEditRestores()
         {
             using var test = new TestPhone();

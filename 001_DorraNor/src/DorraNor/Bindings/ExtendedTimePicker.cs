@@ -29,8 +29,6 @@ namespace DorraNor.Bindings
         protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             base.OnPropertyChanged(propertyName);
-
-            // TimePicker has no event for a picked time, so the change of Time is followed.
             if (propertyName == TimeProperty.PropertyName)
             {
                 NullableTime = Time;
