@@ -2,11 +2,13 @@
 // ChecklistController as the checklist page calls it): a checklist built from its template's
 // sections and questions with the saved answers, saving and submitting it, deleting a section, and
 // the files of photos, drawings and question documents (seed section "Checklists" in
-// Data/checklists.json). Files are kept by name; the URLs handed out name them under
-// {companyUrl}/ChecklistFiles/, which this stub does not serve.
+// Data/checklists.json; the questions' pictures and documents in Data/Files). Uploaded files are
+// kept by name; the URLs handed out name them under {companyUrl}/ChecklistFiles/, which this stub
+// does not serve.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using RennoNia.Models;
 using RennoNia.Models.Checklist;
@@ -20,7 +22,6 @@ namespace RennoNiaServer
     {
         public List<ChecklistTemplate> Templates { get; set; } = new List<ChecklistTemplate>();
         public List<StoredChecklist> Checklists { get; set; } = new List<StoredChecklist>();
-        public Dictionary<string, byte[]> QuestionFiles { get; set; } = new Dictionary<string, byte[]>();
         public Dictionary<string, byte[]> AnswerFiles { get; set; } = new Dictionary<string, byte[]>();
         public int NextSectionId { get; set; } = 5101;
         public int NextAnswerId { get; set; } = 51001;
@@ -36,7 +37,7 @@ namespace RennoNiaServer
 
     /// <summary>
     /// A section of a template; its questions carry the question details of ChecklistAnswerModel
-    /// (QuestionDrawingFileName names the question's picture among the question files).
+    /// (QuestionDrawingFileName names the question's picture in Data/Files).
     /// </summary>
     public class TemplateSection
     {
@@ -213,22 +214,27 @@ namespace RennoNiaServer
             });
             Post<DrawingImageRequest>("Checklist", "GetChecklistDrawingImage", (ctx, request) =>
             {
-                var data = Data(ctx);
-                var files = request?.AnswerImage == true ? data.AnswerFiles : data.QuestionFiles;
-                return request?.FileName != null && files.TryGetValue(request.FileName, out var bytes) ? Ok(bytes) : Fail("Drawing not found.");
+                if (request?.AnswerImage == false)
+                {
+                    var asked = Data(ctx).Templates.SelectMany(t => t.Sections).SelectMany(s => s.Questions).Any(q => q.QuestionDrawingFileName == request.FileName);
+                    return asked ? Ok(File.ReadAllBytes(QuestionFile(request.FileName))) : Fail("Drawing not found.");
+                }
+                return request?.FileName != null && Data(ctx).AnswerFiles.TryGetValue(request.FileName, out var bytes) ? Ok(bytes) : Fail("Drawing not found.");
             });
             Post<DownloadDocumentRequest>("Checklist", "DownloadChecklistQuestionDocument", (ctx, request) =>
             {
                 var data = Data(ctx);
                 var asked = data.Templates.SelectMany(t => t.Sections).SelectMany(s => s.Questions)
                     .Any(q => q.ChecklistQuestionId == request?.DocumentRecord?.Id && q.DocumentFileName == request.DocumentName);
-                return asked && data.QuestionFiles.TryGetValue(request.DocumentName, out var bytes) ? Ok(bytes) : Fail("Document not found.");
+                return asked ? Ok(File.ReadAllBytes(QuestionFile(request.DocumentName))) : Fail("Document not found.");
             });
         }
 
         private static ChecklistData Data(Context ctx) => ctx.Data<ChecklistData>("Checklists");
 
         private static ChecklistTemplate Template(ChecklistData data, StoredChecklist checklist) => data.Templates.First(t => t.Id == checklist.ChecklistTemplateId);
+
+        private static string QuestionFile(string name) => Path.Combine(AppContext.BaseDirectory, "Data", "Files", Path.GetFileName(name));
 
         private static string FileUrl(Context ctx, string fileName) => ctx.ApiUrl + "/ChecklistFiles/" + fileName;
 
