@@ -23,12 +23,12 @@ namespace DorraNor.Tests
         private static GeneralChecklistData Data(TestPhone test) => test.Server.Store.Data<GeneralChecklistData>("acme", "GeneralChecklists");
 
         /// <summary>
-        /// The checklist page comes with another issue: until it is merged the shell does not know
-        /// the route, and its error names the route the page asked for.
+        /// The checklist page is open on the checklist.
         /// </summary>
         private static void AssertOpened(TestPhone test, int checklistId)
         {
-            Assert.Contains($"Checklist?checklistId={checklistId}&supervisorTeamLeaderEdit=false", test.Phone.Exceptions.Last().Message);
+            var page = Assert.IsType<DorraNor.Pages.Checklist.Checklist>(test.Phone.CurrentPage);
+            Assert.Equal(checklistId.ToString(), page.ChecklistId);
         }
 
         [Fact]

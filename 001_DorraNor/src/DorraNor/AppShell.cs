@@ -37,6 +37,7 @@ namespace DorraNor
 
             Routing.RegisterRoute("EmployeeLeaveEntry", typeof(EmployeeLeaveEntry));
             Routing.RegisterRoute("ShiftDetails", typeof(ShiftDetails));
+            Routing.RegisterRoute("Checklist", typeof(Pages.Checklist.Checklist));
         }
 
         private static void AddTab(FlyoutItem item, string title, string icon, Type pageType)

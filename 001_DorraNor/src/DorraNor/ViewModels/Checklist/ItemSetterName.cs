@@ -1,7 +1,8 @@
 namespace DorraNor.ViewModels.Checklist
 {
     /// <summary>
-    /// The names of the bindable properties of ChecklistItemViewModel that its setters raise.
+    /// The names of the bindable properties of ChecklistItemViewModel (and the photo viewer's
+    /// ChecklistPhotos) that their setters raise.
     /// </summary>
     public static class ItemSetterName
     {
@@ -18,5 +19,6 @@ namespace DorraNor.ViewModels.Checklist
         public const string CanDelete = nameof(ChecklistItemViewModel.CanDelete);
         public const string CanDownloadChecklistReport = nameof(ChecklistItemViewModel.CanDownloadChecklistReport);
         public const string CanLoadMissingChecklistReport = nameof(ChecklistItemViewModel.CanLoadMissingChecklistReport);
+        public const string ChecklistPhotos = nameof(ChecklistPhotoViewerViewModel.ChecklistPhotos);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using RennoNia.Models.Core;
 
 namespace RennoNia.Models.Extensions
@@ -77,5 +78,42 @@ namespace RennoNia.Models.Extensions
         {
             return $"{idKey}={item.Id}&{entityKey}={Uri.EscapeDataString(item.Entity ?? string.Empty)}&{signatureKey}={Uri.EscapeDataString(item.Signature ?? string.Empty)}";
         }
+
+        #region Checklist answers
+
+        public static string ToTimeString(this TimeSpan? value, string format)
+        {
+            return value?.ToString(format, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// A time of day such as "14:30"; null when it is empty or doesn't parse.
+        /// </summary>
+        public static TimeSpan? ToTimeSpan(this string value)
+        {
+            if (TimeSpan.TryParse(value, CultureInfo.InvariantCulture, out var result))
+            {
+                return result;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Flags are sent as "1" and "0".
+        /// </summary>
+        public static bool ToBooleanValue(this string value)
+        {
+            return value == "1";
+        }
+
+        /// <summary>
+        /// The file name at the end of a path or URL, without the URL's query.
+        /// </summary>
+        public static string ToFileName(this string value)
+        {
+            return Path.GetFileName(value.Split('?')[0]);
+        }
+
+        #endregion
     }
 }
