@@ -1,5 +1,6 @@
 using System;
 using DorraNor.Pages;
+using DorraNor.Pages.Shift;
 using DorraNor.Providers;
 using Xamarin.Forms;
 
@@ -16,6 +17,9 @@ namespace DorraNor
             var main = new FlyoutItem { Title = "Home", FlyoutDisplayOptions = FlyoutDisplayOptions.AsMultipleItems };
             Items.Add(main);
             AddTab(main, "Profile", "User", typeof(Profile));
+
+            Routing.RegisterRoute("ShiftDocket", typeof(ShiftDocket));
+            Routing.RegisterRoute("ShiftDocketApproval", typeof(ShiftDocketApproval));
         }
 
         private static void AddTab(FlyoutItem item, string title, string icon, Type pageType)

@@ -25,6 +25,8 @@ namespace DorraNor.Converter
             {
                 case DateTime dateTime:
                     return dateTime.ToString(Format, CultureInfo.InvariantCulture);
+                case TimeSpan time:
+                    return DateTime.MinValue.Add(time).ToString(Format, CultureInfo.InvariantCulture);
                 case string text when DateTime.TryParseExact(text, TextFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var parsed):
                     return parsed.ToString(Format, CultureInfo.InvariantCulture);
                 default:
@@ -65,5 +67,12 @@ namespace DorraNor.Converter
     public class DisplayDateTimeConverter : DisplayDateTimeConverterBase
     {
         protected override string Format => (USCulture ? "MM/dd/yyyy " : "dd/MM/yyyy ") + TimeFormat;
+    }
+
+    /// <summary>
+    /// A time of day held as a TimeSpan, in the company's clock format.
+    /// </summary>
+    public class TimeSpanDisplayTimeConverter : DisplayTimeConverter
+    {
     }
 }

@@ -16,9 +16,15 @@ namespace DorraNor.MarkupExtensions
         public string DefaultValue { get; set; }
         public bool Plural { get; set; }
 
+        /// <summary>
+        /// Words put before or after the label, e.g. "Equipment" + "Taken From Vehicle".
+        /// </summary>
+        public string Prefix { get; set; }
+        public string Suffix { get; set; }
+
         public string ProvideValue(IServiceProvider serviceProvider)
         {
-            return AppSetupProvider.GetDisplayLabel(LabelKey, DefaultValue, Plural);
+            return string.Join(" ", new[] { Prefix, AppSetupProvider.GetDisplayLabel(LabelKey, DefaultValue, Plural), Suffix }).Trim();
         }
 
         object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider)

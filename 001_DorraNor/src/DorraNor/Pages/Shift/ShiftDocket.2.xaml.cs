@@ -11,25 +11,19 @@ using Xamarin.Forms.Xaml;
 
 namespace DorraNor.Pages.Shift
 {
-    [QueryProperty("ShiftDocketId", "shiftDocketId")]
     public partial class ShiftDocket : ContentPage
     {
         private ScrollView EmployeeList;
         private ListView AfterCaresList;
         private Button btnShiftList;
 
-        public ShiftDocket()
-		{
-            InitializeComponent();
-        }
-
-        private void InitializeComponent()
+        /// <summary>
+        /// Builds the page's layout in code, under the resources of its XAML (the arrow-board row).
+        /// </summary>
+        private void LoadLayout()
         {
-            Resources = new ResourceDictionary
-            {
-                { "negateBoolean", new NegateBooleanConverter() },
-                { "stringToBoolean", new StringToBooleanConverter() }
-            };
+            Resources.Add("negateBoolean", new NegateBooleanConverter());
+            Resources.Add("stringToBoolean", new StringToBooleanConverter());
             Title = "Shift Docket";
 
             var bodyGrid = new Grid
@@ -131,7 +125,7 @@ namespace DorraNor.Pages.Shift
                 SeparatorVisibility = SeparatorVisibility.None,
                 HasUnevenRows = true,
                 Header = new Label { Text = "Vehicles", Style = GetStyle("groupheader") },
-                ItemTemplate = new DataTemplate(LoadVehicleTemplate)
+                ItemTemplate = new DataTemplate(new VehicleCellTemplate().LoadDataTemplate)
             };
             vehicleList.SetBinding(VisualElement.IsVisibleProperty, "ShowVehicles");
             vehicleList.SetBinding(ListView.ItemsSourceProperty, "Vehicles");
@@ -153,7 +147,7 @@ namespace DorraNor.Pages.Shift
                     Text = (string)((IMarkupExtension)arrowBoardsLabel).ProvideValue(null),
                     Style = GetStyle("groupheader")
                 },
-                ItemTemplate = new DataTemplate(LoadArrowBoardTemplate)
+                ItemTemplate = (DataTemplate)Resources["LoadDataTemplate"]
             };
             arrowBoardList.SetBinding(VisualElement.IsVisibleProperty, "ShowArrowBoards");
             arrowBoardList.SetBinding(ListView.ItemsSourceProperty, "ArrowBoards");
@@ -176,7 +170,7 @@ namespace DorraNor.Pages.Shift
                 SeparatorVisibility = SeparatorVisibility.None,
                 HasUnevenRows = true,
                 Header = new Label { Text = "After Care", Style = GetStyle("groupheader") },
-                ItemTemplate = new DataTemplate(LoadAfterCareTemplate)
+                ItemTemplate = new DataTemplate(LoadDataTemplate)
             };
             AfterCaresList.SetBinding(ListView.ItemsSourceProperty, "VisibleAfterCares");
             afterCaresGrid.Children.Add(AfterCaresList, 0, 0);
@@ -304,63 +298,70 @@ namespace DorraNor.Pages.Shift
             return Application.Current.Resources[key];
         }
 
-        protected async override void OnNavigatedTo(NavigationEventArgs args)
+        /// <summary>
+        /// One employee's row: no-show, work type, start, finish and break, the copy of the times to
+        /// the rows below, and the worked hours or what is wrong with the times.
+        /// </summary>
+        private View LoadEmployeeTemplate()
         {
-            base.OnNavigatedTo(args);
+            var row = new StackLayout { Style = GetStyle("sl-listitem") };
+            var name = new Label { Style = GetStyle("dt") };
+            name.SetBinding(Label.TextProperty, "EmployeeName");
+            row.Children.Add(name);
 
-            var viewModel = BindingContext as ShiftDocketViewModel;
-            if (viewModel != null)
-            {
-                try
-                {
-                    // The load runs off the UI thread, and the height requests below are set from
-                    // that same background task.
-                    await Task.Run(async () =>
-                    {
-                        try
-                        {
-                            // A docket id that parses loads the existing docket; anything else,
-                            // including a null or empty query value, falls back to loading by
-                            // ShiftId.
-                            if (decimal.TryParse(ShiftDocketId, out decimal docketId) == true)
-                            {
-                                await viewModel.LoadShiftDocket(docketId);
-                            }
-                            else
-                            {
-                                await viewModel.LoadShiftDocketShift(ShiftId);
-                            }
-                        }
-                        catch (Exception ex)
-                        {
-                            Debug.WriteLine(ex.Message);
-                        }
+            var noShow = new CheckBox();
+            noShow.SetBinding(CheckBox.IsCheckedProperty, "NoShow");
+            row.Children.Add(new StackLayout { Orientation = StackOrientation.Horizontal, Children = { new Label { Text = "No Show", Style = GetStyle("dd") }, noShow } });
 
-                        // Each after-care row is given 100 units, so three entries request 300; -1
-                        // clears the request and returns sizing to the layout.
-                        if (viewModel.AfterCares != null && viewModel.AfterCares.Count > 0)
-                            AfterCaresList.HeightRequest = 100 * viewModel.AfterCares.Count;
-                        else
-                            AfterCaresList.HeightRequest = -1;
+            row.Children.Add(new Label { Text = "Work Type", Style = GetStyle("dt") });
+            var workType = new Picker { Title = "---Select---", ItemDisplayBinding = new Binding("Text"), Style = GetStyle("selectpicker") };
+            workType.SetBinding(Picker.ItemsSourceProperty, new Binding("BindingContext.WorkTypes", source: EmployeeList));
+            workType.SetBinding(Picker.SelectedItemProperty, "SelectedWorkType");
+            workType.SetBinding(IsEnabledProperty, new Binding("BindingContext.AppAllowWorkTypeEdit", source: EmployeeList));
+            row.Children.Add(workType);
 
-                        // Employee rows get 50 units each, so four employees request 200.
-                        if (viewModel.Employees != null && viewModel.Employees.Count > 0)
-                            EmployeeList.HeightRequest = 50 * viewModel.Employees.Count;
-                        else
-                            EmployeeList.HeightRequest = -1;
-                    });
-                }
-                catch(Exception ex)
-                {
-                    Debug.WriteLine(ex.Message);
-                }
-            }
+            var startDate = CreateDatePicker("Start Date", "StartDate");
+            startDate.SetBinding(IsEnabledProperty, new Binding("BindingContext.AppDocketStartDateLocked", source: EmployeeList, converter: (IValueConverter)Resources["negateBoolean"]));
+            row.Children.Add(new Label { Text = "Start", Style = GetStyle("dt") });
+            row.Children.Add(new StackLayout { Orientation = StackOrientation.Horizontal, Children = { startDate, CreateTimePicker("Start Time", "StartTime") } });
+            row.Children.Add(new Label { Text = "Finish", Style = GetStyle("dt") });
+            row.Children.Add(new StackLayout { Orientation = StackOrientation.Horizontal, Children = { CreateDatePicker("Finish Date", "FinishDate"), CreateTimePicker("Finish Time", "FinishTime") } });
+
+            var breakMinutes = new CustomEntry { Placeholder = "Break Minutes", Keyboard = Keyboard.Numeric, WidthRequest = 80 };
+            breakMinutes.SetBinding(Entry.TextProperty, "BreakMinutes");
+            row.Children.Add(new Label { Text = "Break", Style = GetStyle("dt") });
+            row.Children.Add(new StackLayout { Orientation = StackOrientation.Horizontal, Children = { CreateTimePicker("Break Start", "BreakStartTime"), breakMinutes, new Label { Text = "Minutes", Style = GetStyle("dd") } } });
+
+            var copyTimes = new Button { Text = "Copy Times to Employees Below", Style = GetStyle("btn-default-light") };
+            copyTimes.SetBinding(Button.CommandProperty, "CopyWorkTimesCommand");
+            copyTimes.SetBinding(IsVisibleProperty, "CanCopyTimes");
+            row.Children.Add(copyTimes);
+
+            var workedHours = new StackLayout { Children = { new Label { Text = "Worked Hours", Style = GetStyle("dt") }, CreateValueLabel("Duration") } };
+            workedHours.SetBinding(IsVisibleProperty, "ValidWorkTimes");
+            row.Children.Add(workedHours);
+            var message = new Label { Style = GetStyle("error") };
+            message.SetBinding(Label.TextProperty, "Message");
+            message.SetBinding(IsVisibleProperty, new Binding("Message", converter: (IValueConverter)Resources["stringToBoolean"]));
+            row.Children.Add(message);
+            row.Children.Add(new BoxView { Style = GetStyle("separator") });
+            return row;
         }
 
-        private void btnShiftList_Clicked(object sender, EventArgs e)
+        private static ExtendedDatePicker CreateDatePicker(string name, string path)
         {
-            // This replaces the whole navigation stack rather than popping back.
-            App.Current.MainPage = new NavigationPage(new Team());
+            var picker = new ExtendedDatePicker { Placeholder = "", StyleId = name, WidthRequest = 130 };
+            picker.SetBinding(ExtendedDatePicker.NullableDateProperty, path);
+            picker.SetBinding(DatePicker.FormatProperty, "DisplayDateFormat");
+            return picker;
+        }
+
+        private static ExtendedTimePicker CreateTimePicker(string name, string path)
+        {
+            var picker = new ExtendedTimePicker { Placeholder = "", StyleId = name, WidthRequest = 90 };
+            picker.SetBinding(ExtendedTimePicker.NullableTimeProperty, path);
+            picker.SetBinding(TimePicker.FormatProperty, "DisplayTimeFormat");
+            return picker;
         }
     }
 }

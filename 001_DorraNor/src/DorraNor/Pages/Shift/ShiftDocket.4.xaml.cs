@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DorraNor.Pages.Shift
 {
-    [Xamarin.Forms.QueryProperty(nameof(ShiftDocketId), "shiftDocketId")]
     public partial class ShiftDocket : Xamarin.Forms.ContentPage
     {
         private sealed partial class VehicleCellTemplate
@@ -68,10 +67,10 @@ namespace DorraNor.Pages.Shift
                     DefaultValue = "Roof Mounted Arrow Board Used",
                     Plural = false
                 };
-                // ProvideValue is called with a null service provider, so the label text is fixed
+                // ProvideValue is called with a null service provider, so the label title is fixed
                 // when the row is built and falls back to the default text when no label for the
                 // key is found.
-                arrowBoardLabel.Text = (string)((IMarkupExtension)displayLabel).ProvideValue(null);
+                arrowBoardLabel.Title = (string)((IMarkupExtension)displayLabel).ProvideValue(null);
                 arrowBoardLabel.SetValue(RequiredLabel.RequiredProperty, true);
                 SetStyle(arrowBoardLabel, "dt");
                 arrowBoardGrid.Children.Add(arrowBoardLabel);

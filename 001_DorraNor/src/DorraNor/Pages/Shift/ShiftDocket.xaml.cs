@@ -36,6 +36,7 @@ namespace DorraNor.Pages.Shift
         public ShiftDocket()
         {
             InitializeComponent();
+            LoadLayout();
             shiftDocketViewModel = new ShiftDocketViewModel();
             BindingContext = shiftDocketViewModel;
             Shell.SetNavBarIsVisible(this, false);

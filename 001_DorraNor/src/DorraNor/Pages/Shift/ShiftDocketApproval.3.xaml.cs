@@ -7,6 +7,11 @@ namespace DorraNor.Pages.Shift
         private sealed partial class fw
         {
             /// <summary>
+            /// The elements whose resources a row reads before the application's, nearest first.
+            /// </summary>
+            internal object[] parentValues = new object[0];
+
+            /// <summary>
             /// Builds one list cell whose bindings resolve against the item's properties through
             /// the cell's binding context.
             /// </summary>

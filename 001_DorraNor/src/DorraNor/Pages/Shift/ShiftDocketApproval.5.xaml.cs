@@ -1,27 +1,11 @@
-using System;
-using System.ComponentModel;
-using DorraNor.Pages.DigitalForm;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using DorraNor.Models;
-using SignaturePad.Forms;
-using Xamarin.Essentials;
-using DorraNor.Configurations;
-using Microsoft.AppCenter.Crashes;
 using DorraNor.MarkupExtensions;
 
 namespace DorraNor.Pages.Shift
 {
-    [QueryProperty("ShiftDocketId", "shiftDocketId")]
-    [QueryProperty("ReadOnly", "readOnly")]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ShiftDocketApproval : ContentPage
     {
-        public ShiftDocketApproval()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Looks up a style by key in the page's own resources first, then in the application's
         /// resources, so a page-level style overrides an app-wide one. Returns null when neither

@@ -1,16 +1,7 @@
-using Newtonsoft.Json;
-using System;
-using RennoNia.Models;
-using DorraNor.Models;
-using DorraNor.Pages.Prestart;
-using DorraNor.Services;
-using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 
 namespace DorraNor.Pages.Shift
 {
-    [QueryProperty(nameof(ShiftDocketId), "shiftDocketId")]
-    [QueryProperty(nameof(ReadOnly), "readOnly")]
     public partial class ShiftDocketApproval : ContentPage
     {
         /// <summary>

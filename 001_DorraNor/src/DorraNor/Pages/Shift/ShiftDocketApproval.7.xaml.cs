@@ -1,69 +1,11 @@
-using System;
-using System.Threading.Tasks;
-using RennoNia.Models;
-using DorraNor.Core;
 using DorraNor.MarkupExtensions;
-using DorraNor.ViewModels;
-using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace DorraNor.Pages.Shift
 {
-    [QueryProperty(nameof(ShiftDocketId), "shiftDocketId")]
-    [QueryProperty(nameof(ReadOnly), "readOnly")]
     public partial class ShiftDocketApproval : ContentPage
     {
-        public ShiftDocketApproval()
-        {
-            InitializeComponent();                        
-        }
-
-        private string _shiftDocketId;
-        /// <summary>
-        /// Shell query values arrive URL-escaped, so the id is unescaped once here; a null value
-        /// would make UnescapeDataString throw.
-        /// </summary>
-        public string ShiftDocketId { get => _shiftDocketId; set => _shiftDocketId = Uri.UnescapeDataString(value); }
-
-        public bool ReadOnly { get; set; }
-
-        /// <summary>
-        /// Runs on every appearance, so each return to the page builds a fresh view model and
-        /// reloads or recreates the docket.
-        /// </summary>
-        protected override async void OnAppearing()
-        {
-            base.OnAppearing();
-            
-            var viewModel = new ShiftDocketApprovalViewModel(ShiftDocketId);
-            // Read-only mode loads the existing docket; otherwise a docket is created for this id
-            // before binding.
-            if (ReadOnly)
-            {
-                // ConfigureAwait(false) lets the code after the await run off the UI thread, yet
-                // it still sets BindingContext and the back button.
-                await viewModel.LoadShiftDocket(ShiftDocketId).ConfigureAwait(false);
-            }
-            else
-            {
-                await viewModel.CreateShiftDocket(ShiftDocketId).ConfigureAwait(false);
-            }
-
-            // BindingContext is assigned only after loading finishes, so bindings never see a
-            // half-filled view model.
-            BindingContext = viewModel;
-            viewModel.SetBackButton(ApproveShift, ReadOnly);
-        }
-
-        protected override void OnDisappearing()
-        {
-            // OnDisappearing casts BindingContext directly, so it assumes OnAppearing has already
-            // assigned it.
-            base.OnDisappearing();
-            ((ShiftDocketApprovalViewModel)BindingContext).RemoveBackButtonLogic();
-        }
-
         private DataTemplate CreateEquipmentItemTemplate()
         {
             return new DataTemplate(() =>

@@ -11,7 +11,7 @@ namespace DorraNor.Pages.Shift
 {
     [QueryProperty("ShiftDocketId", "shiftDocketId")]
     [QueryProperty("ReadOnly", "readOnly")]
-    public partial class ShiftDocketApproval
+    public partial class ShiftDocketApproval : ContentPage
     {
         public string ShiftDocketId
         {
@@ -44,6 +44,10 @@ namespace DorraNor.Pages.Shift
         public ShiftDocketApproval()
         {
             InitializeComponent();
+            lvEmployees.ItemTemplate = new DataTemplate(new fw { parentValues = new object[] { this } }.LoadDataTemplate);
+            lvVehicles.ItemTemplate = CreateVehicleItemTemplate();
+            lvArrowBoards.ItemTemplate = CreateArrowBoardItemTemplate();
+            lvAfterCares.ItemTemplate = CreateEquipmentItemTemplate();
             shiftDocketViewModel = new ShiftDocketViewModel();
             BindingContext = shiftDocketViewModel;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 
 namespace RennoNia.Models.Extensions
 {
@@ -24,5 +25,37 @@ namespace RennoNia.Models.Extensions
         {
             return value.ToString();
         }
+
+        #region Docket display text
+
+        /// <summary>
+        /// A date the API sends (dd/MM/yyyy, with or without a time) as the app shows it, e.g.
+        /// "Mon 01/07/2024"; the text itself when it doesn't parse.
+        /// </summary>
+        public static string GetDisplayDate(this string value)
+        {
+            var date = value.ToDateTime(Constants.DefaultDateTimeFormat) ?? value.ToDateTime("dd/MM/yyyy");
+            return date.HasValue ? date.Value.ToString("ddd dd/MM/yyyy", CultureInfo.InvariantCulture) : value;
+        }
+
+        public static string GetDisplayDateTimeFromDate(this DateTime value)
+        {
+            return value.ToString("dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture);
+        }
+
+        public static string GetDisplayDateTimeFromDate(this DateTime? value)
+        {
+            return value?.GetDisplayDateTimeFromDate();
+        }
+
+        /// <summary>
+        /// Joins the values with the separator; with skipEmpty, empty values are left out.
+        /// </summary>
+        public static string Concat(string separator, bool skipEmpty, string[] values)
+        {
+            return string.Join(separator, skipEmpty ? values.Where(v => !string.IsNullOrWhiteSpace(v)) : values);
+        }
+
+        #endregion
     }
 }

@@ -5,6 +5,22 @@ namespace DorraNor.ViewModels.Shift.Docket
 {
     public class ShiftDocketVehicleViewModel : ViewModelBase
     {
+        #region property names
+
+        private static class PropertyNames
+        {
+            public const string ShiftDocketVehicleId = nameof(ShiftDocketVehicleId);
+            public const string VehicleType = nameof(VehicleType);
+            public const string Rego = nameof(Rego);
+            public const string Driver = nameof(Driver);
+            public const string RoofMountedArrowBoard = nameof(RoofMountedArrowBoard);
+            public const string RoofMountedArrowBoardUsed = nameof(RoofMountedArrowBoardUsed);
+            public const string RoofMountedArrowBoardNotUsed = nameof(RoofMountedArrowBoardNotUsed);
+            public const string ValidRoofMountedArrowBoardUsedSelection = nameof(ValidRoofMountedArrowBoardUsedSelection);
+        }
+
+        #endregion
+
         #region Constructor
 
         public ShiftDocketVehicleViewModel()

@@ -11,11 +11,9 @@ using RennoNia.Models.Enums;
 using RennoNia.Models.Extensions;
 using RennoNia.Models.Shift.Docket;
 using DorraNor.ApplicationModule;
-using DorraNor.Extensions;
 using DorraNor.Models;
 using DorraNor.Services;
 using DorraNor.Validations;
-using DorraNor.ViewServices;
 using Xamarin.Forms;
 
 namespace DorraNor.ViewModels.Shift.Docket
