@@ -82,7 +82,7 @@ namespace DorraNor.Phone
         public string Screen() => OnPhoneThread(Render);
 
         /// <summary>
-        /// Runs one command (tap, type, pick, tab, back, answer, refresh, show) and returns the new
+        /// Runs one command (tap, type, pick, sign, tab, back, answer, refresh, show) and returns the new
         /// screen, with an "[error] ..." line first when the command could not be done.
         /// </summary>
         public string Do(string command) => OnPhoneThread(() =>
@@ -131,7 +131,7 @@ namespace DorraNor.Phone
                 dialog.Text = rest;
                 return null;
             }
-            if (dialog != null && new[] { "tap", "type", "pick", "tab", "back", "refresh" }.Contains(verb))
+            if (dialog != null && new[] { "tap", "type", "pick", "sign", "tab", "back", "refresh" }.Contains(verb))
                 return $"an alert is open: answer it first ({string.Join(", ", dialog.Buttons)})";
             if (Displayed().Count == 0)
                 return "the app shows no page";
@@ -140,10 +140,11 @@ namespace DorraNor.Phone
                 case "tap": return Tap(rest);
                 case "type": return Type(rest);
                 case "pick": return Pick(rest);
+                case "sign": return Sign(rest);
                 case "tab": return Tab(rest);
                 case "back": return Back();
                 case "refresh": return Refresh();
-                default: return $"unknown command \"{verb}\" (tap, type, pick, tab, back, answer, refresh, show, quit)";
+                default: return $"unknown command \"{verb}\" (tap, type, pick, sign, tab, back, answer, refresh, show, quit)";
             }
         }
 
@@ -320,10 +321,10 @@ namespace DorraNor.Phone
             {
                 items.Where(i => i.Element is Button && Eq(i.Text, text)).Select(i => (Func<string>)(() => Click((VisualElement)i.Element))).ToList(),
                 Displayed().SelectMany(p => p.ToolbarItems).Where(t => Eq(t.Text, text)).Select(t => (Func<string>)(() => Activate(t))).ToList(),
-                items.Select((i, k) => (i, k)).Where(x => x.i.Element is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && textsIn(x.k).Any(t => Eq(t, text)))
-                    .Select(x => (Func<string>)(() => Tapped((View)x.i.Element))).ToList(),
                 items.Where(i => (i.Element is Switch || i.Element is CheckBox || i.Element is RadioButton) && i.Names.Any(name => Eq(name, text)))
                     .Select(i => (Func<string>)(() => Toggle((VisualElement)i.Element))).ToList(),
+                items.Select((i, k) => (i, k)).Where(x => x.i.Element is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && textsIn(x.k).Any(t => Eq(t, text)))
+                    .Select(x => (Func<string>)(() => Tapped((View)x.i.Element))).ToList(),
                 rows.Select(r => (Func<string>)(() => TapRow(r))).ToList(),
                 items.Where(i => (i.Element is Image || i.Element is ImageButton) && (Eq(i.Text, text) || Eq(i.Element.AutomationId, text)))
                     .Select(i => (Func<string>)(() => i.Element is ImageButton ? Click((VisualElement)i.Element) : Tapped((View)i.Element))).ToList()
@@ -474,6 +475,19 @@ namespace DorraNor.Phone
                     controller.SetValueFromRenderer(TimePicker.TimeProperty, time);
                     return null;
             }
+        }
+
+        /// <summary>
+        /// A finger's short stroke on the signature pad named by its AutomationId, StyleId or the label above it.
+        /// </summary>
+        string Sign(string name)
+        {
+            var items = Read();
+            var pad = items.Select((i, k) => (i, k)).Where(x => x.i.Element is SignaturePad.Forms.SignaturePadView v && (Eq(v.AutomationId, name) || Eq(v.StyleId, name)
+                || items.Take(x.k).LastOrDefault(l => l.Element is Label && l.Text != null) is ScreenItem l && Eq(l.Text.TrimEnd(':', '*'), name))).Select(x => x.i.Element).FirstOrDefault();
+            if (pad == null)
+                return $"no signature pad called \"{name}\"";
+            return ((SignaturePad.Forms.SignaturePadView)pad).AddStroke(new[] { new Point(10, 40), new Point(40, 10), new Point(70, 40), new Point(100, 10) }) ? null : "it is disabled";
         }
 
         string Tab(string title)

@@ -101,9 +101,11 @@ namespace DorraNor.ViewModels
             SetMessage(string.Empty, false);
         }
 
+        /// <summary>
+        /// Loaded is left to the view model's own load, which pages check before loading again.
+        /// </summary>
         public virtual void OnLoad()
         {
-            Loaded = true;
         }
 
         public virtual void OnUnload()

@@ -1,11 +1,8 @@
 using System;
-using System.Diagnostics;
-using System.Threading.Tasks;
 using DorraNor.Bindings;
 using DorraNor.Controls;
 using DorraNor.Converter;
 using DorraNor.MarkupExtensions;
-using DorraNor.ViewModels.Shift;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,0 +1,221 @@
+// Stands in for the web API's docket actions of the Shift controller (the app's ShiftController):
+// a shift's docket made from the shift's crew, vehicles and arrow boards (seed section "DocketSeed"
+// in Data/dockets.json, by shift id), loaded, saved against its concurrency stamp, and approved by
+// the supervisor with a signature; the dockets are kept in section "Dockets" for the run.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using RennoNia.Models;
+using RennoNia.Models.Shift.Docket;
+
+namespace RennoNiaServer
+{
+    public class DocketActions : Actions
+    {
+        public const int FirstDocketId = 7001;
+        private static long stamp;
+
+        /// <summary>
+        /// A company's docket lists and its shifts as a docket starts from them.
+        /// </summary>
+        public class DocketSeed
+        {
+            public List<PhraseItemModel> WorkTypes { get; set; } = new List<PhraseItemModel>();
+            public List<PhraseItemModel> Equipments { get; set; } = new List<PhraseItemModel>();
+            public Dictionary<int, DocketShift> Shifts { get; set; } = new Dictionary<int, DocketShift>();
+        }
+
+        /// <summary>
+        /// A shift's docket fields, crew, vehicles and boards, on the day DayOffset from today,
+        /// scheduled StartTime to FinishTime (HH:mm) in TimeZone.
+        /// </summary>
+        public class DocketShift : ShiftDocketModel
+        {
+            public int DayOffset { get; set; }
+            public string StartTime { get; set; }
+            public string FinishTime { get; set; }
+            public int? BreakMinutes { get; set; }
+            public string TimeZone { get; set; }
+        }
+
+        /// <summary>
+        /// A docket as kept: its shift and, once approved, the approval with the signature.
+        /// </summary>
+        public class StoredDocket : ShiftDocketModel
+        {
+            public int ShiftId { get; set; }
+            public int CreatedByEmployeeId { get; set; }
+            public ShiftDocketApprovalRequest Approval { get; set; }
+        }
+
+        protected override void Register()
+        {
+            Post<ShiftDocketRequest>("Shift", "CreateShiftAndEmployeeDocket", (ctx, request) =>
+            {
+                var seed = ctx.Data<DocketSeed>("DocketSeed");
+                var dockets = Dockets(ctx);
+                if (request?.ShiftId == null || !seed.Shifts.TryGetValue(request.ShiftId.Value, out var shift))
+                {
+                    return Fail("Shift not found.");
+                }
+                // Another team member made it first: no model, and the app says so.
+                if (dockets.Values.Any(d => d.ShiftId == request.ShiftId))
+                {
+                    return Ok(null);
+                }
+                var docket = Create(seed, shift, dockets.Count == 0 ? FirstDocketId : dockets.Keys.Max() + 1);
+                docket.ShiftId = request.ShiftId.Value;
+                docket.CreatedByEmployeeId = ctx.EmployeeId;
+                dockets[docket.ShiftDocketId] = docket;
+                return Ok(View(docket));
+            });
+
+            Post<ShiftDocketRequest>("Shift", "GetShiftDocket", (ctx, request) =>
+            {
+                var docket = Dockets(ctx).Values.FirstOrDefault(d => d.ShiftDocketId == request?.ShiftDocketId || request?.ShiftDocketId == null && d.ShiftId == request?.ShiftId);
+                return docket == null ? Fail("Shift docket not found.") : Ok(View(docket));
+            });
+
+            Post<ShiftDocketModel>("Shift", "SaveShiftDocket", (ctx, request) =>
+            {
+                if (request == null || !Dockets(ctx).TryGetValue(request.ShiftDocketId, out var docket))
+                {
+                    return Fail("Shift docket not found.");
+                }
+                if (docket.Approved)
+                {
+                    return Ok(new ShiftDocketSaveResponse { AlreadyApproved = true, Error = "This docket has already been approved." });
+                }
+                if (request.RowVersion == null || !request.RowVersion.SequenceEqual(docket.RowVersion))
+                {
+                    return Ok(new ShiftDocketSaveResponse { ConcurrencyError = true, Error = "The docket was changed by someone else after you opened it. It will be loaded again." });
+                }
+                Save(ctx, docket, request);
+                return Ok(new ShiftDocketSaveResponse { Saved = true });
+            });
+
+            Post<ShiftDocketApprovalRequest>("Shift", "ApproveShiftDocket", (ctx, request) =>
+            {
+                if (request == null || !Dockets(ctx).TryGetValue(request.ShiftDocketId, out var docket))
+                {
+                    return Fail("Shift docket not found.");
+                }
+                if (docket.Approved)
+                {
+                    return Fail("This docket has already been approved.");
+                }
+                if (!request.SupervisorNotAvailable && !request.VerbalApproval && (request.Signature == null || request.Signature.Length == 0))
+                {
+                    return Fail("The supervisor's signature is required.");
+                }
+                docket.Approved = true;
+                docket.Approval = request;
+                docket.ApprovedBy = request.ApprovedBy;
+                docket.ApprovedDate = request.ApprovedDateTime.ToLocalTime();
+                docket.SupervisorNotAvailable = request.SupervisorNotAvailable;
+                docket.SupervisorEmail = request.SupervisorEmail ?? docket.SupervisorEmail;
+                docket.Rating = request.Rating;
+                docket.RatingComments = request.RatingComments;
+                docket.RowVersion = NewStamp();
+                return Ok(true);
+            });
+        }
+
+        public static Dictionary<int, StoredDocket> Dockets(Context ctx) => ctx.Data<Dictionary<int, StoredDocket>>("Dockets");
+
+        /// <summary>
+        /// The docket of a shift: its crew at the scheduled times (a finish before the start is the
+        /// next day), its vehicles and boards, numbered from the docket's id.
+        /// </summary>
+        private static StoredDocket Create(DocketSeed seed, DocketShift shift, int id)
+        {
+            var docket = JObject.FromObject(shift).ToObject<StoredDocket>();
+            var date = DateTime.Today.AddDays(shift.DayOffset);
+            var start = date.Add(TimeSpan.Parse(shift.StartTime, CultureInfo.InvariantCulture));
+            var finish = date.Add(TimeSpan.Parse(shift.FinishTime, CultureInfo.InvariantCulture));
+            finish = finish > start ? finish : finish.AddDays(1);
+            docket.ShiftDocketId = id;
+            docket.ShiftDate = docket.DefaultStartDate = date.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
+            docket.WorkTypes = seed.WorkTypes;
+            docket.Equipments = seed.Equipments;
+            docket.AfterCares = new List<ShiftDocketAfterCareModel>();
+            docket.MissingRequiredChecklists = docket.MissingRequiredChecklists ?? new List<string>();
+            docket.MissingRequiredDriverChecklists = docket.MissingRequiredDriverChecklists ?? new List<DriverChecklistItem>();
+            var row = id * 10;
+            foreach (var employee in docket.Employees)
+            {
+                employee.ShiftDocketEmployeeId = ++row;
+                employee.ShiftDocketId = id;
+                employee.TimeZone = shift.TimeZone;
+                employee.WorkTypeName = seed.WorkTypes.FirstOrDefault(w => w.Id == employee.WorkTypeId)?.Text;
+                employee.ScheduleStartDateTime = start;
+                employee.StartDateTime = start.ToString(Constants.DefaultDateTimeFormat, CultureInfo.InvariantCulture);
+                employee.FinishDateTime = finish.ToString(Constants.DefaultDateTimeFormat, CultureInfo.InvariantCulture);
+                employee.DefaultStartDate = employee.DefaultBreakStartDate = docket.ShiftDate;
+                employee.DefaultFinishDate = finish.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
+                employee.BreakMinutes = shift.BreakMinutes;
+            }
+            docket.Vehicles.ForEach(v => v.ShiftDocketVehicleId = ++row);
+            docket.Boards.ForEach(b => b.ShiftDocketArrowBoardId = ++row);
+            docket.RowVersion = NewStamp();
+            return docket;
+        }
+
+        /// <summary>
+        /// Keeps what the app edits: docket number and comment, each employee's times, work type and
+        /// no-show, the vehicles' arrow-board answer, and the after care (a row without an id is
+        /// new, a Deleted one goes); then a new stamp.
+        /// </summary>
+        private static void Save(Context ctx, StoredDocket docket, ShiftDocketModel request)
+        {
+            docket.DocketNumber = request.DocketNumber;
+            docket.Comment = request.Comment;
+            foreach (var sent in request.Employees ?? new List<ShiftDocketEmployeeModel>())
+            {
+                var employee = docket.Employees.FirstOrDefault(e => e.ShiftDocketEmployeeId == sent.ShiftDocketEmployeeId);
+                if (employee != null)
+                {
+                    employee.StartDateTime = sent.StartDateTime;
+                    employee.StartOffset = sent.StartOffset;
+                    employee.FinishDateTime = sent.FinishDateTime;
+                    employee.FinishOffset = sent.FinishOffset;
+                    employee.BreakStartDateTime = sent.BreakStartDateTime;
+                    employee.BreakStartOffset = sent.BreakStartOffset;
+                    employee.BreakMinutes = sent.BreakMinutes;
+                    employee.NoShow = sent.NoShow;
+                    employee.WorkTypeId = sent.WorkTypeId;
+                    employee.WorkTypeName = docket.WorkTypes.FirstOrDefault(w => w.Id == sent.WorkTypeId)?.Text;
+                }
+            }
+            foreach (var sent in request.Vehicles ?? new List<ShiftDocketVehicleModel>())
+            {
+                var vehicle = docket.Vehicles.FirstOrDefault(v => v.ShiftDocketVehicleId == sent.ShiftDocketVehicleId);
+                if (vehicle != null)
+                {
+                    vehicle.RoofMountedArrowBoardUsed = sent.RoofMountedArrowBoardUsed;
+                }
+            }
+            foreach (var sent in request.AfterCares ?? new List<ShiftDocketAfterCareModel>())
+            {
+                docket.AfterCares.RemoveAll(a => a.ShiftDocketAfterCareId == sent.ShiftDocketAfterCareId);
+                if (!sent.Deleted)
+                {
+                    sent.ShiftDocketAfterCareId ??= Dockets(ctx).Values.SelectMany(d => d.AfterCares).Select(a => a.ShiftDocketAfterCareId ?? 0).DefaultIfEmpty(0).Max() + 1;
+                    sent.Equipment = sent.EquipmentId.HasValue ? docket.Equipments.FirstOrDefault(e => e.Id == sent.EquipmentId)?.Text : sent.Equipment;
+                    sent.ShiftDocketVehicleRego = docket.Vehicles.FirstOrDefault(v => v.ShiftDocketVehicleId == sent.ShiftDocketVehicleId)?.Rego;
+                    docket.AfterCares.Add(sent);
+                }
+            }
+            docket.RowVersion = NewStamp();
+        }
+
+        /// <summary>
+        /// What the app gets: a copy, without what only the server keeps.
+        /// </summary>
+        private static ShiftDocketModel View(StoredDocket docket) => JObject.FromObject(docket).ToObject<ShiftDocketModel>();
+
+        private static byte[] NewStamp() => BitConverter.GetBytes(System.Threading.Interlocked.Increment(ref stamp));
+    }
+}

@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DorraNor.ApplicationModule;
+using DorraNor.Services;
+using RennoNia.Models.Shift.Docket;
+using RennoNiaServer;
+using Xunit;
+
+namespace DorraNor.Tests
+{
+    /// <summary>
+    /// The docket issue's jobs: fill in and save a docket, approve it with the supervisor's signature.
+    /// </summary>
+    public class ShiftDocketTests : IDisposable
+    {
+        // The docket page's tab buttons show icon glyphs.
+        const string EmployeesTab = "tap \uDB80\uDC0E", VehiclesTab = "tap \uDB85\uDCED", ArrowBoardsTab = "tap \uDB81\uDE0D", AfterCaresTab = "tap \uDB82\uDE24", SignOffTab = "tap \uDB80\uDFEB";
+        const string ReadyForSupervisor = "tap Click Here When Ready for the Site Supervisor to Approve the Docket";
+
+        /// <summary>
+        /// Signs in, makes shift 104's docket through the app's ShiftController (changed on the
+        /// server first when change is given) and opens it on the ShiftDocket route.
+        /// </summary>
+        readonly TestPhone test = new TestPhone();
+
+        /// <summary>
+        /// The test's pages leave the screen, dropping their message subscriptions, as the next
+        /// test's app starts in the same process.
+        /// </summary>
+        public void Dispose()
+        {
+            for (var i = 0; i < 3 && test.Phone.CurrentPage?.Navigation.NavigationStack.Count > 1; i++)
+            {
+                test.Do(test.Phone.Dialog == null ? "back" : "answer " + test.Phone.Dialog.Buttons[0]);
+            }
+            test.Dispose();
+        }
+
+        DocketActions.StoredDocket OpenDocket(Action<DocketActions.StoredDocket> change = null, string route = "ShiftDocket?shiftDocketId=")
+        {
+            test.LogIn();
+            new ApplicationContext().shiftController.CreateShiftAndEmployeeDocket(new ShiftDocketRequest { ShiftId = 104 }, async (result, error) =>
+            {
+                change?.Invoke(Docket());
+                await NavigationService.NavigateTo(route + result.Model.ShiftDocketId);
+            });
+            test.Do("show");
+            return Docket();
+        }
+
+        DocketActions.StoredDocket Docket() => test.Server.Store.Data<Dictionary<int, DocketActions.StoredDocket>>("acme", "Dockets")[DocketActions.FirstDocketId];
+
+        [Fact]
+        public void FilledInDocketIsSavedAndTheShiftsShown()
+        {
+            var docket = OpenDocket();
+
+            test.Do("type Docket Number D-55", "type Comment All good", EmployeesTab, "pick Start Time 07:00", "tap Copy Times to Employees Below",
+                VehiclesTab, "tap Yes", ArrowBoardsTab, "tap Add to After Care", AfterCaresTab, "tap Add New After Care", "pick Equipment Cones", "type Qty 3");
+            var screen = test.Do("tap Save and Return to Shift List");
+
+            Assert.Contains("# Profile", screen);
+            Assert.Equal("D-55", docket.DocketNumber);
+            Assert.Equal("All good", docket.Comment);
+            Assert.All(docket.Employees, e => Assert.EndsWith(" 07:00:00", e.StartDateTime));
+            Assert.True(docket.Vehicles[0].RoofMountedArrowBoardUsed);
+            Assert.Equal(new[] { "Arrow Board - AB-301 x1", "Cones x3" }, docket.AfterCares.Select(a => $"{a.Equipment} x{a.Quantity}"));
+        }
+
+        [Fact]
+        public void ReadyDocketIsApprovedWithTheSupervisorsSignature()
+        {
+            var docket = OpenDocket();
+
+            var screen = test.Do(VehiclesTab, "tap Yes", SignOffTab, ReadyForSupervisor);
+            Assert.Contains("# Docket Approval", screen);
+            Assert.Contains("7 hrs 30 mins", screen);
+            test.Do("type Approved By Tom Baker", "sign Signature", "tap Approve Docket");
+            screen = test.Do("answer Yes");
+
+            Assert.Contains("Approved By\nTom Baker", screen);
+            Assert.DoesNotContain("[Button Approve Docket]", screen);
+            Assert.True(docket.Approved);
+            Assert.Equal("Tom Baker", docket.ApprovedBy);
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, docket.Approval.Signature.Take(4));
+        }
+
+        [Fact]
+        public void InvalidTimesAndAfterCareStopTheSave()
+        {
+            var docket = OpenDocket();
+            var stamp = docket.RowVersion;
+
+            var screen = test.Do(EmployeesTab, "pick Finish Time 06:00");
+            Assert.Contains("Finish time must be after the start time.", screen);
+            test.Do(AfterCaresTab, "tap Add New After Care");
+            screen = test.Do("tap Save and Return to Shift List");
+
+            Assert.Contains("ALERT Invalid Data: Please correct invalid employee details.\nPlease correct invalid after care details.", screen);
+            screen = test.Do("answer Ok");
+            Assert.Contains("Equipment is required.", screen);
+            Assert.Contains("# Shift Docket", screen);
+            Assert.Same(stamp, docket.RowVersion);
+        }
+
+        [Fact]
+        public void RefusedSaveShowsWhyAndAConcurrentChangeReloads()
+        {
+            var docket = OpenDocket();
+
+            docket.DocketNumber = "X-1";
+            docket.RowVersion = new byte[] { 9 };
+            var screen = test.Do("type Comment Mine", "tap Save and Return to Shift List");
+            Assert.Contains("ALERT Concurrency Error: The docket was changed by someone else", screen);
+            screen = test.Do("answer Ok");
+            Assert.Contains("[Entry Docket Number: X-1]", screen);
+            Assert.Null(docket.Comment);
+
+            docket.Approved = true;
+            screen = test.Do("tap Save and Return to Shift List");
+            Assert.Contains("This docket has already been approved.", screen);
+            Assert.Contains("# Shift Docket", screen);
+        }
+
+        [Fact]
+        public void ApprovalWaitsForTheArrowBoardAnswerAndThePermitDeactivation()
+        {
+            OpenDocket(d => d.ShiftPermitDeactivationPending = true);
+
+            var screen = test.Do(SignOffTab, ReadyForSupervisor);
+            Assert.Contains("ALERT Invalid Data: Please correct invalid vehicle details.", screen);
+            screen = test.Do("answer Ok", VehiclesTab);
+            Assert.Contains("Please select Yes or No.", screen);
+            screen = test.Do("tap Yes", SignOffTab, ReadyForSupervisor);
+
+            Assert.Contains("ALERT Road Occupancy Licence: Docket Approval cannot start until the Road Occupancy Licence has been Deactivated.", screen);
+            Assert.Contains("# Shift Docket", test.Do("answer Ok"));
+        }
+
+        [Fact]
+        public void MissingDriverChecklistBlocksApprovalUnlessTheDriverIsANoShow()
+        {
+            var docket = OpenDocket(d => d.MissingRequiredDriverChecklists.Add(new DriverChecklistItem { DriverShiftEmployeeId = 1005, FormattedDriverChecklistTemplateName = "Vehicle Prestart - Mei Chen" }));
+
+            var screen = test.Do(VehiclesTab, "tap No", SignOffTab, ReadyForSupervisor);
+            Assert.Contains("ALERT Missing Mandatory Checklists: Docket can’t be approved.", screen);
+            Assert.Contains("Vehicle Prestart - Mei Chen", screen);
+            screen = test.Do("answer Ok", EmployeesTab, "tap No Show #2", SignOffTab, ReadyForSupervisor);
+
+            Assert.Contains("# Docket Approval", screen);
+            Assert.Contains("Mei Chen\n  No Show", screen);
+            Assert.True(docket.Employees[1].NoShow);
+            Assert.False(docket.Vehicles[0].RoofMountedArrowBoardUsed);
+        }
+
+        [Fact]
+        public void SigningOffNeedsTheNameAndANonEmptySignature()
+        {
+            var docket = OpenDocket(route: "ShiftDocketApproval?shiftDocketId=");
+
+            var screen = test.Do("tap Approve Docket", "answer Yes");
+            Assert.Contains("Approved By is required.", screen);
+            Assert.Contains("Signature is required.", screen);
+            test.Do("type Approved By Tom Baker", "sign Signature", "tap Clear Signature", "tap Approve Docket");
+            screen = test.Do("answer Yes");
+
+            Assert.Contains("Signature is required.", screen);
+            Assert.Contains("[Button Approve Docket]", screen);
+            Assert.False(docket.Approved);
+        }
+    }
+}
