@@ -52,7 +52,7 @@ namespace DorraNor.Tests
         DocketActions.StoredDocket Docket() => test.Server.Store.Data<Dictionary<int, DocketActions.StoredDocket>>("acme", "Dockets")[DocketActions.FirstDocketId];
 
         [Fact]
-        public void FilledInDocketIsSavedAndTheShiftsShown()
+        public void FilledInDocketIsSavedAndTheAppGoesBackToTheShifts()
         {
             var docket = OpenDocket();
 
@@ -60,7 +60,8 @@ namespace DorraNor.Tests
                 VehiclesTab, "tap Yes", ArrowBoardsTab, "tap Add to After Care", AfterCaresTab, "tap Add New After Care", "pick Equipment Cones", "type Qty 3");
             var screen = test.Do("tap Save and Return to Shift List");
 
-            Assert.Contains("# Profile", screen);
+            Assert.DoesNotContain("# Shift Docket", screen);
+            Assert.Single(test.Phone.CurrentPage.Navigation.NavigationStack);
             Assert.Equal("D-55", docket.DocketNumber);
             Assert.Equal("All good", docket.Comment);
             Assert.All(docket.Employees, e => Assert.EndsWith(" 07:00:00", e.StartDateTime));
@@ -84,6 +85,8 @@ namespace DorraNor.Tests
             Assert.True(docket.Approved);
             Assert.Equal("Tom Baker", docket.ApprovedBy);
             Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, docket.Approval.Signature.Take(4));
+            test.Do("tap Return to Shift List");
+            Assert.Single(test.Phone.CurrentPage.Navigation.NavigationStack);
         }
 
         [Fact]
