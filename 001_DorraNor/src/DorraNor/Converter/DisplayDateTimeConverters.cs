@@ -69,6 +69,10 @@ namespace DorraNor.Converter
         protected override string Format => (USCulture ? "MM/dd/yyyy " : "dd/MM/yyyy ") + TimeFormat;
     }
 
+    public class DisplayDateTimeTextConverter : DisplayDateTimeConverter
+    {
+    }
+
     /// <summary>
     /// A time of day held as a TimeSpan, in the company's clock format.
     /// </summary>

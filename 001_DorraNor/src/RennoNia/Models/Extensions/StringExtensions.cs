@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using System.Linq;
+using RennoNia.Models.Core;
 
 namespace RennoNia.Models.Extensions
 {
@@ -42,6 +42,42 @@ namespace RennoNia.Models.Extensions
             return value.ToString();
         }
 
+        #region Dates as the API sends them (dd/MM/yyyy unless a format is given)
+
+        private const string DefaultDateFormat = "dd/MM/yyyy";
+
+        public static DateTime? ToDateTime(this string value)
+        {
+            return value.ToDateTime(DefaultDateFormat);
+        }
+
+        #endregion
+
+        /// <summary>
+        /// True when the item points at a record.
+        /// </summary>
+        public static bool HasValue(this LinkedItem item)
+        {
+            return item != null && item.Id.HasValue;
+        }
+
+        /// <summary>
+        /// Joins the values with the separator, leaving out the empty ones when removeEmpty is set.
+        /// </summary>
+        public static string Concat(string separator, bool removeEmpty, params string[] values)
+        {
+            return string.Join(separator, removeEmpty ? Array.FindAll(values, v => !string.IsNullOrEmpty(v)) : values);
+        }
+
+        /// <summary>
+        /// The item's id, entity and signature as a URL query under the given keys, each value
+        /// escaped, e.g. id=801&amp;e=Employee&amp;s=...
+        /// </summary>
+        public static string ToQueryString(this LinkedItem item, string idKey, string entityKey, string signatureKey)
+        {
+            return $"{idKey}={item.Id}&{entityKey}={Uri.EscapeDataString(item.Entity ?? string.Empty)}&{signatureKey}={Uri.EscapeDataString(item.Signature ?? string.Empty)}";
+        }
+
         #region Docket display text
 
         /// <summary>
@@ -62,14 +98,6 @@ namespace RennoNia.Models.Extensions
         public static string GetDisplayDateTimeFromDate(this DateTime? value)
         {
             return value?.GetDisplayDateTimeFromDate();
-        }
-
-        /// <summary>
-        /// Joins the values with the separator; with skipEmpty, empty values are left out.
-        /// </summary>
-        public static string Concat(string separator, bool skipEmpty, string[] values)
-        {
-            return string.Join(separator, skipEmpty ? values.Where(v => !string.IsNullOrWhiteSpace(v)) : values);
         }
 
         #endregion
