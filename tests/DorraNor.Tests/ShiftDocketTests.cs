@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DorraNor.ApplicationModule;
-using DorraNor.Services;
 using RennoNia.Models.Shift.Docket;
 using RennoNiaServer;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace DorraNor.Tests
@@ -18,10 +18,6 @@ namespace DorraNor.Tests
         const string EmployeesTab = "tap \uDB80\uDC0E", VehiclesTab = "tap \uDB85\uDCED", ArrowBoardsTab = "tap \uDB81\uDE0D", AfterCaresTab = "tap \uDB82\uDE24", SignOffTab = "tap \uDB80\uDFEB";
         const string ReadyForSupervisor = "tap Click Here When Ready for the Site Supervisor to Approve the Docket";
 
-        /// <summary>
-        /// Signs in, makes shift 104's docket through the app's ShiftController (changed on the
-        /// server first when change is given) and opens it on the ShiftDocket route.
-        /// </summary>
         readonly TestPhone test = new TestPhone();
 
         /// <summary>
@@ -37,19 +33,76 @@ namespace DorraNor.Tests
             test.Dispose();
         }
 
+        /// <summary>
+        /// Signs in, makes shift 104's docket as John Smith on the server (changed there first when
+        /// change is given) and opens it on the ShiftDocket route.
+        /// </summary>
         DocketActions.StoredDocket OpenDocket(Action<DocketActions.StoredDocket> change = null, string route = "ShiftDocket?shiftDocketId=")
         {
             test.LogIn();
-            new ApplicationContext().shiftController.CreateShiftAndEmployeeDocket(new ShiftDocketRequest { ShiftId = 104 }, async (result, error) =>
-            {
-                change?.Invoke(Docket());
-                await NavigationService.NavigateTo(route + result.Model.ShiftDocketId);
-            });
-            test.Do("show");
-            return Docket();
+            var docket = DocketActions.CreateDocket(test.Server.Store, "acme", 104, 12);
+            change?.Invoke(docket);
+            MainQueue.Post(() => Shell.Current.GoToAsync(route + docket.ShiftDocketId));
+            test.Phone.Screen();
+            return docket;
+        }
+
+        string OpenShiftDetails(string query)
+        {
+            test.LogIn();
+            MainQueue.Post(() => Shell.Current.GoToAsync("ShiftDetails?shiftId=104&shiftEmployeeId=1004" + query));
+            return test.Phone.Screen();
         }
 
         DocketActions.StoredDocket Docket() => test.Server.Store.Data<Dictionary<int, DocketActions.StoredDocket>>("acme", "Dockets")[DocketActions.FirstDocketId];
+
+        [Fact]
+        public void DocketIsCreatedFromShiftDetailsAfterTheMandatoryChecklistsWarning()
+        {
+            OpenShiftDetails("");
+
+            var screen = test.Do("tap Go to Docket");
+            Assert.Contains("ALERT Add Docket: The following Checklists are mandatory:", screen);
+            Assert.Contains("Vehicle Pre-Start (Driver: John Smith)", screen);
+            screen = test.Do("answer Continue to Docket");
+
+            Assert.Contains("# Shift Docket", screen);
+            Assert.Contains("Metro Roads - Parramatta Rd, Annandale", screen);
+            Assert.Equal(12, Docket().CreatedByEmployeeId);
+            screen = test.Do("back");
+            Assert.Contains("[Button Edit Docket]", screen);
+            Assert.DoesNotContain("Go to Docket", screen);
+        }
+
+        [Fact]
+        public void DocketMadeFirstByAnotherTeamMemberIsReportedAndTheDetailsReload()
+        {
+            OpenShiftDetails("");
+            DocketActions.CreateDocket(test.Server.Store, "acme", 104, 15);
+
+            var screen = test.Do("tap Go to Docket", "answer Continue to Docket");
+            Assert.Contains("ALERT Docket has already been created by another team member.", screen);
+            screen = test.Do("answer Ok");
+
+            Assert.Contains("# Shift Details", screen);
+            Assert.DoesNotContain("Go to Docket", screen);
+            Assert.Equal(15, Assert.Single(DocketActions.Dockets(test.Server.Store, "acme").Values, d => d.ShiftId == 104).CreatedByEmployeeId);
+        }
+
+        [Fact]
+        public void DocketIsViewedReadOnlyFromShiftDetails()
+        {
+            DocketActions.CreateDocket(test.Server.Store, "acme", 104, 12);
+            OpenShiftDetails("&readOnly=true");
+
+            var screen = test.Do("tap View Docket");
+
+            Assert.Contains("# Docket", screen);
+            Assert.Contains("Sam Taylor", screen);
+            Assert.Contains("AB-07", screen);
+            Assert.DoesNotContain("Supervisor Sign Off", screen);
+            Assert.DoesNotContain("Approve Docket", screen);
+        }
 
         [Fact]
         public void FilledInDocketIsSavedAndTheAppGoesBackToTheShifts()
@@ -66,7 +119,7 @@ namespace DorraNor.Tests
             Assert.Equal("All good", docket.Comment);
             Assert.All(docket.Employees, e => Assert.EndsWith(" 07:00:00", e.StartDateTime));
             Assert.True(docket.Vehicles[0].RoofMountedArrowBoardUsed);
-            Assert.Equal(new[] { "Arrow Board - AB-301 x1", "Cones x3" }, docket.AfterCares.Select(a => $"{a.Equipment} x{a.Quantity}"));
+            Assert.Equal(new[] { "Solar arrow board - AB-07 x1", "Cones x3" }, docket.AfterCares.Select(a => $"{a.Equipment} x{a.Quantity}"));
         }
 
         [Fact]

@@ -1,7 +1,8 @@
 // Stands in for the web API's docket actions of the Shift controller (the app's ShiftController):
 // a shift's docket made from the shift's crew, vehicles and arrow boards (seed section "DocketSeed"
 // in Data/dockets.json, by shift id), loaded, saved against its concurrency stamp, and approved by
-// the supervisor with a signature; the dockets are kept in section "Dockets" for the run.
+// the supervisor with a signature; the dockets are kept in section "Dockets" for the run, and the
+// shift's details (section "ShiftDetails") learn who made its docket and when it is approved.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -29,10 +30,12 @@ namespace RennoNiaServer
 
         /// <summary>
         /// A shift's docket fields, crew, vehicles and boards, on the day DayOffset from today,
-        /// scheduled StartTime to FinishTime (HH:mm) in TimeZone.
+        /// scheduled StartTime to FinishTime (HH:mm) in TimeZone; with a ShiftDocketId, its docket
+        /// exists from the start, made by CreatedByEmployeeId.
         /// </summary>
         public class DocketShift : ShiftDocketModel
         {
+            public int CreatedByEmployeeId { get; set; }
             public int DayOffset { get; set; }
             public string StartTime { get; set; }
             public string FinishTime { get; set; }
@@ -54,22 +57,13 @@ namespace RennoNiaServer
         {
             Post<ShiftDocketRequest>("Shift", "CreateShiftAndEmployeeDocket", (ctx, request) =>
             {
-                var seed = ctx.Data<DocketSeed>("DocketSeed");
-                var dockets = Dockets(ctx);
-                if (request?.ShiftId == null || !seed.Shifts.TryGetValue(request.ShiftId.Value, out var shift))
+                if (request?.ShiftId == null || !ctx.Data<DocketSeed>("DocketSeed").Shifts.ContainsKey(request.ShiftId.Value))
                 {
                     return Fail("Shift not found.");
                 }
                 // Another team member made it first: no model, and the app says so.
-                if (dockets.Values.Any(d => d.ShiftId == request.ShiftId))
-                {
-                    return Ok(null);
-                }
-                var docket = Create(seed, shift, dockets.Count == 0 ? FirstDocketId : dockets.Keys.Max() + 1);
-                docket.ShiftId = request.ShiftId.Value;
-                docket.CreatedByEmployeeId = ctx.EmployeeId;
-                dockets[docket.ShiftDocketId] = docket;
-                return Ok(View(docket));
+                var docket = CreateDocket(ctx.Store, ctx.Company.Code, request.ShiftId.Value, ctx.EmployeeId);
+                return Ok(docket == null ? null : View(docket));
             });
 
             Post<ShiftDocketRequest>("Shift", "GetShiftDocket", (ctx, request) =>
@@ -119,19 +113,62 @@ namespace RennoNiaServer
                 docket.Rating = request.Rating;
                 docket.RatingComments = request.RatingComments;
                 docket.RowVersion = NewStamp();
+                if (ShiftDetailsActions.Shifts(ctx).TryGetValue(docket.ShiftId, out var details))
+                {
+                    details.HasApprovedDocket = true;
+                }
                 return Ok(true);
             });
         }
 
-        public static Dictionary<int, StoredDocket> Dockets(Context ctx) => ctx.Data<Dictionary<int, StoredDocket>>("Dockets");
+        public static Dictionary<int, StoredDocket> Dockets(Context ctx) => Dockets(ctx.Store, ctx.Company.Code);
+
+        /// <summary>
+        /// The company's dockets, starting with those the seed says exist.
+        /// </summary>
+        public static Dictionary<int, StoredDocket> Dockets(Store store, string company)
+        {
+            var dockets = store.Data<Dictionary<int, StoredDocket>>(company, "Dockets");
+            var seed = store.Data<DocketSeed>(company, "DocketSeed");
+            foreach (var shift in seed.Shifts.Where(s => s.Value.ShiftDocketId > 0 && dockets.Count == 0).ToList())
+            {
+                dockets[shift.Value.ShiftDocketId] = Create(seed, shift.Key, shift.Value, shift.Value.ShiftDocketId, shift.Value.CreatedByEmployeeId);
+            }
+            return dockets;
+        }
+
+        /// <summary>
+        /// Makes the shift's docket as employeeId, and tells the shift's details; null when the
+        /// shift has one already.
+        /// </summary>
+        public static StoredDocket CreateDocket(Store store, string company, int shiftId, int employeeId)
+        {
+            var dockets = Dockets(store, company);
+            if (dockets.Values.Any(d => d.ShiftId == shiftId))
+            {
+                return null;
+            }
+            var seed = store.Data<DocketSeed>(company, "DocketSeed");
+            var docket = Create(seed, shiftId, seed.Shifts[shiftId], dockets.Keys.DefaultIfEmpty(FirstDocketId - 1).Max() + 1, employeeId);
+            dockets[docket.ShiftDocketId] = docket;
+            if (store.Data<Dictionary<int, ShiftDetailsSeed>>(company, "ShiftDetails").TryGetValue(shiftId, out var details))
+            {
+                details.ShiftDocketId = docket.ShiftDocketId;
+                details.DocketCreatedByEmployeeId = employeeId;
+                details.DocketCreatedByEmployeeName = details.Crew.FirstOrDefault(c => c.EmployeeId == employeeId)?.EmployeeName;
+            }
+            return docket;
+        }
 
         /// <summary>
         /// The docket of a shift: its crew at the scheduled times (a finish before the start is the
         /// next day), its vehicles and boards, numbered from the docket's id.
         /// </summary>
-        private static StoredDocket Create(DocketSeed seed, DocketShift shift, int id)
+        private static StoredDocket Create(DocketSeed seed, int shiftId, DocketShift shift, int id, int employeeId)
         {
             var docket = JObject.FromObject(shift).ToObject<StoredDocket>();
+            docket.ShiftId = shiftId;
+            docket.CreatedByEmployeeId = employeeId;
             var date = DateTime.Today.AddDays(shift.DayOffset);
             var start = date.Add(TimeSpan.Parse(shift.StartTime, CultureInfo.InvariantCulture));
             var finish = date.Add(TimeSpan.Parse(shift.FinishTime, CultureInfo.InvariantCulture));
