@@ -77,6 +77,18 @@ namespace DorraNor.Phone
         });
 
         /// <summary>
+        /// Closes the app as the device does when its activity is destroyed: the pages on the
+        /// screen get Disappearing, innermost first.
+        /// </summary>
+        public void Close() => OnPhoneThread(() =>
+        {
+            foreach (var page in Enumerable.Reverse(shown))
+                Guard(page.SendDisappearing);
+            shown.Clear();
+            return (string)null;
+        });
+
+        /// <summary>
         /// Waits until the app is idle and returns the screen.
         /// </summary>
         public string Screen() => OnPhoneThread(Render);
@@ -140,10 +152,10 @@ namespace DorraNor.Phone
                 case "tap": return Tap(rest);
                 case "type": return Type(rest);
                 case "pick": return Pick(rest);
+                case "sign": return Sign(rest);
                 case "tab": return Tab(rest);
                 case "back": return Back();
                 case "refresh": return Refresh();
-                case "sign": return Sign(rest);
                 case "draw": return Draw();
                 default: return $"unknown command \"{verb}\" (tap, type, pick, tab, back, answer, refresh, sign, draw, show, quit)";
             }
@@ -322,10 +334,10 @@ namespace DorraNor.Phone
             {
                 items.Where(i => i.Element is Button && Eq(i.Text, text)).Select(i => (Func<string>)(() => Click((VisualElement)i.Element))).ToList(),
                 Displayed().SelectMany(p => p.ToolbarItems).Where(t => Eq(t.Text, text)).Select(t => (Func<string>)(() => Activate(t))).ToList(),
-                items.Select((i, k) => (i, k)).Where(x => x.i.Element is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && textsIn(x.k).Any(t => Eq(t, text)))
-                    .Select(x => (Func<string>)(() => Tapped((View)x.i.Element))).ToList(),
                 items.Where(i => (i.Element is Switch || i.Element is CheckBox || i.Element is RadioButton) && i.Names.Any(name => Eq(name, text)))
                     .Select(i => (Func<string>)(() => Toggle((VisualElement)i.Element))).ToList(),
+                items.Select((i, k) => (i, k)).Where(x => x.i.Element is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && textsIn(x.k).Any(t => Eq(t, text)))
+                    .Select(x => (Func<string>)(() => Tapped((View)x.i.Element))).ToList(),
                 rows.Select(r => (Func<string>)(() => TapRow(r))).ToList(),
                 items.Where(i => (i.Element is Image || i.Element is ImageButton) && (Eq(i.Text, text) || Eq(i.Element.AutomationId, text) || Eq(i.Element.StyleId, text)))
                     .Select(i => (Func<string>)(() => i.Element is ImageButton ? Click((VisualElement)i.Element) : Tapped((View)i.Element))).ToList()

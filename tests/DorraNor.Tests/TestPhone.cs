@@ -36,6 +36,7 @@ namespace DorraNor.Tests
         /// </summary>
         public string Restart()
         {
+            Phone.Close();
             Phone = new PhoneSession(typeof(DorraNor.Droid.MainActivity));
             return Phone.Launch();
         }
@@ -66,6 +67,8 @@ namespace DorraNor.Tests
 
         public void Dispose()
         {
+            // The pages leave the screen, so none stays subscribed to the next test's messages.
+            Phone.Close();
             Server.Dispose();
         }
     }

@@ -38,6 +38,8 @@ namespace DorraNor
             Routing.RegisterRoute("EmployeeLeaveEntry", typeof(EmployeeLeaveEntry));
             Routing.RegisterRoute("ShiftDetails", typeof(ShiftDetails));
             Routing.RegisterRoute("Checklist", typeof(Pages.Checklist.Checklist));
+            Routing.RegisterRoute("ShiftDocket", typeof(ShiftDocket));
+            Routing.RegisterRoute("ShiftDocketApproval", typeof(ShiftDocketApproval));
         }
 
         private static void AddTab(FlyoutItem item, string title, string icon, Type pageType)
