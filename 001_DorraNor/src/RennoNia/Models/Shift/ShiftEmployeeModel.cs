@@ -20,5 +20,27 @@ namespace RennoNia.Models.Shift
         public string StartSiteTimeText { get; set; }
         public string WorkType { get; set; }
         public string PersonalProtectionEquipments { get; set; }
+
+        /// <summary>
+        /// The shift list's part: the shift (date text as SiteStartDate), its site finish time
+        /// and the employee's answer; Acknowledged once the employee has seen a new or cancelled shift.
+        /// </summary>
+        public string ShiftDate { get; set; }
+        public string Client { get; set; }
+        public string Location { get; set; }
+        public string FinishSiteTimeText { get; set; }
+        public bool Cancelled { get; set; }
+        public bool Confirmed { get; set; }
+        public bool Declined { get; set; }
+        public bool Acknowledged { get; set; }
+        public bool HasLinkedShifts { get; set; }
+
+        /// <summary>
+        /// The crew list's part of shift details.
+        /// </summary>
+        public string MeetAtSiteText { get; set; }
+        public string PhoneNumber { get; set; }
+        public bool HidePhoneNumber { get; set; }
+        public string License { get; set; }
     }
 }
