@@ -1,5 +1,6 @@
 using System;
 using DorraNor.Pages;
+using DorraNor.Pages.Shift;
 using DorraNor.Providers;
 using Xamarin.Forms;
 
@@ -15,7 +16,10 @@ namespace DorraNor
         {
             var main = new FlyoutItem { Title = "Home", FlyoutDisplayOptions = FlyoutDisplayOptions.AsMultipleItems };
             Items.Add(main);
+            AddTab(main, "Shifts", "Details", typeof(EmployeeShifts));
             AddTab(main, "Profile", "User", typeof(Profile));
+            AddItem("Past Shifts", typeof(PastShifts));
+            Routing.RegisterRoute("LinkedShifts", typeof(LinkedShifts));
         }
 
         private static void AddTab(FlyoutItem item, string title, string icon, Type pageType)

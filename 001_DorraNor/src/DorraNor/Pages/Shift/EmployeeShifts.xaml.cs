@@ -13,6 +13,7 @@ namespace DorraNor.Pages.Shift
 
         public EmployeeShifts()
         {
+            // Builds the compiled XAML layout; bindings resolve against BindingContext set later.
             InitializeComponent();
             employeeShiftsViewModel = new EmployeeShiftsViewModel();
             BindingContext = employeeShiftsViewModel;

@@ -1,12 +1,10 @@
 using System;
 
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using DorraNor.Services;
 using DorraNor.Controls;
-using DorraNor.Resources;
 using DorraNor.ViewModels.Shift;
 
 namespace DorraNor.Pages.Shift
