@@ -34,7 +34,8 @@ namespace DorraNor.Tests
         {
             using var test = new TestPhone();
 
-            var screen = test.LogIn();
+            test.LogIn();
+            var screen = test.Do("tab Profile");
 
             Assert.Contains("Profile", screen);
             Assert.Contains("John Smith", screen);
@@ -98,14 +99,16 @@ namespace DorraNor.Tests
         public void ProfileRegistersPushAgainSwitchesTheMediaPluginAndLogsOut()
         {
             using var test = new TestPhone();
-            var screen = test.LogIn();
+            test.LogIn();
+            var screen = test.Do("tab Profile");
             Assert.Contains("Company Code", screen);
             Assert.DoesNotContain("Register Push Notifications", screen);
 
             // A failed registration offers to register again; the retry goes to the hub.
             Plugin.Settings.CrossSettings.Current.AddOrUpdateValue(Constants.PushNotificationRegistrationStatusKey, PushNotificationRegistrationStatus.Failed.ToString());
             screen = test.Do("tab Profile");
-            screen = test.Restart();
+            test.Restart();
+            screen = test.Do("tab Profile");
             Assert.Contains("[Button Register Push Notifications]", screen);
             screen = test.Do("tap Register Push Notifications");
             Assert.DoesNotContain("Register Push Notifications", screen);

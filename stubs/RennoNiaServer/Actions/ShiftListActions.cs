@@ -104,18 +104,18 @@ namespace RennoNiaServer
         }
 
         /// <summary>
-        /// Keeps the employee's answer; a cancelled shift can no longer be answered.
+        /// Keeps the employee's answer; a cancelled shift can no longer be answered. A refusal
+        /// carries Model false, as the API's GenericScriptResult&lt;bool&gt; does.
         /// </summary>
         private static Reply Answer(Context ctx, ShiftEmployeeConfirmationRequest request, bool confirm)
         {
             var entry = Own(ctx, request?.ShiftEmployeeId);
-            if (entry == null)
+            var refusal = entry == null ? "Shift not found." : entry.Cancelled ? "The shift has been cancelled." : null;
+            if (refusal != null)
             {
-                return Fail("Shift not found.");
-            }
-            if (entry.Cancelled)
-            {
-                return Fail("The shift has been cancelled.");
+                var reply = Fail(refusal);
+                reply.Model = false;
+                return reply;
             }
             entry.Confirmed = confirm;
             entry.Declined = !confirm;

@@ -9,6 +9,7 @@ namespace DorraNor.ViewModels
         public const string Shifts = nameof(Shifts);
         public const string NoShiftMessage = nameof(NoShiftMessage);
         public const string RefreshShiftsCommand = nameof(RefreshShiftsCommand);
+        public const string ToggleShiftExpandedCommand = nameof(ToggleShiftExpandedCommand);
         public const string Confirmed = nameof(Confirmed);
         public const string Declined = nameof(Declined);
         public const string Acknowledged = nameof(Acknowledged);

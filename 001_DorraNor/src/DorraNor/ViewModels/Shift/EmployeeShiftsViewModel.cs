@@ -23,6 +23,7 @@ namespace DorraNor.ViewModels.Shift
         private ObservableRangeCollection<ShiftEmployeeViewModel> _Shifts;
         private string _NoShiftMessage;
         private ICommand _RefreshShiftsCommand;
+        private ICommand _ToggleShiftExpandedCommand;
 
         private readonly ApplicationContext applicationContext;
         #endregion
@@ -72,6 +73,21 @@ namespace DorraNor.ViewModels.Shift
 
                 _RefreshShiftsCommand = value;
                 RaisePropertyChanged(BindablePropertyChange.RefreshShiftsCommand);
+            }
+        }
+
+        public ICommand ToggleShiftExpandedCommand
+        {
+            get => this._ToggleShiftExpandedCommand;
+            set
+            {
+                if (Equals(_ToggleShiftExpandedCommand, value))
+                {
+                    return;
+                }
+
+                _ToggleShiftExpandedCommand = value;
+                RaisePropertyChanged(BindablePropertyChange.ToggleShiftExpandedCommand);
             }
         }
         #endregion
@@ -259,6 +275,8 @@ namespace DorraNor.ViewModels.Shift
         private void RegisterCommands()
         {
             this.RefreshShiftsCommand = new Command(this.RefreshShifts);
+            // A tap on the row outside its header (which toggles itself) opens or closes it.
+            this.ToggleShiftExpandedCommand = new Command<ShiftEmployeeViewModel>((shift) => shift.IsExpanded = !shift.IsExpanded);
         }
         #endregion
     }
