@@ -1,7 +1,11 @@
 using System;
 using DorraNor.Pages;
+using DorraNor.Pages.Employee;
+using DorraNor.Pages.PlannerChecklist;
 using DorraNor.Pages.Shift;
+using DorraNor.Pages.SMS;
 using DorraNor.Providers;
+using DorraNor.ViewModels.Account;
 using Xamarin.Forms;
 
 namespace DorraNor
@@ -17,8 +21,23 @@ namespace DorraNor
             var main = new FlyoutItem { Title = "Home", FlyoutDisplayOptions = FlyoutDisplayOptions.AsMultipleItems };
             Items.Add(main);
             AddTab(main, "Shifts", "Details", typeof(EmployeeShifts));
+            if (AppSetupProvider.AppSetupModel?.ShowNonShiftChecklistTab == true)
+            {
+                AddTab(main, "Checklists", "Check", typeof(GeneralChecklists));
+            }
+            AddTab(main, "Messages", "Mail", typeof(EmployeeSMSes));
             AddTab(main, "Profile", "User", typeof(Profile));
+
             AddItem("Past Shifts", typeof(PastShifts));
+            // Leave shows only for users whose profile allows leave requests in the app.
+            var leave = AddItem("Leave", typeof(EmployeeLeaveList));
+            var profile = new UserProfileViewModel();
+            leave.SetBinding(BaseShellItem.IsVisibleProperty, new Binding(nameof(UserProfileViewModel.ShowAppLeaveRequest), source: profile));
+            profile.GetUserProfile();
+            AddItem("Work Times", typeof(EmployeeWorkTime));
+            AddItem("Document Wallet", typeof(DocumentWallet));
+
+            Routing.RegisterRoute("EmployeeLeaveEntry", typeof(EmployeeLeaveEntry));
             Routing.RegisterRoute("LinkedShifts", typeof(LinkedShifts));
         }
 

@@ -104,18 +104,18 @@ namespace RennoNiaServer
         }
 
         /// <summary>
-        /// Keeps the employee's answer; a cancelled shift can no longer be answered. A refusal
-        /// carries Model false, as the API's GenericScriptResult&lt;bool&gt; does.
+        /// Keeps the employee's answer; a cancelled shift can no longer be answered.
         /// </summary>
         private static Reply Answer(Context ctx, ShiftEmployeeConfirmationRequest request, bool confirm)
         {
             var entry = Own(ctx, request?.ShiftEmployeeId);
-            var refusal = entry == null ? "Shift not found." : entry.Cancelled ? "The shift has been cancelled." : null;
-            if (refusal != null)
+            if (entry == null)
             {
-                var reply = Fail(refusal);
-                reply.Model = false;
-                return reply;
+                return Fail("Shift not found.");
+            }
+            if (entry.Cancelled)
+            {
+                return Fail("The shift has been cancelled.");
             }
             entry.Confirmed = confirm;
             entry.Declined = !confirm;
