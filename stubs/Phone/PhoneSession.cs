@@ -77,6 +77,18 @@ namespace DorraNor.Phone
         });
 
         /// <summary>
+        /// Closes the app as Android does when its activity goes: the pages on the screen leave it
+        /// (Disappearing, innermost first), so they drop what they subscribed to.
+        /// </summary>
+        public void Quit() => OnPhoneThread(() =>
+        {
+            foreach (var page in Enumerable.Reverse(shown))
+                Guard(page.SendDisappearing);
+            shown.Clear();
+            return 0;
+        });
+
+        /// <summary>
         /// Waits until the app is idle and returns the screen.
         /// </summary>
         public string Screen() => OnPhoneThread(Render);

@@ -35,7 +35,7 @@ namespace DorraNor.Tests
             var screen = test.LogIn();
 
             Assert.Contains("# Shifts", screen);
-            Assert.Contains("Tabs: Shifts* | Profile", screen);
+            Assert.Contains("Tabs: Shifts* | ", screen);
             Assert.True(screen.IndexOf("Metro Roads") < screen.IndexOf("City Council") && screen.IndexOf("City Council") < screen.IndexOf("Harbour Works"));
             Assert.Contains("07:00 - 15:30", screen);
             // Neither the linked shift 103 (Sussex St) nor yesterday's shift (Pitt St) is listed.

@@ -36,6 +36,7 @@ namespace DorraNor.Tests
         /// </summary>
         public string Restart()
         {
+            Phone.Quit();
             Phone = new PhoneSession(typeof(DorraNor.Droid.MainActivity));
             return Phone.Launch();
         }
@@ -66,6 +67,8 @@ namespace DorraNor.Tests
 
         public void Dispose()
         {
+            // Pages of a closed app must not answer the next test's messages (MessagingCenter is static).
+            Phone.Quit();
             Server.Dispose();
         }
     }
