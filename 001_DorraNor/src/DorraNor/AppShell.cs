@@ -38,6 +38,7 @@ namespace DorraNor
             AddItem("Document Wallet", typeof(DocumentWallet));
 
             Routing.RegisterRoute("EmployeeLeaveEntry", typeof(EmployeeLeaveEntry));
+            Routing.RegisterRoute("ShiftDetails", typeof(ShiftDetails));
             Routing.RegisterRoute("LinkedShifts", typeof(LinkedShifts));
         }
 

@@ -42,13 +42,16 @@ namespace RennoNia.Models.Extensions
             return value.ToString();
         }
 
-        /// <summary>
-        /// A date as the API sends it (dd/MM/yyyy); null when it is empty or doesn't fit.
-        /// </summary>
+        #region Dates as the API sends them (dd/MM/yyyy unless a format is given)
+
+        private const string DefaultDateFormat = "dd/MM/yyyy";
+
         public static DateTime? ToDateTime(this string value)
         {
-            return value.ToDateTime("dd/MM/yyyy");
+            return value.ToDateTime(DefaultDateFormat);
         }
+
+        #endregion
 
         /// <summary>
         /// True when the item points at a record.
@@ -56,6 +59,14 @@ namespace RennoNia.Models.Extensions
         public static bool HasValue(this LinkedItem item)
         {
             return item != null && item.Id.HasValue;
+        }
+
+        /// <summary>
+        /// Joins the values with the separator, leaving out the empty ones when removeEmpty is set.
+        /// </summary>
+        public static string Concat(string separator, bool removeEmpty, params string[] values)
+        {
+            return string.Join(separator, removeEmpty ? Array.FindAll(values, v => !string.IsNullOrEmpty(v)) : values);
         }
 
         /// <summary>
