@@ -17,14 +17,13 @@ namespace DorraNor.Tests
         static List<ShiftEntry> Entries(TestPhone test) => test.Server.Store.Data<List<ShiftEntry>>("acme", "ShiftEmployees");
 
         /// <summary>
-        /// Records the routes that Shell is asked to go to. The shift details page comes with its
-        /// own issue: until its route is there, the ask ends in Shell's "unable to figure out route".
+        /// Records the routes (with their queries) that Shell is asked to go to.
         /// </summary>
-        static Func<string, bool> WatchNavigation(TestPhone test)
+        static Func<string, bool> WatchNavigation()
         {
             var asked = new List<string>();
             Shell.Current.Navigating += (s, e) => asked.Add(e.Target.Location.OriginalString);
-            return route => asked.Concat(test.Phone.Exceptions.Select(e => e.Message)).Any(a => a.Contains(route));
+            return route => asked.Any(a => a.Contains(route));
         }
 
         [Fact]
@@ -108,15 +107,15 @@ namespace DorraNor.Tests
             ShiftEmployeeViewModel sent = null;
             var subscriber = new object();
             MessagingCenter.Subscribe<ShiftEmployeeViewModel>(subscriber, "LoadShiftDetails", vm => sent = vm);
-            var asked = WatchNavigation(test);
+            var asked = WatchNavigation();
 
             // Only a confirmed shift has Details.
             var screen = test.Do("tap City Council");
             Assert.DoesNotContain("[Button Details]", screen);
-            test.Do("tap City Council", "tap Metro Roads", "tap Details");
+            screen = test.Do("tap City Council", "tap Metro Roads", "tap Details");
             MessagingCenter.Unsubscribe<ShiftEmployeeViewModel>(subscriber, "LoadShiftDetails");
 
-            Assert.Equal((104, 1004), (sent.ShiftId, sent.ShiftEmployeeId));
+            Assert.Contains("# Shift Details", screen);            Assert.Equal((104, 1004), (sent.ShiftId, sent.ShiftEmployeeId));
             Assert.True(asked("ShiftDetails?shiftId=104&shiftEmployeeId=1004"));
         }
 
@@ -125,7 +124,7 @@ namespace DorraNor.Tests
         {
             using var test = new TestPhone();
             test.LogIn();
-            var asked = WatchNavigation(test);
+            var asked = WatchNavigation();
 
             var screen = test.Do("tap Metro Roads");
             Assert.DoesNotContain("[Button Linked Shifts]", screen);
@@ -165,7 +164,7 @@ namespace DorraNor.Tests
         {
             using var test = new TestPhone();
             test.LogIn();
-            var asked = WatchNavigation(test);
+            var asked = WatchNavigation();
             var yesterday = DateTime.Today.AddDays(-1);
 
             var screen = test.Do("tab Past Shifts");
