@@ -2,8 +2,8 @@ using System;
 using DorraNor.Pages;
 using DorraNor.Pages.Employee;
 using DorraNor.Pages.PlannerChecklist;
-using DorraNor.Pages.SMS;
 using DorraNor.Pages.Shift;
+using DorraNor.Pages.SMS;
 using DorraNor.Providers;
 using DorraNor.ViewModels.Account;
 using Xamarin.Forms;
@@ -20,6 +20,7 @@ namespace DorraNor
         {
             var main = new FlyoutItem { Title = "Home", FlyoutDisplayOptions = FlyoutDisplayOptions.AsMultipleItems };
             Items.Add(main);
+            AddTab(main, "Shifts", "Details", typeof(EmployeeShifts));
             if (AppSetupProvider.AppSetupModel?.ShowNonShiftChecklistTab == true)
             {
                 AddTab(main, "Checklists", "Check", typeof(GeneralChecklists));
@@ -27,6 +28,7 @@ namespace DorraNor
             AddTab(main, "Messages", "Mail", typeof(EmployeeSMSes));
             AddTab(main, "Profile", "User", typeof(Profile));
 
+            AddItem("Past Shifts", typeof(PastShifts));
             // Leave shows only for users whose profile allows leave requests in the app.
             var leave = AddItem("Leave", typeof(EmployeeLeaveList));
             var profile = new UserProfileViewModel();
@@ -40,6 +42,7 @@ namespace DorraNor
             Routing.RegisterRoute("Checklist", typeof(Pages.Checklist.Checklist));
             Routing.RegisterRoute("ShiftDocket", typeof(ShiftDocket));
             Routing.RegisterRoute("ShiftDocketApproval", typeof(ShiftDocketApproval));
+            Routing.RegisterRoute("LinkedShifts", typeof(LinkedShifts));
         }
 
         private static void AddTab(FlyoutItem item, string title, string icon, Type pageType)
