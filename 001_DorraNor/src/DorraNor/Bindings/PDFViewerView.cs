@@ -11,7 +11,7 @@ namespace DorraNor.Bindings
         /// <summary>
         /// TwoWay by default, so a change made on the view side flows back to the bound source.
         /// </summary>
-        public static readonly BindableProperty FilePathProperty = BindableProperty.Create(nameof(FilePath), typeof(string), typeof(System.IO.TextReader), null, BindingMode.TwoWay);
+        public static readonly BindableProperty FilePathProperty = BindableProperty.Create(nameof(FilePath), typeof(string), typeof(PDFViewerView), null, BindingMode.TwoWay);
 
         public string FilePath
         {

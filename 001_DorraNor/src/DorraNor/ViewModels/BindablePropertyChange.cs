@@ -31,5 +31,11 @@ namespace DorraNor.ViewModels
         public const string NextShiftDateCommand = nameof(NextShiftDateCommand);
         public const string PreviousShiftDateCommand = nameof(PreviousShiftDateCommand);
         #endregion
+
+        #region Job documents
+        public const string FileName = nameof(FileName);
+        public const string DocumentUrl = nameof(DocumentUrl);
+        public const string DownloadJobDocumentCommand = nameof(DownloadJobDocumentCommand);
+        #endregion
     }
 }
