@@ -38,7 +38,7 @@ namespace DorraNor.Tests
 
             var screen = OpenTab(test);
 
-            Assert.Contains("Tabs: Shifts | Checklists* | Messages | Profile", screen);
+            Assert.Contains("Tabs: Shifts | Messages | Checklists* | Profile", screen);
             Assert.Contains("Depot Yard Inspection  06:00\nSubmitted\n[Button View Report]\n[Button Open Report in App]", screen);
             Assert.Contains("Vehicle Pre-Start Check  06:30\n[Button Open]\n[Button Delete]", screen);
             Assert.Contains("Toolbox Talk  07:00\n(created by: Mei Chen)", screen);

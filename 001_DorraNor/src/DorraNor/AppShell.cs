@@ -21,11 +21,11 @@ namespace DorraNor
             var main = new FlyoutItem { Title = "Home", FlyoutDisplayOptions = FlyoutDisplayOptions.AsMultipleItems };
             Items.Add(main);
             AddTab(main, "Shifts", "Details", typeof(EmployeeShifts));
+            AddTab(main, "Messages", "Mail", typeof(EmployeeSMSes));
             if (AppSetupProvider.AppSetupModel?.ShowNonShiftChecklistTab == true)
             {
                 AddTab(main, "Checklists", "Check", typeof(GeneralChecklists));
             }
-            AddTab(main, "Messages", "Mail", typeof(EmployeeSMSes));
             AddTab(main, "Profile", "User", typeof(Profile));
 
             AddItem("Past Shifts", typeof(PastShifts));
