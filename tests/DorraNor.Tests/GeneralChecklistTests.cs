@@ -77,6 +77,7 @@ namespace DorraNor.Tests
             Assert.Equal((607, 62, 2, 12), (created.ChecklistId, created.ChecklistTemplateId, created.DepotId, created.CreatedByEmployeeId));
             AssertOpened(test, 607);
             Assert.DoesNotContain("[Button Start Checklist]", screen);
+            Assert.Contains("Topic", screen);
         }
 
         [Fact]

@@ -207,7 +207,8 @@ namespace DorraNor.Tests
             Assert.Contains("# Document Viewer", screen);
             Assert.Contains("PDF: 1 page", screen);
 
-            test.Do("tap Close", "tap Add Checklist", "pick Checklist Template Vehicle Pre-Start (drivers)", "tap Start Checklist");
+            screen = test.Do("tap Close", "tap Add Checklist", "pick Checklist Template Vehicle Pre-Start (drivers)", "tap Start Checklist");
+            Assert.Contains("Lights and indicators working", screen);
             var created = Assert.Single(Checklists(test), c => c.ChecklistId == 550);
             Assert.Equal((104, 51, 12), (created.ShiftId.Value, created.ChecklistTemplateId, created.CreatedByEmployeeId.Value));
         }
