@@ -248,15 +248,19 @@ namespace RennoNiaServer
         private static StoredChecklist Find(Context ctx, ChecklistData data, int? checklistId)
         {
             var checklist = data.Checklists.FirstOrDefault(c => c.ChecklistId == checklistId);
-            var shiftChecklist = ShiftDetailsActions.Checklists(ctx).FirstOrDefault(c => c.ChecklistId == checklistId);
-            var general = GeneralChecklistActions.Data(ctx).Checklists.FirstOrDefault(c => c.ChecklistId == checklistId);
-            var templateId = shiftChecklist?.ChecklistTemplateId ?? general?.ChecklistTemplateId;
-            if (checklist != null || templateId == null || !data.Templates.Any(t => t.Id == templateId))
+            if (checklist != null)
             {
                 return checklist;
             }
-            var start = (shiftChecklist?.StartDateTime ?? general?.StartDateTime).ToDateTime(Constants.DefaultDateTimeFormat)
-                ?? DateTime.Today.AddDays(shiftChecklist?.DayOffset ?? general.DayOffset).Add(TimeSpan.Parse(shiftChecklist?.StartTime ?? general.StartTime, CultureInfo.InvariantCulture));
+            var shiftChecklist = ShiftDetailsActions.Checklists(ctx).FirstOrDefault(c => c.ChecklistId == checklistId);
+            var general = GeneralChecklistActions.Data(ctx).Checklists.FirstOrDefault(c => c.ChecklistId == checklistId);
+            var templateId = shiftChecklist?.ChecklistTemplateId ?? general?.ChecklistTemplateId;
+            if (templateId == null || !data.Templates.Any(t => t.Id == templateId))
+            {
+                return null;
+            }
+            // Both lists give every checklist its start as text by the time they are read.
+            var start = (shiftChecklist?.StartDateTime ?? general.StartDateTime).ToDateTime(Constants.DefaultDateTimeFormat) ?? DateTime.Now;
             checklist = new StoredChecklist
             {
                 ChecklistId = checklistId.Value,
