@@ -1,4 +1,4 @@
-// Stands in for Firebase.Iid (Xamarin.Firebase.Iid): the device's push token and the token-refresh service.
+// Stands in for Firebase.Iid and Firebase.Messaging (Xamarin.Firebase.Iid, .Messaging): the device's push token, the token-refresh service and the push-message service.
 using System;
 using System.IO;
 using System.Linq;
@@ -94,5 +94,25 @@ namespace Firebase.Iid
         public virtual void OnTokenRefresh()
         {
         }
+    }
+}
+
+namespace Firebase.Messaging
+{
+    /// <summary>
+    /// The service Firebase calls, on a worker thread, when a push message reaches this install.
+    /// </summary>
+    public class FirebaseMessagingService : Android.App.Service
+    {
+        public virtual void OnMessageReceived(RemoteMessage message)
+        {
+        }
+    }
+
+    /// <summary>
+    /// A push message as it reaches the device.
+    /// </summary>
+    public class RemoteMessage
+    {
     }
 }

@@ -94,7 +94,7 @@ namespace DorraNor.Phone
         public string Screen() => OnPhoneThread(Render);
 
         /// <summary>
-        /// Runs one command (tap, type, pick, sign, draw, tab, back, answer, refresh, show) and returns the new
+        /// Runs one command (tap, type, pick, sign, draw, tab, back, answer, refresh, push, show) and returns the new
         /// screen, with an "[error] ..." line first when the command could not be done.
         /// </summary>
         public string Do(string command) => OnPhoneThread(() =>
@@ -157,7 +157,8 @@ namespace DorraNor.Phone
                 case "back": return Back();
                 case "refresh": return Refresh();
                 case "draw": return Draw();
-                default: return $"unknown command \"{verb}\" (tap, type, pick, tab, back, answer, refresh, sign, draw, show, quit)";
+                case "push": return Push();
+                default: return $"unknown command \"{verb}\" (tap, type, pick, tab, back, answer, refresh, sign, draw, push, show, quit)";
             }
         }
 
@@ -480,14 +481,24 @@ namespace DorraNor.Phone
                         return "a date is written yyyy-MM-dd";
                     if (date < datePicker.MinimumDate.Date || date > datePicker.MaximumDate)
                         return $"the date must be from {datePicker.MinimumDate:yyyy-MM-dd} to {datePicker.MaximumDate:yyyy-MM-dd}";
-                    controller.SetValueFromRenderer(DatePicker.DateProperty, date);
-                    return null;
+                    return PickerDialog(controller, DatePicker.DateProperty, date);
                 default:
                     if (!TimeSpan.TryParseExact(value, @"hh\:mm", CultureInfo.InvariantCulture, out var time))
                         return "a time is written HH:mm";
-                    controller.SetValueFromRenderer(TimePicker.TimeProperty, time);
-                    return null;
+                    return PickerDialog(controller, TimePicker.TimeProperty, time);
             }
+        }
+
+        /// <summary>
+        /// What a date or time picker's dialog does: it focuses the picker, sets the value picked and
+        /// unfocuses the picker when it closes.
+        /// </summary>
+        static string PickerDialog(IElementController controller, BindableProperty property, object value)
+        {
+            controller.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+            controller.SetValueFromRenderer(property, value);
+            controller.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            return null;
         }
 
         /// <summary>
@@ -518,6 +529,26 @@ namespace DorraNor.Phone
             for (var k = 0; k < points.Length; k++)
                 canvas.SendTouch(new SkiaSharp.Views.Forms.SKTouchEventArgs(1, k == 0 ? SkiaSharp.Views.Forms.SKTouchAction.Pressed : SkiaSharp.Views.Forms.SKTouchAction.Moved, points[k], true));
             canvas.SendTouch(new SkiaSharp.Views.Forms.SKTouchEventArgs(1, SkiaSharp.Views.Forms.SKTouchAction.Released, points[points.Length - 1], false));
+            return null;
+        }
+
+        /// <summary>
+        /// What the device does when a push message reaches the app: each service that the app
+        /// registers for Firebase's messaging event gets it, on a worker thread.
+        /// </summary>
+        string Push()
+        {
+            var services = activityType.Assembly.GetTypes()
+                .Where(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) && t.IsDefined(typeof(ServiceAttribute), false)
+                    && t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains("com.google.firebase.MESSAGING_EVENT")))
+                .ToList();
+            if (services.Count == 0)
+                return "the app registers no messaging service";
+            MainQueue.Track(System.Threading.Tasks.Task.Run(() =>
+            {
+                foreach (var type in services)
+                    ((Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(type)).OnMessageReceived(new Firebase.Messaging.RemoteMessage());
+            }));
             return null;
         }
 

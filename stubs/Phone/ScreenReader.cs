@@ -105,10 +105,10 @@ namespace DorraNor.Phone
                     Field(item, "Picker", p.Title, p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "", false);
                     break;
                 case DatePicker dp:
-                    Field(item, "DatePicker", null, dp.Date.ToString("yyyy-MM-dd"), false);
+                    Field(item, "DatePicker", null, dp.Date.ToString(dp.Format), false);
                     break;
                 case TimePicker tp:
-                    Field(item, "TimePicker", null, tp.Time.ToString(@"hh\:mm"), false);
+                    Field(item, "TimePicker", null, DateTime.Today.Add(tp.Time).ToString(tp.Format), false);
                     break;
                 case Image img:
                     item.Text = Source(img.Source);

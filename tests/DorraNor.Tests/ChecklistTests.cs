@@ -60,7 +60,7 @@ namespace DorraNor.Tests
             Assert.Contains("Created By: John Smith", screen);
             Assert.Contains("[Entry Site contact name: ]", screen);
             Assert.Contains("[Editor Site description: Two lanes closed northbound]", screen);
-            Assert.Contains("[DatePicker Inspection date: 2025-07-01]", screen);
+            Assert.Contains("[DatePicker Inspection date: 01/07/2025]", screen);
             Assert.Contains("SSC-501", screen);
             Assert.DoesNotContain("[Entry Checklist number", screen);
             Assert.Contains("Vehicle Check", screen);

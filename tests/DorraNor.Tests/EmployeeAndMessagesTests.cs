@@ -18,6 +18,8 @@ namespace DorraNor.Tests
     {
         static string Day(int offset) => DateTime.Today.AddDays(offset).ToString("yyyy-MM-dd");
 
+        static string Shown(int offset) => DateTime.Today.AddDays(offset).ToString("dd/MM/yyyy");
+
         static List<LeaveRecord> Leaves(TestPhone test) => test.Server.Store.Data<LeaveData>("acme", "Leave").Leaves;
 
         static int Count(string screen, string text) => Regex.Matches(screen, Regex.Escape(text)).Count;
@@ -55,24 +57,27 @@ namespace DorraNor.Tests
         }
 
         [Fact]
-        public void NewLeaveIsSavedAndRequestedLeaveCanBeEdited()
+        public void NewLeaveFromTodayIsSavedAndRequestedLeaveCanBeEdited()
         {
             using var test = new TestPhone();
             test.LogIn();
 
-            test.Do("tab Leave", "tap New Leave Request", "pick Reason Sick Leave", "pick Unavailable for Day and Night Shift",
-                $"pick Start Date {Day(30)}", "pick Start Shift Night", $"pick Finish Date {Day(32)}", "pick Finish Shift Day", "type Comments Surgery");
-            var screen = test.Do("tap Save", "answer Yes");
+            // An empty date picker shows its placeholder; picking today, the date it holds, still sets it.
+            var screen = test.Do("tab Leave", "tap New Leave Request");
+            Assert.Contains("[DatePicker Start Date: ]", screen);
+            test.Do("pick Reason Sick Leave", "pick Unavailable for Day and Night Shift",
+                $"pick Start Date {Day(0)}", "pick Start Shift Night", $"pick Finish Date {Day(32)}", "pick Finish Shift Day", "type Comments Surgery");
+            screen = test.Do("tap Save", "answer Yes");
             Assert.Contains("# Leave Requests", screen);
             Assert.Contains("Surgery", screen);
             var leave = Leaves(test).Single(l => l.EmployeeUnavailableId == 805);
             Assert.Equal((12, 2, 3, 2, 1, "Requested"), (leave.EmployeeId, (int)leave.UnavailableReasonId, (int)leave.UnavailableShiftTypeId, (int)leave.StartShiftTypeId, (int)leave.FinishShiftTypeId, leave.LeaveStatus));
-            Assert.Equal((DateTime.Today.AddDays(30), DateTime.Today.AddDays(32)), (leave.StartDate, leave.FinishDate));
+            Assert.Equal((DateTime.Today, DateTime.Today.AddDays(32)), (leave.StartDate, leave.FinishDate));
 
             // The edit link carries the leave's signature, which holds characters a URL must escape.
-            screen = test.Do("tap Edit #2");
+            screen = test.Do("tap Edit #1");
             Assert.Contains("[Editor Comments: Surgery]", screen);
-            Assert.Contains($"[DatePicker Start Date: {Day(30)}]", screen);
+            Assert.Contains($"[DatePicker Start Date: {Shown(0)}]", screen);
             screen = test.Do("type Comments Knee surgery", "tap Save", "answer Yes");
             Assert.Contains("Knee surgery", screen);
             Assert.Equal("Knee surgery", leave.Comments);
@@ -128,16 +133,16 @@ namespace DorraNor.Tests
             test.LogIn();
 
             var screen = test.Do("tab Work Times");
-            Assert.Contains($"[DatePicker dpShiftDate: {Day(-1)}]", screen);
+            Assert.Contains($"[DatePicker dpShiftDate: {Shown(-1)}]", screen);
             Assert.Contains("City Council", screen);
             Assert.Contains("8 Hours 15 Minutes", screen);
 
             screen = test.Do("tap Next");
-            Assert.Contains($"[DatePicker dpShiftDate: {Day(-1)}]", screen);
+            Assert.Contains($"[DatePicker dpShiftDate: {Shown(-1)}]", screen);
             Assert.StartsWith("[error] the date must be", test.Do($"pick dpShiftDate {Day(0)}"));
 
             screen = test.Do("tap Previous");
-            Assert.Contains($"[DatePicker dpShiftDate: {Day(-2)}]", screen);
+            Assert.Contains($"[DatePicker dpShiftDate: {Shown(-2)}]", screen);
             Assert.DoesNotContain("Depot", screen);
         }
 

@@ -143,7 +143,9 @@ namespace DorraNor.Tests
             Assert.Contains("# Document Viewer", screen);
             Assert.Contains("PDF: 2 pages", screen);
 
-            test.Do("tap Close", "type Shift Documents");
+            // Coming back to the documents reloads them and empties the search box.
+            screen = test.Do("tap Close", "tap Details", "tap Documents");
+            Assert.Contains("[SearchBar Shift Documents: ]", screen);
             screen = test.Do("tap " + Open + " #2");
             Assert.Contains("# Image Viewer", screen);
             Assert.Contains("[Image " + System.IO.Path.Combine(test.DataFolder, "cache", "SiteMap.png") + "]", screen);

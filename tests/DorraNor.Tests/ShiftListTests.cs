@@ -45,8 +45,7 @@ namespace DorraNor.Tests
             Assert.DoesNotContain("Pitt St", screen);
 
             Entries(test).Single(e => e.ShiftEmployeeID == 1001).Location = "Elizabeth St, Sydney";
-            Device.BeginInvokeOnMainThread(() => MessagingCenter.Send(Application.Current, "ForegroundPushNotificationReceived"));
-            screen = test.Do("show", "tap City Council");
+            screen = test.Do("push", "tap City Council");
             Assert.Contains("Elizabeth St, Sydney", screen);
 
             Entries(test).RemoveAll(e => e.EmployeeId == 12);
@@ -169,11 +168,11 @@ namespace DorraNor.Tests
 
             var screen = test.Do("tab Past Shifts");
 
-            Assert.Contains($"[DatePicker dpShiftDate: {yesterday:yyyy-MM-dd}]", screen);
+            Assert.Contains($"[DatePicker dpShiftDate: {yesterday:dd/MM/yyyy}]", screen);
             Assert.Contains("Pitt St, Sydney", screen);
             // Next stops at yesterday, and the picker takes no later day.
             screen = test.Do("tap 󰅂");
-            Assert.Contains($"[DatePicker dpShiftDate: {yesterday:yyyy-MM-dd}]", screen);
+            Assert.Contains($"[DatePicker dpShiftDate: {yesterday:dd/MM/yyyy}]", screen);
             screen = test.Do($"pick dpShiftDate {DateTime.Today:yyyy-MM-dd}");
             Assert.StartsWith("[error] the date must be from", screen);
 

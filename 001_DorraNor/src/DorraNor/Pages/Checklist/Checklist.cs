@@ -46,7 +46,7 @@ namespace DorraNor.Pages.Checklist
             disabledState.Setters.Add(new Setter
             {
                 Property = VisualElement.BackgroundColorProperty,
-                Value = FindTemplateResource("colorSecondary")
+                Value = FindResource("colorSecondary")
             });
             var stateGroup = new VisualStateGroup();
             stateGroup.States.Add(disabledState);
@@ -57,10 +57,10 @@ namespace DorraNor.Pages.Checklist
             // Text and visibility both read TextValue.Errors through separate converters, so the
             // label shows only the first error and hides when there is none.
             errorLabel.SetBinding(Label.TextProperty, new Binding("TextValue.Errors",
-                converter: (IValueConverter)FindTemplateResource("FirstValidationErrorConverter")));
+                converter: (IValueConverter)FindResource("FirstValidationErrorConverter")));
             errorLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("TextValue.Errors",
-                converter: (IValueConverter)FindTemplateResource("ValidationErrorVisibilityConverter")));
-            errorLabel.Style = (Style)FindTemplateResource("error");
+                converter: (IValueConverter)FindResource("ValidationErrorVisibilityConverter")));
+            errorLabel.Style = (Style)FindResource("error");
             layout.Children.Add(errorLabel);
 
             var footer = new ChecklistAnswerFooter();
@@ -70,43 +70,43 @@ namespace DorraNor.Pages.Checklist
             return layout;
         }
 
-        object LoadNumberTemplate()
-        {
-            var root = new StackLayout();
-            root.SetBinding(VisualElement.IsVisibleProperty, "IsVisible");
-            root.HorizontalOptions = LayoutOptions.FillAndExpand;
-            root.VerticalOptions = LayoutOptions.StartAndExpand;
-            root.Orientation = StackOrientation.Vertical;
-            root.Spacing = 5.0;
+		object LoadNumberTemplate ()
+		{
+			var root = new StackLayout ();
+			root.SetBinding (VisualElement.IsVisibleProperty, "IsVisible");
+			root.HorizontalOptions = LayoutOptions.FillAndExpand;
+			root.VerticalOptions = LayoutOptions.StartAndExpand;
+			root.Orientation = StackOrientation.Vertical;
+			root.Spacing = 5.0;
 
-            var checklistAnswerHeader = new ChecklistAnswerHeader();
-            checklistAnswerHeader.SetBinding(BindableObject.BindingContextProperty, ".");
-            root.Children.Add(checklistAnswerHeader);
+			var checklistAnswerHeader = new ChecklistAnswerHeader ();
+			checklistAnswerHeader.SetBinding (BindableObject.BindingContextProperty, ".");
+			root.Children.Add (checklistAnswerHeader);
 
-            var entry = new Entry { HorizontalOptions = LayoutOptions.FillAndExpand };
-            entry.Keyboard = Keyboard.Numeric;
-            entry.SetBinding(Entry.TextProperty, "NumberValue.Value");
-            entry.SetBinding(VisualElement.IsEnabledProperty, "CanEdit");
-            var state = new VisualState { Name = "Disabled" };
-            var setter = new Setter { Property = VisualElement.BackgroundColorProperty };
-            setter.Value = FindTemplateResource("colorSecondary");
-            state.Setters.Add(setter);
-            var group = new VisualStateGroup();
-            group.States.Add(state);
-            VisualStateManager.GetVisualStateGroups(entry).Add(group);
-            root.Children.Add(entry);
+			var entry = new Entry { HorizontalOptions = LayoutOptions.FillAndExpand };
+			entry.Keyboard = Keyboard.Numeric;
+			entry.SetBinding (Entry.TextProperty, "NumberValue.Value");
+			entry.SetBinding (VisualElement.IsEnabledProperty, "CanEdit");
+			var state = new VisualState () { Name = "Disabled" };
+			var setter = new Setter () { Property = VisualElement.BackgroundColorProperty };
+			setter.Value = FindResource ("colorSecondary");
+			state.Setters.Add (setter);
+			var group = new VisualStateGroup ();
+			group.States.Add (state);
+			VisualStateManager.GetVisualStateGroups (entry).Add (group);
+			root.Children.Add (entry);
 
-            var label = new Label();
-            label.SetBinding(Label.TextProperty, new Binding("NumberValue.Errors", converter: (IValueConverter)FindTemplateResource("FirstValidationErrorConverter")));
-            label.SetBinding(VisualElement.IsVisibleProperty, new Binding("NumberValue.Errors", converter: (IValueConverter)FindTemplateResource("ValidationErrorVisibilityConverter")));
-            label.Style = (Style)FindTemplateResource("error");
-            root.Children.Add(label);
+			var label = new Label ();
+			label.SetBinding (Label.TextProperty, new Binding ("NumberValue.Errors", converter: (IValueConverter)FindResource ("FirstValidationErrorConverter")));
+			label.SetBinding (VisualElement.IsVisibleProperty, new Binding ("NumberValue.Errors", converter: (IValueConverter)FindResource ("ValidationErrorVisibilityConverter")));
+			label.Style = (Style)FindResource ("error");
+			root.Children.Add (label);
 
-            var checklistAnswerFooter = new ChecklistAnswerFooter();
-            checklistAnswerFooter.SetBinding(BindableObject.BindingContextProperty, ".");
-            root.Children.Add(checklistAnswerFooter);
-            return root;
-        }
+			var checklistAnswerFooter = new ChecklistAnswerFooter ();
+			checklistAnswerFooter.SetBinding (BindableObject.BindingContextProperty, ".");
+			root.Children.Add (checklistAnswerFooter);
+			return root;
+		}
 
         /// <summary>
         /// Builds the visual tree for one checklist question; returned as object so it can serve as
@@ -138,7 +138,7 @@ namespace DorraNor.Pages.Checklist
             picker.SetBinding(Picker.ItemsSourceProperty, "AnswerChoices.Value");
             picker.ItemDisplayBinding = new Binding("Text");
             picker.SetBinding(Picker.SelectedItemProperty, "SelectedChoice.Value");
-            picker.Style = (Style)FindTemplateResource("selectpicker");
+            picker.Style = (Style)FindResource("selectpicker");
             picker.SetBinding(VisualElement.IsEnabledProperty, "CanEdit");
 
             // Only a Disabled state is declared; the greyed background applies whenever CanEdit is
@@ -147,7 +147,7 @@ namespace DorraNor.Pages.Checklist
             disabledState.Setters.Add(new Setter
             {
                 Property = VisualElement.BackgroundColorProperty,
-                Value = FindTemplateResource("colorSecondary")
+                Value = FindResource("colorSecondary")
             });
             var stateGroup = new VisualStateGroup();
             stateGroup.States.Add(disabledState);
@@ -158,10 +158,10 @@ namespace DorraNor.Pages.Checklist
             // Only the first validation error is shown; visibility is bound separately so the
             // label takes no space when there are none.
             errorLabel.SetBinding(Label.TextProperty, new Binding("SelectedChoice.Errors",
-                converter: (IValueConverter)FindTemplateResource("FirstValidationErrorConverter")));
+                converter: (IValueConverter)FindResource("FirstValidationErrorConverter")));
             errorLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("SelectedChoice.Errors",
-                converter: (IValueConverter)FindTemplateResource("ValidationErrorVisibilityConverter")));
-            errorLabel.Style = (Style)FindTemplateResource("error");
+                converter: (IValueConverter)FindResource("ValidationErrorVisibilityConverter")));
+            errorLabel.Style = (Style)FindResource("error");
             answerLayout.Children.Add(errorLabel);
 
             var footer = new ChecklistAnswerFooter();
@@ -199,7 +199,7 @@ namespace DorraNor.Pages.Checklist
             disabledState.Setters.Add(new Setter
             {
                 Property = VisualElement.BackgroundColorProperty,
-                Value = FindTemplateResource("colorSecondary")
+                Value = FindResource("colorSecondary")
             });
             var stateGroup = new VisualStateGroup();
             stateGroup.States.Add(disabledState);
@@ -222,10 +222,10 @@ namespace DorraNor.Pages.Checklist
 
             var errorLabel = new Label();
             errorLabel.SetBinding(Label.TextProperty, "TimeValue.Errors",
-                converter: (IValueConverter)FindTemplateResource("FirstValidationErrorConverter"));
+                converter: (IValueConverter)FindResource("FirstValidationErrorConverter"));
             errorLabel.SetBinding(VisualElement.IsVisibleProperty, "TimeValue.Errors",
-                converter: (IValueConverter)FindTemplateResource("ValidationErrorVisibilityConverter"));
-            errorLabel.Style = (Style)FindTemplateResource("error");
+                converter: (IValueConverter)FindResource("ValidationErrorVisibilityConverter"));
+            errorLabel.Style = (Style)FindResource("error");
             answerLayout.Children.Add(errorLabel);
 
             var footer = new ChecklistAnswerFooter();
@@ -267,7 +267,7 @@ namespace DorraNor.Pages.Checklist
             disabledState.Setters.Add(new Setter
             {
                 Property = VisualElement.BackgroundColorProperty,
-                Value = FindTemplateResource("colorSecondary")
+                Value = FindResource("colorSecondary")
             });
             var stateGroup = new VisualStateGroup();
             stateGroup.States.Add(disabledState);
@@ -292,10 +292,10 @@ namespace DorraNor.Pages.Checklist
             var errorLabel = new Label();
             // Text and visibility each use their own converter on the same Errors value.
             errorLabel.SetBinding(Label.TextProperty, new Binding("DateValue.Errors",
-                converter: (IValueConverter)FindTemplateResource("FirstValidationErrorConverter")));
+                converter: (IValueConverter)FindResource("FirstValidationErrorConverter")));
             errorLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("DateValue.Errors",
-                converter: (IValueConverter)FindTemplateResource("ValidationErrorVisibilityConverter")));
-            errorLabel.Style = (Style)FindTemplateResource("error");
+                converter: (IValueConverter)FindResource("ValidationErrorVisibilityConverter")));
+            errorLabel.Style = (Style)FindResource("error");
             container.Children.Add(errorLabel);
 
             var footer = new ChecklistAnswerFooter();
@@ -341,7 +341,7 @@ namespace DorraNor.Pages.Checklist
             disabledState.Setters.Add(new Setter
             {
                 Property = Xamarin.Forms.CheckBox.ColorProperty,
-                Value = FindTemplateResource("colorSecondary")
+                Value = FindResource("colorSecondary")
             });
 
             var stateGroup = new VisualStateGroup();
@@ -354,13 +354,13 @@ namespace DorraNor.Pages.Checklist
             var errorLabel = new Xamarin.Forms.Label();
             errorLabel.SetBinding(
                 Xamarin.Forms.Label.TextProperty,
-                new Binding("BooleanValue.Errors", converter: (IValueConverter)FindTemplateResource("FirstValidationErrorConverter")));
+                new Binding("BooleanValue.Errors", converter: (IValueConverter)FindResource("FirstValidationErrorConverter")));
             // The line shows only while the converter reports errors, so an error-free answer
             // takes no space.
             errorLabel.SetBinding(
                 IsVisibleProperty,
-                new Binding("BooleanValue.Errors", converter: (IValueConverter)FindTemplateResource("ValidationErrorVisibilityConverter")));
-            errorLabel.Style = (Style)FindTemplateResource("error");
+                new Binding("BooleanValue.Errors", converter: (IValueConverter)FindResource("ValidationErrorVisibilityConverter")));
+            errorLabel.Style = (Style)FindResource("error");
             layout.Children.Add(errorLabel);
 
             var footer = new DorraNor.Controls.ChecklistAnswerFooter();
@@ -406,11 +406,11 @@ namespace DorraNor.Pages.Checklist
             var errorLabel = new Label();
             errorLabel.SetBinding(
                 Label.TextProperty,
-                new Binding("AnswerChoices.Errors", converter: FindTemplateResource("FirstValidationErrorConverter") as IValueConverter));
+                new Binding("AnswerChoices.Errors", converter: FindResource("FirstValidationErrorConverter") as IValueConverter));
             errorLabel.SetBinding(
                 VisualElement.IsVisibleProperty,
-                new Binding("AnswerChoices.Errors", converter: FindTemplateResource("ValidationErrorVisibilityConverter") as IValueConverter));
-            errorLabel.Style = FindTemplateResource("error") as Style;
+                new Binding("AnswerChoices.Errors", converter: FindResource("ValidationErrorVisibilityConverter") as IValueConverter));
+            errorLabel.Style = FindResource("error") as Style;
             answerLayout.Children.Add(errorLabel);
 
             var answerFooter = new Controls.ChecklistAnswerFooter();
@@ -511,11 +511,11 @@ namespace DorraNor.Pages.Checklist
 
             var errorLabel = new Label();
             errorLabel.SetBinding(Label.TextProperty, new Binding("AnswerChoices.Errors",
-                converter: (IValueConverter)FindTemplateResource("FirstValidationErrorConverter")));
+                converter: (IValueConverter)FindResource("FirstValidationErrorConverter")));
             // Shows the label only when there are errors, so an empty error list takes no space.
             errorLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("AnswerChoices.Errors",
-                converter: (IValueConverter)FindTemplateResource("ValidationErrorVisibilityConverter")));
-            errorLabel.Style = (Style)FindTemplateResource("error");
+                converter: (IValueConverter)FindResource("ValidationErrorVisibilityConverter")));
+            errorLabel.Style = (Style)FindResource("error");
             container.Children.Add(errorLabel);
 
             var footer = new ChecklistAnswerFooter();
@@ -579,7 +579,7 @@ namespace DorraNor.Pages.Checklist
             disabledState.Setters.Add(new Setter
             {
                 Property = VisualElement.BackgroundColorProperty,
-                Value = FindTemplateResource("colorSecondary")
+                Value = FindResource("colorSecondary")
             });
             var stateGroup = new VisualStateGroup();
             stateGroup.States.Add(disabledState);
@@ -623,22 +623,22 @@ namespace DorraNor.Pages.Checklist
                 VerticalOptions = LayoutOptions.StartAndExpand
             };
             signatureImage.SetBinding(Image.SourceProperty, "Signature.Value",
-                converter: FindTemplateResource("ByteArrayToImageConverter") as IValueConverter);
+                converter: FindResource("ByteArrayToImageConverter") as IValueConverter);
             // The image is bound to the negation of the flag that shows the pad. That means
             // exactly one of them is visible: the live pad while signing is enabled, and the
             // saved signature image otherwise.
             signatureImage.SetBinding(VisualElement.IsVisibleProperty, "IsSignatureEnabled",
-                converter: FindTemplateResource("NegateBooleanConverter") as IValueConverter);
+                converter: FindResource("NegateBooleanConverter") as IValueConverter);
             layout.Children.Add(signatureImage);
 
             var errorLabel = new Label();
             errorLabel.SetBinding(Label.TextProperty, "Signature.Errors",
-                converter: FindTemplateResource("FirstValidationErrorConverter") as IValueConverter);
+                converter: FindResource("FirstValidationErrorConverter") as IValueConverter);
             // The label shows only the first validation error and is hidden when the answer's
             // signature has no errors.
             errorLabel.SetBinding(VisualElement.IsVisibleProperty, "Signature.Errors",
-                converter: FindTemplateResource("ValidationErrorVisibilityConverter") as IValueConverter);
-            errorLabel.Style = FindTemplateResource("error") as Style;
+                converter: FindResource("ValidationErrorVisibilityConverter") as IValueConverter);
+            errorLabel.Style = FindResource("error") as Style;
             layout.Children.Add(errorLabel);
 
             var actionsLayout = new StackLayout
@@ -707,7 +707,7 @@ namespace DorraNor.Pages.Checklist
                 // Shown only when DrawingDisplayUrl converts to true; the blank box below binds
                 // the same path through IsNullConverter, so the two are meant to take turns in the
                 // one slot.
-                imgDrawing.SetBinding(VisualElement.IsVisibleProperty, new Binding("DrawingDisplayUrl", converter: (IValueConverter)FindTemplateResource("StringToBooleanConverter")));
+                imgDrawing.SetBinding(VisualElement.IsVisibleProperty, new Binding("DrawingDisplayUrl", converter: (IValueConverter)FindResource("StringToBooleanConverter")));
                 imgDrawing.SetBinding(VisualElement.IsEnabledProperty, "CanEdit");
                 UriImageSource drawingSource = new UriImageSource
                 {
@@ -729,7 +729,7 @@ namespace DorraNor.Pages.Checklist
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     BackgroundColor = Color.White
                 };
-                emptyDrawing.SetBinding(VisualElement.IsVisibleProperty, new Binding("DrawingDisplayUrl", converter: (IValueConverter)FindTemplateResource("IsNullConverter")));
+                emptyDrawing.SetBinding(VisualElement.IsVisibleProperty, new Binding("DrawingDisplayUrl", converter: (IValueConverter)FindResource("IsNullConverter")));
                 emptyDrawing.SetBinding(VisualElement.IsEnabledProperty, "CanEdit");
                 emptyDrawing.GestureRecognizers.Add(CreateDrawingTapGesture());
                 layout.Children.Add(emptyDrawing);
@@ -754,7 +754,7 @@ namespace DorraNor.Pages.Checklist
 
                 Label textValue = new Label { HorizontalOptions = LayoutOptions.FillAndExpand };
                 textValue.SetBinding(Label.TextProperty, "TextValue.Value");
-                textValue.Style = (Style)FindTemplateResource("dd");
+                textValue.Style = (Style)FindResource("dd");
                 layout.Children.Add(textValue);
 
                 return layout;
@@ -832,11 +832,11 @@ namespace DorraNor.Pages.Checklist
                 // The file-name row shows only when the converter maps DocumentFileName to true,
                 // so a question without a document gets no load or open buttons.
                 documentGrid.SetBinding(VisualElement.IsVisibleProperty,
-                    new Binding("DocumentFileName", converter: FindTemplateResource("StringToBooleanConverter") as IValueConverter));
+                    new Binding("DocumentFileName", converter: FindResource("StringToBooleanConverter") as IValueConverter));
 
                 var fileNameLabel = new Label
                 {
-                    Style = FindTemplateResource("dt") as Style,
+                    Style = FindResource("dt") as Style,
                     VerticalTextAlignment = TextAlignment.Center
                 };
                 Grid.SetRow(fileNameLabel, 0);
@@ -858,7 +858,7 @@ namespace DorraNor.Pages.Checklist
                 {
                     FontFamily = "MIF",
                     Text = "\uDB83\uDDCB",
-                    Style = FindTemplateResource("btn-icon-default") as Style
+                    Style = FindResource("btn-icon-default") as Style
                 };
                 loadButton.SetBinding(Button.CommandProperty, "LoadChecklistQuestionDocumentCommand");
                 buttons.Children.Add(loadButton);
@@ -867,7 +867,7 @@ namespace DorraNor.Pages.Checklist
                 {
                     FontFamily = "MIF",
                     Text = "\uDB80\uDFCB",
-                    Style = FindTemplateResource("btn-icon-default") as Style
+                    Style = FindResource("btn-icon-default") as Style
                 };
                 openButton.SetBinding(Button.CommandProperty, "OpenChecklistQuestionDocumentCommand");
                 buttons.Children.Add(openButton);
@@ -988,14 +988,12 @@ namespace DorraNor.Pages.Checklist
         /// Page resources win over app resources for the same key; a key found in neither throws
         /// from the application dictionary lookup.
         /// </summary>
-        private object FindTemplateResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-            {
-                return value;
-            }
-            return Application.Current.Resources[key];
-        }
+		object FindResource (string key)
+		{
+			if (Resources != null && Resources.TryGetValue (key, out var value))
+				return value;
+			return Application.Current.Resources [key];
+		}
 
         #endregion
     }
