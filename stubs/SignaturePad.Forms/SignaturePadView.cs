@@ -26,10 +26,6 @@ namespace SignaturePad.Forms
     {
         public static readonly BindableProperty StrokeColorProperty = BindableProperty.Create(nameof(StrokeColor), typeof(Color), typeof(SignaturePadView), Color.Black);
 
-        public static readonly BindableProperty SignaturePathProperty = BindableProperty.Create(nameof(SignaturePath), typeof(string), typeof(SignaturePadView), null, BindingMode.TwoWay);
-
-        public static readonly BindableProperty SignatureLineLengthProperty = BindableProperty.Create(nameof(SignatureLineLength), typeof(double), typeof(SignaturePadView), 0d);
-
         private readonly List<Point[]> strokes = new List<Point[]>();
 
         public event EventHandler StrokeCompleted;
@@ -45,24 +41,6 @@ namespace SignaturePad.Forms
         {
             get => (Color)GetValue(StrokeColorProperty);
             set => SetValue(StrokeColorProperty, value);
-        }
-
-        /// <summary>
-        /// Kept only: bound by the checklist's signature template.
-        /// </summary>
-        public string SignaturePath
-        {
-            get => (string)GetValue(SignaturePathProperty);
-            set => SetValue(SignaturePathProperty, value);
-        }
-
-        /// <summary>
-        /// Kept only: bound by the checklist's signature template.
-        /// </summary>
-        public double SignatureLineLength
-        {
-            get => (double)GetValue(SignatureLineLengthProperty);
-            set => SetValue(SignatureLineLengthProperty, value);
         }
 
         public float StrokeWidth { get; set; } = 2f;

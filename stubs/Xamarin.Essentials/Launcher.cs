@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials.Launcher (with OpenFileRequest), PhoneDialer and Map (with
+// Stand-in for Xamarin.Essentials.Launcher (with OpenFileRequest) and Map (with
 // Location and MapLaunchOptions): nothing is opened on this machine; each call prints one line saying what it
 // would open and keeps that line in StubLog.Opened for tests.
 using System;
@@ -54,22 +54,6 @@ namespace Xamarin.Essentials
         }
 
         public string FullPath { get; }
-    }
-
-    public static class PhoneDialer
-    {
-        /// <summary>
-        /// Throws on an empty number, as the device does.
-        /// </summary>
-        public static void Open(string number)
-        {
-            if (string.IsNullOrWhiteSpace(number))
-            {
-                throw new ArgumentNullException(nameof(number));
-            }
-
-            StubLog.Open("[dialer] " + number);
-        }
     }
 
     public static class Map
