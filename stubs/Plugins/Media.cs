@@ -1,10 +1,11 @@
 // Stand-in for Plugin.Media (CrossMedia) and Plugin.Media.Abstractions: the camera and the gallery
 // hand out a copy of the picture file found in the folder that setting "StubPictureFolder" names,
-// as the Essentials MediaPicker stand-in does. The photo is not resized.
+// as the Essentials MediaPicker stand-in does, at the size the options ask for.
 using System;
 using System.IO;
 using System.Threading.Tasks;
 using Plugin.Media.Abstractions;
+using SkiaSharp;
 using Xamarin.Essentials;
 
 namespace Plugin.Media
@@ -30,13 +31,26 @@ namespace Plugin.Media
 
         public Task<bool> Initialize() => Task.FromResult(true);
 
-        public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options) => Task.FromResult(Take());
+        public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options) => Task.FromResult(Take(options.PhotoSize));
 
-        public Task<MediaFile> PickPhotoAsync(PickMediaOptions options) => Task.FromResult(Take());
+        public Task<MediaFile> PickPhotoAsync(PickMediaOptions options) => Task.FromResult(Take(options.PhotoSize));
 
-        private static MediaFile Take()
+        /// <summary>
+        /// As the plugin does: Small is a quarter of the full width and height, saved again as JPEG
+        /// at the options' CompressionQuality (the app leaves it at the plugin's default, 100).
+        /// </summary>
+        private static MediaFile Take(PhotoSize photoSize)
         {
             var path = StubData.TakePicture();
+            if (path != null && photoSize == PhotoSize.Small)
+            {
+                using (var bitmap = SKBitmap.Decode(path) ?? throw new InvalidOperationException("The picture is not an image."))
+                using (var resized = bitmap.Resize(new SKImageInfo(Math.Max(1, bitmap.Width / 4), Math.Max(1, bitmap.Height / 4)), SKFilterQuality.Medium))
+                using (var data = resized.Encode(SKEncodedImageFormat.Jpeg, 100))
+                {
+                    File.WriteAllBytes(path, data.ToArray());
+                }
+            }
             return path == null ? null : new MediaFile(path);
         }
     }
