@@ -1,6 +1,7 @@
 // Stands in for the company's web API host: the company lookup (POST /Shift/GetApiUrl), the OAuth
-// password sign-in (POST /{companyCode}/token) and the bearer-checked controller actions
-// (/{companyCode}/{Controller}/{action}), on a loopback address.
+// password sign-in (POST /{companyCode}/token), the bearer-checked controller actions
+// (/{companyCode}/{Controller}/{action}) and the checklists' stored files
+// (GET /{companyCode}/ChecklistFiles/{name}), on a loopback address.
 using System;
 using System.IO;
 using System.Linq;
@@ -8,6 +9,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using RennoNia.Models.User;
@@ -46,6 +48,7 @@ namespace RennoNiaServer
             App.MapPost("/Shift/GetApiUrl", GetApiUrl);
             App.MapPost("/{company}/token", SignIn);
             App.MapMethods("/{company}/{controller}/{action}", new[] { "GET", "POST" }, RunAction);
+            App.MapGet("/{company}/ChecklistFiles/{name}", ChecklistFile);
         }
 
         public static void Main(string[] args)
@@ -161,6 +164,32 @@ namespace RennoNiaServer
                 Store.Gate.Release();
             }
             await Write(http, 200, reply);
+        }
+
+        /// <summary>
+        /// A checklist's photo, drawing or question picture; like the storage links that these URLs
+        /// stand for, it is read without a token (the app shows it through an image source).
+        /// </summary>
+        private async Task ChecklistFile(HttpContext http, string company, string name)
+        {
+            var found = Store.CompanyByCode(company);
+            byte[] bytes;
+            await Store.Gate.WaitAsync();
+            try
+            {
+                bytes = found == null ? null : ChecklistActions.StoredFile(Store, found, name);
+            }
+            finally
+            {
+                Store.Gate.Release();
+            }
+            if (bytes == null)
+            {
+                await NotFound(http);
+                return;
+            }
+            http.Response.ContentType = new FileExtensionContentTypeProvider().TryGetContentType(name, out var type) ? type : "application/octet-stream";
+            await http.Response.Body.WriteAsync(bytes);
         }
 
         private static Task NotFound(HttpContext http)

@@ -3,8 +3,8 @@
 // sections and questions with the saved answers, saving and submitting it, deleting a section, and
 // the files of photos, drawings and question documents (seed section "Checklists" in
 // Data/checklists.json; the questions' pictures and documents in Data/Files). Uploaded files are
-// kept by name; the URLs handed out name them under {companyUrl}/ChecklistFiles/, which this stub
-// does not serve.
+// kept by name; the URLs handed out name them under {companyUrl}/ChecklistFiles/, where the server
+// serves them (StoredFile).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -225,8 +225,7 @@ namespace RennoNiaServer
             {
                 if (request?.AnswerImage == false)
                 {
-                    var asked = Data(ctx).Templates.SelectMany(t => t.Sections).SelectMany(s => s.Questions).Any(q => q.QuestionDrawingFileName == request.FileName);
-                    return asked ? Ok(File.ReadAllBytes(QuestionFile(request.FileName))) : Fail("Drawing not found.");
+                    return Asks(Data(ctx), request.FileName) ? Ok(File.ReadAllBytes(QuestionFile(request.FileName))) : Fail("Drawing not found.");
                 }
                 return request?.FileName != null && Data(ctx).AnswerFiles.TryGetValue(request.FileName, out var bytes) ? Ok(bytes) : Fail("Drawing not found.");
             });
@@ -240,6 +239,16 @@ namespace RennoNiaServer
         }
 
         private static ChecklistData Data(Context ctx) => ctx.Data<ChecklistData>("Checklists");
+
+        /// <summary>
+        /// The file that a {companyUrl}/ChecklistFiles/ URL names: an uploaded photo or drawing, or a
+        /// question's picture; null when there is none.
+        /// </summary>
+        public static byte[] StoredFile(Store store, Company company, string name)
+        {
+            var data = store.Data<ChecklistData>(company.Code, "Checklists");
+            return data.AnswerFiles.TryGetValue(name, out var bytes) ? bytes : Asks(data, name) ? File.ReadAllBytes(QuestionFile(name)) : null;
+        }
 
         /// <summary>
         /// A checklist; one started from a shift's list or a depot's templates is taken in here,
@@ -276,6 +285,11 @@ namespace RennoNiaServer
         }
 
         private static ChecklistTemplate Template(ChecklistData data, StoredChecklist checklist) => data.Templates.First(t => t.Id == checklist.ChecklistTemplateId);
+
+        /// <summary>
+        /// Whether a template question has the picture of this name.
+        /// </summary>
+        private static bool Asks(ChecklistData data, string name) => data.Templates.SelectMany(t => t.Sections).SelectMany(s => s.Questions).Any(q => q.QuestionDrawingFileName == name);
 
         private static string QuestionFile(string name) => Path.Combine(AppContext.BaseDirectory, "Data", "Files", Path.GetFileName(name));
 
