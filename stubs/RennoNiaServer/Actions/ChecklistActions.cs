@@ -4,7 +4,7 @@
 // the files of photos, drawings and question documents (seed section "Checklists" in
 // Data/checklists.json; the questions' pictures and documents in Data/Files). Uploaded files are
 // kept by name; the URLs handed out name them under {companyUrl}/ChecklistFiles/, where the server
-// serves them (StoredFile).
+// serves them (StoredFile). A checklist's crew-editable flag comes from its template here.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -239,6 +239,11 @@ namespace RennoNiaServer
         }
 
         private static ChecklistData Data(Context ctx) => ctx.Data<ChecklistData>("Checklists");
+
+        /// <summary>
+        /// Whether a template has a section that a crew member who didn't make the checklist may edit.
+        /// </summary>
+        public static bool HasTCEditableSections(Context ctx, int templateId) => Data(ctx).Templates.Any(t => t.Id == templateId && t.Sections.Any(s => s.EditableByTC));
 
         /// <summary>
         /// The file that a {companyUrl}/ChecklistFiles/ URL names: an uploaded photo or drawing, or a

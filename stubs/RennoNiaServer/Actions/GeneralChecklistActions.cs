@@ -52,7 +52,6 @@ namespace RennoNiaServer
         public string FinishDateTime { get; set; }
         public int CreatedByEmployeeId { get; set; }
         public string CreatedByEmployeeName { get; set; }
-        public bool HasTCEditableSections { get; set; }
         public string ReportFileName { get; set; }
         public List<GeneralChecklistAnswer> Answers { get; set; } = new List<GeneralChecklistAnswer>();
     }
@@ -188,7 +187,7 @@ namespace RennoNiaServer
         {
             var day = date.ToString(DateFormat, CultureInfo.InvariantCulture);
             return data.Checklists
-                .Where(c => c.StartDateTime.StartsWith(day) && (c.CreatedByEmployeeId == ctx.EmployeeId || c.HasTCEditableSections))
+                .Where(c => c.StartDateTime.StartsWith(day) && (c.CreatedByEmployeeId == ctx.EmployeeId || ChecklistActions.HasTCEditableSections(ctx, c.ChecklistTemplateId)))
                 .OrderBy(c => DateTime.ParseExact(c.StartDateTime, Constants.DefaultDateTimeFormat, CultureInfo.InvariantCulture))
                 .Select(c => Item(ctx, data, c))
                 .ToList();
@@ -207,7 +206,7 @@ namespace RennoNiaServer
                 FinishDateTime = checklist.FinishDateTime,
                 ChecklistReportFileName = checklist.ReportFileName,
                 ChecklistReportURL = checklist.ReportFileName == null ? null : ctx.ApiUrl + "/Checklist/Reports/" + checklist.ReportFileName,
-                HasTCEditableSections = checklist.HasTCEditableSections,
+                HasTCEditableSections = ChecklistActions.HasTCEditableSections(ctx, checklist.ChecklistTemplateId),
                 CreatedByEmployeeId = checklist.CreatedByEmployeeId,
                 CreatedByEmployeeName = checklist.CreatedByEmployeeName,
                 CreatedByMe = checklist.CreatedByEmployeeId == ctx.EmployeeId

@@ -175,7 +175,7 @@ namespace RennoNiaServer
         public static List<ChecklistItemModel> ChecklistsOf(Context ctx, int shiftId)
         {
             var checklists = Checklists(ctx).Where(c => c.ShiftId == shiftId).ToList();
-            checklists.ForEach(c => c.CreatedByMe = c.CreatedByEmployeeId == ctx.EmployeeId);
+            checklists.ForEach(c => (c.CreatedByMe, c.HasTCEditableSections) = (c.CreatedByEmployeeId == ctx.EmployeeId, ChecklistActions.HasTCEditableSections(ctx, c.ChecklistTemplateId)));
             return checklists.Cast<ChecklistItemModel>().ToList();
         }
 
