@@ -140,7 +140,7 @@ namespace DorraNor.Tests
             Assert.Contains("# Document Viewer", screen);
             Assert.Contains("PDF: 1 page", screen);
             var file = Path.Combine(FileSystem.CacheDirectory, "Checklist602.pdf");
-            Assert.Contains("(Hazards found: Oil spill near bay 3, cleaned up) Tj", Encoding.Latin1.GetString(File.ReadAllBytes(file)));
+            Assert.Contains("(Defects found: Oil spill near bay 3, cleaned up) '", Encoding.Latin1.GetString(File.ReadAllBytes(file)));
 
             test.Do("back", "tap Open Report in App");
             Assert.Equal("[launcher] open file " + file, StubLog.Opened.Last());

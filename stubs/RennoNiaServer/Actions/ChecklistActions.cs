@@ -4,7 +4,8 @@
 // the files of photos, drawings and question documents (seed section "Checklists" in
 // Data/checklists.json; the questions' pictures and documents in Data/Files). Uploaded files are
 // kept by name; the URLs handed out name them under {companyUrl}/ChecklistFiles/, where the server
-// serves them (StoredFile). A checklist's crew-editable flag comes from its template here.
+// serves them (StoredFile). A checklist's crew-editable flag comes from its template here, and
+// its report (Report, for the depot and the shift checklists alike) from its saved answers.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -244,6 +245,32 @@ namespace RennoNiaServer
         /// Whether a template has a section that a crew member who didn't make the checklist may edit.
         /// </summary>
         public static bool HasTCEditableSections(Context ctx, int templateId) => Data(ctx).Templates.Any(t => t.Id == templateId && t.Sections.Any(s => s.EditableByTC));
+
+        /// <summary>
+        /// A checklist's report PDF: the heading lines, then each saved section with its questions'
+        /// saved answers, or the picked choices' text (a tick box as Yes or No).
+        /// </summary>
+        public static byte[] Report(Context ctx, int checklistId, params string[] heading)
+        {
+            var data = Data(ctx);
+            var checklist = Find(ctx, data, checklistId);
+            var lines = heading.ToList();
+            foreach (var section in checklist?.Sections ?? new List<StoredSection>())
+            {
+                var templateSection = Template(data, checklist).Sections.First(t => t.ChecklistTemplateSectionId == section.ChecklistTemplateSectionId);
+                lines.Add(string.Empty);
+                lines.Add(templateSection.SectionText + (section.MultiNumber == null ? string.Empty : " " + section.MultiNumber));
+                foreach (var question in templateSection.Questions)
+                {
+                    var saved = section.Answers.FirstOrDefault(a => a.ChecklistQuestionId == question.ChecklistQuestionId) ?? new StoredAnswer();
+                    var answer = question.AnswerChoices != null
+                        ? string.Join(", ", question.AnswerChoices.Where(c => saved.SelectedChoiceIds.Contains(c.Id) || c.Id == saved.ChecklistMultiChoiceAnswerId).Select(c => c.Text))
+                        : question.ChecklistAnswerTypeId == (byte)DataTypes.Tickbox && saved.Answer != null ? (saved.Answer == "1" ? "Yes" : "No") : saved.Answer;
+                    lines.Add(question.QuestionText + ": " + answer);
+                }
+            }
+            return Pdf.Make(lines.ToArray());
+        }
 
         /// <summary>
         /// The file that a {companyUrl}/ChecklistFiles/ URL names: an uploaded photo or drawing, or a

@@ -1,13 +1,13 @@
 // Stands in for the web API's Checklist controller for general (non-shift) checklists (the app's
 // ChecklistController as the Checklists tab calls it): the depots and their checklist templates,
 // the day's checklists of the signed-in employee, creating and deleting one, and its report PDF
-// (seed section "GeneralChecklists" in Data/generalchecklists.json). A submitted checklist's report
-// is made by the next GeneralChecklistItems call, standing in for the server's report job.
+// (seed section "GeneralChecklists" in Data/generalchecklists.json; the answers are the checklist's,
+// see ChecklistActions). A submitted checklist's report is made by the next GeneralChecklistItems
+// call, standing in for the server's report job.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Text;
 using RennoNia.Models;
 using RennoNia.Models.Checklist;
 using RennoNia.Models.Core;
@@ -30,12 +30,6 @@ namespace RennoNiaServer
         public List<int> DepotIds { get; set; } = new List<int>();
     }
 
-    public class GeneralChecklistAnswer
-    {
-        public string Question { get; set; }
-        public string Answer { get; set; }
-    }
-
     /// <summary>
     /// A general checklist; the seed gives its day as DayOffset from today with StartTime and
     /// FinishTime (HH:mm), a created one its StartDateTime.
@@ -53,7 +47,6 @@ namespace RennoNiaServer
         public int CreatedByEmployeeId { get; set; }
         public string CreatedByEmployeeName { get; set; }
         public string ReportFileName { get; set; }
-        public List<GeneralChecklistAnswer> Answers { get; set; } = new List<GeneralChecklistAnswer>();
     }
 
     public class GeneralChecklistActions : Actions
@@ -214,46 +207,16 @@ namespace RennoNiaServer
         }
 
         /// <summary>
-        /// A one-page PDF (Helvetica text) of the checklist's title, times, creator and answers.
+        /// The report of the checklist's title, times, creator and answers.
         /// </summary>
         private static byte[] Report(Context ctx, GeneralChecklist checklist)
         {
             var data = Data(ctx);
-            var lines = new List<string>
-            {
+            return ChecklistActions.Report(ctx, checklist.ChecklistId,
                 data.Templates.FirstOrDefault(t => t.Id == checklist.ChecklistTemplateId)?.Title + " (Checklist " + checklist.ChecklistId + ")",
                 "Depot: " + data.Depots.FirstOrDefault(d => d.Id == checklist.DepotId)?.Text,
                 "Started: " + checklist.StartDateTime + "  Submitted: " + checklist.FinishDateTime,
-                "Created by: " + checklist.CreatedByEmployeeName,
-                string.Empty
-            };
-            lines.AddRange(checklist.Answers.Select(a => a.Question + ": " + a.Answer));
-            var text = new StringBuilder("BT /F1 11 Tf 14 TL 50 800 Td");
-            foreach (var line in lines.Take(55))
-            {
-                text.Append(" (").Append(line.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)")).Append(") Tj T*");
-            }
-            text.Append(" ET");
-            var objects = new[]
-            {
-                "<< /Type /Catalog /Pages 2 0 R >>",
-                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
-                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>",
-                "<< /Length " + Encoding.Latin1.GetByteCount(text.ToString()) + " >>\nstream\n" + text + "\nendstream"
-            };
-            var pdf = new StringBuilder("%PDF-1.4\n");
-            var offsets = new List<int>();
-            for (var i = 0; i < objects.Length; i++)
-            {
-                offsets.Add(Encoding.Latin1.GetByteCount(pdf.ToString()));
-                pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
-            }
-            var xref = Encoding.Latin1.GetByteCount(pdf.ToString());
-            pdf.Append("xref\n0 ").Append(objects.Length + 1).Append("\n0000000000 65535 f \n");
-            offsets.ForEach(o => pdf.Append(o.ToString("D10")).Append(" 00000 n \n"));
-            pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
-            return Encoding.Latin1.GetBytes(pdf.ToString());
+                "Created by: " + checklist.CreatedByEmployeeName);
         }
     }
 }

@@ -216,7 +216,7 @@ namespace RennoNiaServer
             {
                 return Fail("The checklist has no report yet.");
             }
-            return Ok(Pdf.Make(checklist.ChecklistTemplateTitle, "Checklist " + checklist.ChecklistId,
+            return Ok(ChecklistActions.Report(ctx, checklist.ChecklistId.Value, checklist.ChecklistTemplateTitle, "Checklist " + checklist.ChecklistId,
                 "Started " + checklist.StartDateTime + " by " + checklist.CreatedByEmployeeName, "Submitted " + checklist.FinishDateTime));
         }
 
@@ -236,7 +236,7 @@ namespace RennoNiaServer
     }
 
     /// <summary>
-    /// Writes a one-page PDF holding the given lines of text.
+    /// Writes a one-page PDF holding the given lines of text (the checklists' reports).
     /// </summary>
     public static class Pdf
     {
