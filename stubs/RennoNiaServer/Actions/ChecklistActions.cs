@@ -3,8 +3,9 @@
 // sections and questions with the saved answers, saving and submitting it, deleting a section, and
 // the files of photos, drawings and question documents (seed section "Checklists" in
 // Data/checklists.json; the questions' pictures and documents in Data/Files). Uploaded files are
-// kept by name; the URLs handed out name them under {companyUrl}/ChecklistFiles/, which this stub
-// does not serve.
+// kept by name; the URLs handed out name them under {companyUrl}/ChecklistFiles/, where the server
+// serves them (StoredFile). A checklist's crew-editable flag comes from its template here, and
+// its report (Report, for the depot and the shift checklists alike) from its saved answers.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -225,8 +226,7 @@ namespace RennoNiaServer
             {
                 if (request?.AnswerImage == false)
                 {
-                    var asked = Data(ctx).Templates.SelectMany(t => t.Sections).SelectMany(s => s.Questions).Any(q => q.QuestionDrawingFileName == request.FileName);
-                    return asked ? Ok(File.ReadAllBytes(QuestionFile(request.FileName))) : Fail("Drawing not found.");
+                    return Asks(Data(ctx), request.FileName) ? Ok(File.ReadAllBytes(QuestionFile(request.FileName))) : Fail("Drawing not found.");
                 }
                 return request?.FileName != null && Data(ctx).AnswerFiles.TryGetValue(request.FileName, out var bytes) ? Ok(bytes) : Fail("Drawing not found.");
             });
@@ -240,6 +240,47 @@ namespace RennoNiaServer
         }
 
         private static ChecklistData Data(Context ctx) => ctx.Data<ChecklistData>("Checklists");
+
+        /// <summary>
+        /// Whether a template has a section that a crew member who didn't make the checklist may edit.
+        /// </summary>
+        public static bool HasTCEditableSections(Context ctx, int templateId) => Data(ctx).Templates.Any(t => t.Id == templateId && t.Sections.Any(s => s.EditableByTC));
+
+        /// <summary>
+        /// A checklist's report PDF: the heading lines, then each saved section with its questions'
+        /// saved answers, or the picked choices' text (a tick box as Yes or No).
+        /// </summary>
+        public static byte[] Report(Context ctx, int checklistId, params string[] heading)
+        {
+            var data = Data(ctx);
+            var checklist = Find(ctx, data, checklistId);
+            var lines = heading.ToList();
+            foreach (var section in checklist?.Sections ?? new List<StoredSection>())
+            {
+                var templateSection = Template(data, checklist).Sections.First(t => t.ChecklistTemplateSectionId == section.ChecklistTemplateSectionId);
+                lines.Add(string.Empty);
+                lines.Add(templateSection.SectionText + (section.MultiNumber == null ? string.Empty : " " + section.MultiNumber));
+                foreach (var question in templateSection.Questions)
+                {
+                    var saved = section.Answers.FirstOrDefault(a => a.ChecklistQuestionId == question.ChecklistQuestionId) ?? new StoredAnswer();
+                    var answer = question.AnswerChoices != null
+                        ? string.Join(", ", question.AnswerChoices.Where(c => saved.SelectedChoiceIds.Contains(c.Id) || c.Id == saved.ChecklistMultiChoiceAnswerId).Select(c => c.Text))
+                        : question.ChecklistAnswerTypeId == (byte)DataTypes.Tickbox && saved.Answer != null ? (saved.Answer == "1" ? "Yes" : "No") : saved.Answer;
+                    lines.Add(question.QuestionText + ": " + answer);
+                }
+            }
+            return Pdf.Make(lines.ToArray());
+        }
+
+        /// <summary>
+        /// The file that a {companyUrl}/ChecklistFiles/ URL names: an uploaded photo or drawing, or a
+        /// question's picture; null when there is none.
+        /// </summary>
+        public static byte[] StoredFile(Store store, Company company, string name)
+        {
+            var data = store.Data<ChecklistData>(company.Code, "Checklists");
+            return data.AnswerFiles.TryGetValue(name, out var bytes) ? bytes : Asks(data, name) ? File.ReadAllBytes(QuestionFile(name)) : null;
+        }
 
         /// <summary>
         /// A checklist; one started from a shift's list or a depot's templates is taken in here,
@@ -276,6 +317,11 @@ namespace RennoNiaServer
         }
 
         private static ChecklistTemplate Template(ChecklistData data, StoredChecklist checklist) => data.Templates.First(t => t.Id == checklist.ChecklistTemplateId);
+
+        /// <summary>
+        /// Whether a template question has the picture of this name.
+        /// </summary>
+        private static bool Asks(ChecklistData data, string name) => data.Templates.SelectMany(t => t.Sections).SelectMany(s => s.Questions).Any(q => q.QuestionDrawingFileName == name);
 
         private static string QuestionFile(string name) => Path.Combine(AppContext.BaseDirectory, "Data", "Files", Path.GetFileName(name));
 
