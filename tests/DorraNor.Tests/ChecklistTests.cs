@@ -261,8 +261,8 @@ namespace DorraNor.Tests
         public void AnAnswerShowsAnUnsavedSectionThatDependsOnIt()
         {
             using var test = new TestPhone();
-            // Checklist 502 was never saved: none of its sections has an id yet.
-            Open(test, 502);
+            // Checklist 503 was never saved: none of its sections has an id yet.
+            Open(test, 503);
 
             Assert.DoesNotContain("Incident Details", test.Do("tap Sign Off"));
             Assert.Contains("Incident Details", test.Do("tap Incident occurred"));

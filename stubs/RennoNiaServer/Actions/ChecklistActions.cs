@@ -58,7 +58,8 @@ namespace RennoNiaServer
     }
 
     /// <summary>
-    /// A checklist; the seed gives its start as DayOffset from today and StartTime (HH:mm). Null
+    /// A checklist; its shift, template, creator and start (DayOffset from today and StartTime,
+    /// HH:mm) come from the list that started it, the seed gives only the saved Sections. Null
     /// Sections: never saved, so every template section is still unsaved.
     /// </summary>
     public class StoredChecklist
@@ -243,12 +244,12 @@ namespace RennoNiaServer
 
         /// <summary>
         /// A checklist; one started from a shift's list or a depot's templates is taken in here,
-        /// never saved, when it is first asked for.
+        /// with the sections the seed saved for it, when it is first asked for.
         /// </summary>
         private static StoredChecklist Find(Context ctx, ChecklistData data, int? checklistId)
         {
             var checklist = data.Checklists.FirstOrDefault(c => c.ChecklistId == checklistId);
-            if (checklist != null)
+            if (checklist?.StartTime != null)
             {
                 return checklist;
             }
@@ -261,6 +262,8 @@ namespace RennoNiaServer
             }
             // Both lists give every checklist its start as text by the time they are read.
             var start = (shiftChecklist?.StartDateTime ?? general.StartDateTime).ToDateTime(Constants.DefaultDateTimeFormat) ?? DateTime.Now;
+            var sections = checklist?.Sections;
+            data.Checklists.Remove(checklist);
             checklist = new StoredChecklist
             {
                 ChecklistId = checklistId.Value,
@@ -269,7 +272,8 @@ namespace RennoNiaServer
                 DayOffset = (start.Date - DateTime.Today).Days,
                 StartTime = start.ToString("HH:mm", CultureInfo.InvariantCulture),
                 CreatedByEmployeeID = shiftChecklist?.CreatedByEmployeeId ?? general.CreatedByEmployeeId,
-                CreatedByEmployeeName = shiftChecklist?.CreatedByEmployeeName ?? general.CreatedByEmployeeName
+                CreatedByEmployeeName = shiftChecklist?.CreatedByEmployeeName ?? general.CreatedByEmployeeName,
+                Sections = sections
             };
             data.Checklists.Add(checklist);
             return checklist;

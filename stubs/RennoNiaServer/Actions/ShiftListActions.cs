@@ -14,7 +14,8 @@ namespace RennoNiaServer
 {
     /// <summary>
     /// A seeded place on a shift: the app's model plus whose it is, the day of the shift from
-    /// today, the primary shift it is linked to, and the past shift fields.
+    /// today, the primary shift it is linked to, and the past shift fields (a cancelled shift's
+    /// cancellation on the day CancelledDayOffset from today at CancelledTime, HH:mm).
     /// </summary>
     public class ShiftEntry : ShiftEmployeeModel
     {
@@ -22,6 +23,8 @@ namespace RennoNiaServer
         public int DayOffset { get; set; }
         public int? LinkedTo { get; set; }
         public bool Editable { get; set; }
+        public int CancelledDayOffset { get; set; }
+        public string CancelledTime { get; set; }
         public string CancelledText { get; set; }
     }
 
@@ -95,8 +98,7 @@ namespace RennoNiaServer
                     Client = e.Client,
                     MeetAtSiteText = e.MeetAtSiteText,
                     Location = e.Location,
-                    // Cancelled at 5 pm the day before the shift.
-                    CancelledDateTime = e.Cancelled ? ShiftDate(e).AddHours(-7).ToString("dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture) : null,
+                    CancelledDateTime = e.CancelledTime == null ? null : DateTime.Today.AddDays(e.CancelledDayOffset).ToString(DateFormat, CultureInfo.InvariantCulture) + " " + e.CancelledTime,
                     CancelledText = e.CancelledText
                 });
                 return Ok(new PastShiftListModel { PastShifts = shifts.ToList() });
