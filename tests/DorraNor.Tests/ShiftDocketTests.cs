@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using RennoNia.Models.Shift;
 using RennoNia.Models.Shift.Docket;
 using RennoNiaServer;
 using Xamarin.Forms;
@@ -10,7 +13,8 @@ using Xunit;
 namespace DorraNor.Tests
 {
     /// <summary>
-    /// The docket issue's jobs: fill in and save a docket, approve it with the supervisor's signature.
+    /// The docket issue's jobs: fill in and save a docket, approve it with the supervisor's signature;
+    /// the checks the server works out from the shift, a take-over, a past shift's docket.
     /// </summary>
     public class ShiftDocketTests : IDisposable
     {
@@ -46,7 +50,9 @@ namespace DorraNor.Tests
             return test.Phone.Screen();
         }
 
-        DocketActions.StoredDocket Docket() => test.Server.Store.Data<Dictionary<int, DocketActions.StoredDocket>>("acme", "Dockets")[DocketActions.FirstDocketId];
+        DocketActions.StoredDocket Docket(int id = DocketActions.FirstDocketId) => test.Server.Store.Data<Dictionary<int, DocketActions.StoredDocket>>("acme", "Dockets")[id];
+
+        List<ShiftChecklist> Checklists() => test.Server.Store.Data<List<ShiftChecklist>>("acme", "ShiftChecklists");
 
         [Fact]
         public void DocketIsCreatedFromShiftDetailsAfterTheMandatoryChecklistsWarning()
@@ -117,7 +123,8 @@ namespace DorraNor.Tests
         [Fact]
         public void ReadyDocketIsApprovedWithTheSupervisorsSignature()
         {
-            var docket = OpenDocket();
+            // John Smith, a driver, has submitted his Vehicle Pre-Start.
+            var docket = OpenDocket(_ => Checklists().Add(new ShiftChecklist { ChecklistId = 550, ChecklistTemplateId = 51, ShiftId = 104, CreatedByEmployeeId = 12, StartDateTime = "14/12/2026 06:00:00", FinishDateTime = "14/12/2026 06:10:00" }));
 
             var screen = test.Do(VehiclesTab, "tap Yes", SignOffTab, ReadyForSupervisor);
             Assert.Contains("# Docket Approval", screen);
@@ -174,7 +181,7 @@ namespace DorraNor.Tests
         [Fact]
         public void ApprovalWaitsForTheArrowBoardAnswerAndThePermitDeactivation()
         {
-            OpenDocket(d => d.ShiftPermitDeactivationPending = true);
+            OpenDocket(_ => test.Server.Store.Data<Dictionary<int, ShiftDetailsSeed>>("acme", "ShiftDetails")[104].PermitActivation = new ShiftPermitRequest { ShiftId = 104, ActionDateTime = "14/12/2026 06:00:00" });
 
             var screen = test.Do(SignOffTab, ReadyForSupervisor);
             Assert.Contains("ALERT Invalid Data: Please correct invalid vehicle details.", screen);
@@ -189,17 +196,61 @@ namespace DorraNor.Tests
         [Fact]
         public void MissingDriverChecklistBlocksApprovalUnlessTheDriverIsANoShow()
         {
-            var docket = OpenDocket(d => d.MissingRequiredDriverChecklists.Add(new DriverChecklistItem { DriverShiftEmployeeId = 1005, FormattedDriverChecklistTemplateName = "Vehicle Prestart - Mei Chen" }));
+            // Mei Chen has submitted her Vehicle Pre-Start (502); John Smith, the other driver, has not.
+            var docket = OpenDocket();
 
             var screen = test.Do(VehiclesTab, "tap No", SignOffTab, ReadyForSupervisor);
             Assert.Contains("ALERT Missing Mandatory Checklists: Docket can’t be approved.", screen);
-            Assert.Contains("Vehicle Prestart - Mei Chen", screen);
-            screen = test.Do("answer Ok", EmployeesTab, "tap No Show #2", SignOffTab, ReadyForSupervisor);
+            Assert.Contains("Vehicle Pre-Start (Driver: John Smith)", screen);
+            screen = test.Do("answer Ok", EmployeesTab, "tap No Show #1", SignOffTab, ReadyForSupervisor);
 
             Assert.Contains("# Docket Approval", screen);
-            Assert.Contains("Mei Chen\n  No Show", screen);
-            Assert.True(docket.Employees[1].NoShow);
+            Assert.Contains("John Smith\n  No Show", screen);
+            Assert.True(docket.Employees[0].NoShow);
             Assert.False(docket.Vehicles[0].RoofMountedArrowBoardUsed);
+        }
+
+        [Fact]
+        public void ARequiredTemplateWithoutASubmittedChecklistBlocksApproval()
+        {
+            // Sam Taylor's submitted Site Safety Check is gone; John Smith's (501) is still open.
+            OpenDocket(_ => Checklists().RemoveAll(c => c.ChecklistId == 504));
+
+            var screen = test.Do(VehiclesTab, "tap Yes", SignOffTab, ReadyForSupervisor);
+
+            Assert.Contains("ALERT Missing Mandatory Checklists: Docket can’t be approved.  Please create and submit all mandatory Checklists before approving docket.", screen);
+            Assert.Contains("Site Safety Check (required)", screen);
+            Assert.Contains("# Shift Docket", test.Do("answer Ok"));
+        }
+
+        [Fact]
+        public void TheFormerCreatorsSaveAfterATakeOverIsRefused()
+        {
+            test.LogIn(user: "tbaker", password: "acme789");
+            test.Do("tap Harbour Works", "tap Details", "tap Edit Docket");
+            // John Smith, the linked shift's supervisor, takes Tom Baker's docket over on his phone.
+            using var http = new HttpClient();
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", test.Server.Store.SignInUser(test.Server.Store.CompanyByCode("acme"), "jsmith", "acme123").Token);
+            http.PostAsync(test.Server.Url + "/acme/Shift/TakeOverLinkedShiftDocket", new StringContent("{\"Id\":7000}")).Result.EnsureSuccessStatusCode();
+
+            var screen = test.Do("type Comment Mine", "tap Save and Return to Shift List");
+
+            Assert.Contains("The docket has been taken over by John Smith.", screen);
+            Assert.Contains("[Button Return to Shift List]", screen);
+            Assert.DoesNotContain("Save and Return to Shift List", screen);
+            Assert.Null(Docket(7000).Comment);
+        }
+
+        [Fact]
+        public void GoToDocketOnYesterdaysShiftOpensADocketMadeFromItsDetails()
+        {
+            test.LogIn();
+
+            var screen = test.Do("tab Past Shifts", "tap Details", "tap Go to Docket");
+
+            Assert.Contains("# Shift Docket", screen);
+            Assert.Contains("City Council - Pitt St, Sydney", screen);
+            Assert.Equal((90, "John Smith"), (Docket().ShiftId, Docket().Employees.Single().EmployeeName));
         }
 
         [Fact]

@@ -132,7 +132,7 @@ namespace DorraNor.Tests
 
             Assert.Contains("# Linked Shifts", screen);
             Assert.True(screen.IndexOf("Primary Shift") < screen.IndexOf("Hickson Rd") && screen.IndexOf("Hickson Rd") < screen.IndexOf("Linked Shift\n"));
-            Assert.Contains("Sussex St, Sydney\n  Team Size\n  1\n  Team Leader(s)\n  John Smith", screen);
+            Assert.Contains("Sussex St, Sydney\n  Team Size\n  2\n  Team Leader(s)\n  John Smith", screen);
 
             Entries(test).Single(e => e.ShiftEmployeeID == 1003).Location = "Market St, Sydney";
             screen = test.Do("refresh");

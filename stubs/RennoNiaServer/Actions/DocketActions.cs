@@ -1,14 +1,18 @@
 // Stands in for the web API's docket actions of the Shift controller (the app's ShiftController):
 // a shift's docket made from the shift's crew, vehicles and arrow boards (seed section "DocketSeed"
-// in Data/dockets.json, by shift id), loaded, saved against its concurrency stamp, and approved by
-// the supervisor with a signature; the dockets are kept in section "Dockets" for the run, and the
-// shift's details (section "ShiftDetails") learn who made its docket and when it is approved.
+// in Data/dockets.json, by shift id, else the shift's details), loaded with what the shift still
+// lacks for its approval, saved against its concurrency stamp by its creator where only the creator
+// may edit it, and approved by the supervisor with a signature; the dockets are kept in section
+// "Dockets" for the run, and the shift's details (section "ShiftDetails") learn who made its docket
+// and when it is approved.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using RennoNia.Models;
+using RennoNia.Models.Checklist;
+using RennoNia.Models.Shift;
 using RennoNia.Models.Shift.Docket;
 
 namespace RennoNiaServer
@@ -19,10 +23,11 @@ namespace RennoNiaServer
         private static long stamp;
 
         /// <summary>
-        /// A company's docket lists and its shifts as a docket starts from them.
+        /// A company's docket lists, its time zone and its shifts as a docket starts from them.
         /// </summary>
         public class DocketSeed
         {
+            public string TimeZone { get; set; }
             public List<PhraseItemModel> WorkTypes { get; set; } = new List<PhraseItemModel>();
             public List<PhraseItemModel> Equipments { get; set; } = new List<PhraseItemModel>();
             public Dictionary<int, DocketShift> Shifts { get; set; } = new Dictionary<int, DocketShift>();
@@ -30,8 +35,8 @@ namespace RennoNiaServer
 
         /// <summary>
         /// A shift's docket fields, crew, vehicles and boards, on the day DayOffset from today,
-        /// scheduled StartTime to FinishTime (HH:mm) in TimeZone; with a ShiftDocketId, its docket
-        /// exists from the start, made by CreatedByEmployeeId.
+        /// scheduled StartTime to FinishTime (HH:mm) in TimeZone (else the company's); with a
+        /// ShiftDocketId, its docket exists from the start, made by CreatedByEmployeeId.
         /// </summary>
         public class DocketShift : ShiftDocketModel
         {
@@ -57,19 +62,19 @@ namespace RennoNiaServer
         {
             Post<ShiftDocketRequest>("Shift", "CreateShiftAndEmployeeDocket", (ctx, request) =>
             {
-                if (request?.ShiftId == null || !ctx.Data<DocketSeed>("DocketSeed").Shifts.ContainsKey(request.ShiftId.Value))
+                if (ShiftDetailsActions.CrewShift(ctx, request?.ShiftId) == null)
                 {
                     return Fail("Shift not found.");
                 }
                 // Another team member made it first: no model, and the app says so.
                 var docket = CreateDocket(ctx.Store, ctx.Company.Code, request.ShiftId.Value, ctx.EmployeeId);
-                return Ok(docket == null ? null : View(docket));
+                return Ok(docket == null ? null : View(ctx, docket));
             });
 
             Post<ShiftDocketRequest>("Shift", "GetShiftDocket", (ctx, request) =>
             {
                 var docket = Dockets(ctx).Values.FirstOrDefault(d => d.ShiftDocketId == request?.ShiftDocketId || request?.ShiftDocketId == null && d.ShiftId == request?.ShiftId);
-                return docket == null ? Fail("Shift docket not found.") : Ok(View(docket));
+                return docket == null ? Fail("Shift docket not found.") : Ok(View(ctx, docket));
             });
 
             Post<ShiftDocketModel>("Shift", "SaveShiftDocket", (ctx, request) =>
@@ -81,6 +86,13 @@ namespace RennoNiaServer
                 if (docket.Approved)
                 {
                     return Ok(new ShiftDocketSaveResponse { AlreadyApproved = true, Error = "This docket has already been approved." });
+                }
+                // As the app's edit rule: on a linked shift, or one restricted to the creator, only the
+                // docket's creator saves it (a take-over makes another member its creator).
+                var shift = ShiftDetailsActions.Shifts(ctx)[docket.ShiftId];
+                if (docket.CreatedByEmployeeId != ctx.EmployeeId && (shift.LinkedShift || shift.RestrictDocketEditToCreatedBy))
+                {
+                    return Ok(new ShiftDocketSaveResponse { DocketCreatedByChanged = true, Error = "The docket has been taken over by " + shift.DocketCreatedByEmployeeName + ". Only its creator can save it." });
                 }
                 if (request.RowVersion == null || !request.RowVersion.SequenceEqual(docket.RowVersion))
                 {
@@ -138,8 +150,8 @@ namespace RennoNiaServer
         }
 
         /// <summary>
-        /// Makes the shift's docket as employeeId, and tells the shift's details; null when the
-        /// shift has one already.
+        /// Makes the shift's docket as employeeId (from its docket seed, else from its details), and
+        /// tells the shift's details; null when the shift has one already.
         /// </summary>
         public static StoredDocket CreateDocket(Store store, string company, int shiftId, int employeeId)
         {
@@ -149,7 +161,7 @@ namespace RennoNiaServer
                 return null;
             }
             var seed = store.Data<DocketSeed>(company, "DocketSeed");
-            var docket = Create(seed, shiftId, seed.Shifts[shiftId], dockets.Keys.DefaultIfEmpty(FirstDocketId - 1).Max() + 1, employeeId);
+            var docket = Create(seed, shiftId, seed.Shifts.GetValueOrDefault(shiftId) ?? FromDetails(store, company, seed, shiftId), dockets.Keys.DefaultIfEmpty(FirstDocketId - 1).Max() + 1, employeeId);
             dockets[docket.ShiftDocketId] = docket;
             if (store.Data<Dictionary<int, ShiftDetailsSeed>>(company, "ShiftDetails").TryGetValue(shiftId, out var details))
             {
@@ -178,14 +190,14 @@ namespace RennoNiaServer
             docket.WorkTypes = seed.WorkTypes;
             docket.Equipments = seed.Equipments;
             docket.AfterCares = new List<ShiftDocketAfterCareModel>();
-            docket.MissingRequiredChecklists = docket.MissingRequiredChecklists ?? new List<string>();
-            docket.MissingRequiredDriverChecklists = docket.MissingRequiredDriverChecklists ?? new List<DriverChecklistItem>();
+            // A seeded approved docket was approved at the shift's finish.
+            docket.ApprovedDate ??= docket.Approved ? finish : null;
             var row = id * 10;
             foreach (var employee in docket.Employees)
             {
                 employee.ShiftDocketEmployeeId = ++row;
                 employee.ShiftDocketId = id;
-                employee.TimeZone = shift.TimeZone;
+                employee.TimeZone = shift.TimeZone ?? seed.TimeZone;
                 employee.WorkTypeName = seed.WorkTypes.FirstOrDefault(w => w.Id == employee.WorkTypeId)?.Text;
                 employee.ScheduleStartDateTime = start;
                 employee.StartDateTime = start.ToString(Constants.DefaultDateTimeFormat, CultureInfo.InvariantCulture);
@@ -198,6 +210,32 @@ namespace RennoNiaServer
             docket.Boards.ForEach(b => b.ShiftDocketArrowBoardId = ++row);
             docket.RowVersion = NewStamp();
             return docket;
+        }
+
+        /// <summary>
+        /// A shift without docket seed as its docket starts: the details' client, place, crew (work
+        /// type by name), vehicles ("type - rego") and boards ("rego type"), from the site start to
+        /// the shift list's finish.
+        /// </summary>
+        private static DocketShift FromDetails(Store store, string company, DocketSeed seed, int shiftId)
+        {
+            var details = store.Data<Dictionary<int, ShiftDetailsSeed>>(company, "ShiftDetails")[shiftId];
+            return new DocketShift
+            {
+                DayOffset = details.DayOffset,
+                StartTime = details.SiteStartTime,
+                FinishTime = store.Data<List<ShiftEntry>>(company, "ShiftEmployees").First(e => e.ShiftID == shiftId).FinishSiteTimeText,
+                ShiftType = details.ShiftModel.ShiftType,
+                CompanyName = details.ShiftModel.ClientName,
+                Location = details.ShiftModel.Location,
+                SiteForeman = details.ShiftModel.SiteContactName,
+                ShiftPermitName = details.ShiftPermitName,
+                Employees = details.Crew.Select(c => new ShiftDocketEmployeeModel { ShiftEmployeeId = c.ShiftEmployeeID, EmployeeName = c.EmployeeName, WorkTypeId = seed.WorkTypes.FirstOrDefault(w => w.Text == c.WorkType)?.Id ?? 0 }).ToList(),
+                Vehicles = (details.ShiftVehicles ?? new List<ShiftVehicleModel>()).Select(v => (v.Driver, Parts: v.Vehicle.Split(" - ")))
+                    .Select(v => new ShiftDocketVehicleModel { Type = v.Parts[0], Rego = v.Parts.Last(), Driver = v.Driver }).ToList(),
+                Boards = (details.ShiftArrowBoards ?? new List<ShiftArrowBoardModel>()).Select(b => b.ArrowBoard.Split(' ', 2))
+                    .Select(b => new ShiftDocketArrowBoardModel { Rego = b[0], Type = b.Last() }).ToList()
+            };
         }
 
         /// <summary>
@@ -249,9 +287,33 @@ namespace RennoNiaServer
         }
 
         /// <summary>
-        /// What the app gets: a copy, without what only the server keeps.
+        /// What the app gets: a copy, without what only the server keeps, and what the shift lacks
+        /// for the approval as it stands: each required template without a submitted checklist, each
+        /// confirmed driver without a submitted checklist of a driver template (as the details page
+        /// names them), and a permit activated but not yet deactivated.
         /// </summary>
-        private static ShiftDocketModel View(StoredDocket docket) => JObject.FromObject(docket).ToObject<ShiftDocketModel>();
+        private static ShiftDocketModel View(Context ctx, StoredDocket docket)
+        {
+            var view = JObject.FromObject(docket).ToObject<ShiftDocketModel>();
+            var shift = ShiftDetailsActions.Shifts(ctx)[docket.ShiftId];
+            var submitted = ShiftDetailsActions.Checklists(ctx).Where(c => c.ShiftId == docket.ShiftId && c.FinishDateTime != null).ToList();
+            var templates = shift.ChecklistTemplateItems ?? new List<ChecklistTemplateItem>();
+            view.MissingRequiredChecklists = templates.Where(t => t.RequiredWithDocket && !t.RequiredForDriver && !submitted.Any(c => c.ChecklistTemplateId == t.ChecklistTemplate.Id))
+                .Select(t => t.FormattedChecklistTemplateTitle).ToList();
+            view.MissingRequiredDriverChecklists = (
+                from t in templates.Where(t => t.RequiredForDriver)
+                from v in shift.ShiftVehicles ?? new List<ShiftVehicleModel>()
+                where v.DriverEmployee != null && v.DriverEmployeeConfirmed && !v.DriverEmployeeNoShow
+                    && !submitted.Any(c => c.ChecklistTemplateId == t.ChecklistTemplate.Id && c.CreatedByEmployeeId == v.DriverEmployee.Id)
+                select new DriverChecklistItem
+                {
+                    DriverShiftEmployeeId = shift.Crew.First(c => c.EmployeeId == v.DriverEmployee.Id).ShiftEmployeeID,
+                    ChecklistTemplateId = t.ChecklistTemplate.Id.Value,
+                    FormattedDriverChecklistTemplateName = t.ChecklistTemplate.Name + " (Driver: " + v.DriverEmployee.Name + ")"
+                }).ToList();
+            view.ShiftPermitDeactivationPending = shift.PermitActivation != null && shift.PermitDeactivation == null;
+            return view;
+        }
 
         private static byte[] NewStamp() => BitConverter.GetBytes(System.Threading.Interlocked.Increment(ref stamp));
     }

@@ -135,6 +135,7 @@ namespace RennoNiaServer
                 }
                 shift.DocketCreatedByEmployeeId = ctx.EmployeeId;
                 shift.DocketCreatedByEmployeeName = me.EmployeeName;
+                DocketActions.Dockets(ctx)[shift.ShiftDocketId.Value].CreatedByEmployeeId = ctx.EmployeeId;
                 return Ok(new TakeOverShiftDocketResponse { TakenOver = true });
             });
 
