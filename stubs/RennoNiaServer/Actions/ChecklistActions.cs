@@ -59,8 +59,8 @@ namespace RennoNiaServer
     }
 
     /// <summary>
-    /// A checklist; its shift, template, creator and start (DayOffset from today and StartTime,
-    /// HH:mm) come from the list that started it, the seed gives only the saved Sections. Null
+    /// A checklist; its shift, template, creator, start (DayOffset from today and StartTime,
+    /// HH:mm) and submission come from the list that started it, the seed gives only the saved Sections. Null
     /// Sections: never saved, so every template section is still unsaved.
     /// </summary>
     public class StoredChecklist
@@ -314,6 +314,7 @@ namespace RennoNiaServer
                 StartTime = start.ToString("HH:mm", CultureInfo.InvariantCulture),
                 CreatedByEmployeeID = shiftChecklist?.CreatedByEmployeeId ?? general.CreatedByEmployeeId,
                 CreatedByEmployeeName = shiftChecklist?.CreatedByEmployeeName ?? general.CreatedByEmployeeName,
+                FinishDateTime = shiftChecklist?.FinishDateTime ?? general?.FinishDateTime,
                 Sections = sections
             };
             data.Checklists.Add(checklist);
