@@ -208,6 +208,7 @@ namespace DorraNor.Tests
             screen = test.Do("tap " + Open);
             Assert.Contains("# Document Viewer", screen);
             Assert.Contains("PDF: 1 page", screen);
+            Assert.Contains("(Odometer reading: 58210) '", System.Text.Encoding.Latin1.GetString(System.IO.File.ReadAllBytes(System.IO.Path.Combine(test.DataFolder, "cache", "VehiclePreStart-502.pdf"))));
 
             screen = test.Do("tap Close", "tap Add Checklist", "pick Checklist Template Vehicle Pre-Start (drivers)", "tap Start Checklist");
             Assert.Contains("Lights and indicators working", screen);
@@ -232,14 +233,20 @@ namespace DorraNor.Tests
         {
             var (test, _) = OpenShift("shiftId=104&shiftEmployeeId=1004");
             using var __ = test;
-            Assert.Contains("is still being made", test.Do("tap Checklists"));
+            // Sam Taylor's report (504), missing when the details were read, is made by this read.
+            Assert.DoesNotContain("is still being made", test.Do("tap Checklists"));
 
-            var checklist = Checklists(test).Single(c => c.ChecklistId == 504);
-            checklist.ChecklistReportFileName = "SiteSafetyCheck-504.pdf";
-            checklist.ChecklistReportURL = "https://documents.acme.example/checklist/504/SiteSafetyCheck-504.pdf";
-            var screen = test.Do("tap " + MissingReport);
+            var screen = test.Do("tap Add Checklist", "pick Checklist Template Vehicle Pre-Start (drivers)", "tap Start Checklist",
+                "tap Lights and indicators working", "type Odometer reading 4321", "tap Submit");
+            Assert.Contains("is still being made", screen);
+            screen = test.Do("tap " + MissingReport);
             Assert.DoesNotContain("is still being made", screen);
-            Assert.Contains("PDF: 1 page", test.Do("tap " + Open + " #2"));
+            test.Do("tap " + OpenInApp + " #3");
+            var file = System.IO.Path.Combine(test.DataFolder, "cache", "Checklist550.pdf");
+            Assert.Equal("[launcher] open file " + file, StubLog.Opened.Last());
+            var report = System.Text.Encoding.Latin1.GetString(System.IO.File.ReadAllBytes(file));
+            Assert.Contains("(Lights and indicators working: Yes) '", report);
+            Assert.Contains("(Odometer reading: 4321) '", report);
 
             // Submitted on another phone after the list loaded.
             MainQueue.Post(() => Shell.Current.GoToAsync("ShiftDetails?shiftId=103&shiftEmployeeId=1003"));

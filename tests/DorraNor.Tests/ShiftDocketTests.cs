@@ -21,6 +21,8 @@ namespace DorraNor.Tests
         // The docket page's tab buttons show icon glyphs.
         const string EmployeesTab = "tap \uDB80\uDC0E", VehiclesTab = "tap \uDB85\uDCED", ArrowBoardsTab = "tap \uDB81\uDE0D", AfterCaresTab = "tap \uDB82\uDE24", SignOffTab = "tap \uDB80\uDFEB";
         const string ReadyForSupervisor = "tap Click Here When Ready for the Site Supervisor to Approve the Docket";
+        // The edit icon of a row in the shift's checklists.
+        const string EditChecklist = "tap \uDB80\uDFEB";
 
         readonly TestPhone test = new TestPhone();
 
@@ -121,12 +123,17 @@ namespace DorraNor.Tests
         }
 
         [Fact]
-        public void ReadyDocketIsApprovedWithTheSupervisorsSignature()
+        public void ReadyDocketWaitsForTheOpenChecklistThenIsApprovedWithTheSupervisorsSignature()
         {
-            // John Smith, a driver, has submitted his Vehicle Pre-Start.
-            var docket = OpenDocket(_ => Checklists().Add(new ShiftChecklist { ChecklistId = 550, ChecklistTemplateId = 51, ShiftId = 104, CreatedByEmployeeId = 12, StartDateTime = "14/12/2026 06:00:00", FinishDateTime = "14/12/2026 06:10:00" }));
+            // John Smith, a driver, has submitted his Vehicle Pre-Start; his Site Safety Check (501) is still open.
+            var docket = DocketActions.CreateDocket(test.Server.Store, "acme", 104, 12);
+            Checklists().Add(new ShiftChecklist { ChecklistId = 550, ChecklistTemplateId = 51, ShiftId = 104, CreatedByEmployeeId = 12, StartDateTime = "14/12/2026 06:00:00", FinishDateTime = "14/12/2026 06:10:00" });
+            OpenShiftDetails("");
 
-            var screen = test.Do(VehiclesTab, "tap Yes", SignOffTab, ReadyForSupervisor);
+            var screen = test.Do("tap Edit Docket", VehiclesTab, "tap Yes", SignOffTab, ReadyForSupervisor);
+            Assert.Contains("ALERT Incomplete Checklists: Docket can't be approved. Please complete all checklists on the shift before approving docket.", screen);
+            test.Do("answer Ok", "back", "tap Checklists", EditChecklist, "type Site contact name Jane Citizen", "tap Submit");
+            screen = test.Do("tap Details", "tap Edit Docket", VehiclesTab, "tap Yes", SignOffTab, ReadyForSupervisor);
             Assert.Contains("# Docket Approval", screen);
             Assert.Contains("7 hrs 30 mins", screen);
             test.Do("type Approved By Tom Baker", "sign Signature", "tap Approve Docket");
@@ -196,8 +203,9 @@ namespace DorraNor.Tests
         [Fact]
         public void MissingDriverChecklistBlocksApprovalUnlessTheDriverIsANoShow()
         {
-            // Mei Chen has submitted her Vehicle Pre-Start (502); John Smith, the other driver, has not.
-            var docket = OpenDocket();
+            // Mei Chen has submitted her Vehicle Pre-Start (502); John Smith, the other driver, has
+            // not, and his open Site Safety Check (501) is gone.
+            var docket = OpenDocket(_ => Checklists().RemoveAll(c => c.ChecklistId == 501));
 
             var screen = test.Do(VehiclesTab, "tap No", SignOffTab, ReadyForSupervisor);
             Assert.Contains("ALERT Missing Mandatory Checklists: Docket can’t be approved.", screen);
@@ -213,8 +221,8 @@ namespace DorraNor.Tests
         [Fact]
         public void ARequiredTemplateWithoutASubmittedChecklistBlocksApproval()
         {
-            // Sam Taylor's submitted Site Safety Check is gone; John Smith's (501) is still open.
-            OpenDocket(_ => Checklists().RemoveAll(c => c.ChecklistId == 504));
+            // Sam Taylor's submitted Site Safety Check (504) and John Smith's open one (501) are gone.
+            OpenDocket(_ => Checklists().RemoveAll(c => c.ChecklistId == 504 || c.ChecklistId == 501));
 
             var screen = test.Do(VehiclesTab, "tap Yes", SignOffTab, ReadyForSupervisor);
 

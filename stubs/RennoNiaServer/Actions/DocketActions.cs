@@ -290,7 +290,8 @@ namespace RennoNiaServer
         /// What the app gets: a copy, without what only the server keeps, and what the shift lacks
         /// for the approval as it stands: each required template without a submitted checklist, each
         /// confirmed driver without a submitted checklist of a driver template (as the details page
-        /// names them), and a permit activated but not yet deactivated.
+        /// names them), a permit activated but not yet deactivated, and a checklist started and not
+        /// yet submitted.
         /// </summary>
         private static ShiftDocketModel View(Context ctx, StoredDocket docket)
         {
@@ -312,6 +313,7 @@ namespace RennoNiaServer
                     FormattedDriverChecklistTemplateName = t.ChecklistTemplate.Name + " (Driver: " + v.DriverEmployee.Name + ")"
                 }).ToList();
             view.ShiftPermitDeactivationPending = shift.PermitActivation != null && shift.PermitDeactivation == null;
+            view.HasIncompleteChecklists = ShiftDetailsActions.Checklists(ctx).Any(c => c.ShiftId == docket.ShiftId && c.FinishDateTime == null);
             return view;
         }
 

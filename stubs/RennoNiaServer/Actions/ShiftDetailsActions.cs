@@ -1,7 +1,8 @@
 // Stands in for the web API's Shift controller actions behind the app's shift details page: the
 // details of a shift (seed section "ShiftDetails" in Data/shiftdetails.json, dates relative to
 // today), its permit, its documents (files in Data/Files) and their download, the take-over of a
-// linked shift's docket and the list of the shift's checklists (section "ShiftChecklists").
+// linked shift's docket and the list of the shift's checklists (section "ShiftChecklists"), whose
+// submitted ones get their report by the read after the one that first lists them without it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -48,6 +49,11 @@ namespace RennoNiaServer
         public int DayOffset { get; set; }
         public string StartTime { get; set; }
         public string FinishTime { get; set; }
+
+        /// <summary>
+        /// Listed as submitted without its report: the next read of the list makes the report.
+        /// </summary>
+        public bool ReportDue { get; set; }
     }
 
     public class ShiftDetailsActions : Actions
@@ -171,11 +177,22 @@ namespace RennoNiaServer
         }
 
         /// <summary>
-        /// The shift's checklists as the signed-in employee sees them.
+        /// The shift's checklists as the signed-in employee sees them. Stands in for the server's
+        /// report job too, as GeneralChecklistItems does for the depots: a submitted checklist that
+        /// an earlier read listed without its report has it now.
         /// </summary>
         public static List<ChecklistItemModel> ChecklistsOf(Context ctx, int shiftId)
         {
             var checklists = Checklists(ctx).Where(c => c.ShiftId == shiftId).ToList();
+            foreach (var checklist in checklists.Where(c => c.FinishDateTime != null && c.ChecklistReportFileName == null))
+            {
+                if (checklist.ReportDue)
+                {
+                    checklist.ChecklistReportFileName = "Checklist" + checklist.ChecklistId + ".pdf";
+                    checklist.ChecklistReportURL = ctx.ApiUrl + "/Checklist/Reports/" + checklist.ChecklistReportFileName;
+                }
+                checklist.ReportDue = true;
+            }
             checklists.ForEach(c => (c.CreatedByMe, c.HasTCEditableSections) = (c.CreatedByEmployeeId == ctx.EmployeeId, ChecklistActions.HasTCEditableSections(ctx, c.ChecklistTemplateId)));
             return checklists.Cast<ChecklistItemModel>().ToList();
         }
