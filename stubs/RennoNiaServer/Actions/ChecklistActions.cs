@@ -248,6 +248,16 @@ namespace RennoNiaServer
         public static bool HasTCEditableSections(Context ctx, int templateId) => Data(ctx).Templates.Any(t => t.Id == templateId && t.Sections.Any(s => s.EditableByTC));
 
         /// <summary>
+        /// The name that the report job gives a submitted checklist's report.
+        /// </summary>
+        public static string ReportFileName(int checklistId) => "Checklist" + checklistId + ".pdf";
+
+        /// <summary>
+        /// The URL that a report is handed out under.
+        /// </summary>
+        public static string ReportUrl(Context ctx, string fileName) => ctx.ApiUrl + "/Checklist/Reports/" + fileName;
+
+        /// <summary>
         /// A checklist's report PDF: the heading lines, then each saved section with its questions'
         /// saved answers, or the picked choices' text (a tick box as Yes or No).
         /// </summary>

@@ -76,7 +76,7 @@ namespace RennoNiaServer
                 var data = Data(ctx);
                 foreach (var checklist in data.Checklists.Where(c => c.FinishDateTime != null && c.ReportFileName == null))
                 {
-                    checklist.ReportFileName = "Checklist" + checklist.ChecklistId + ".pdf";
+                    checklist.ReportFileName = ChecklistActions.ReportFileName(checklist.ChecklistId);
                 }
                 return Ok(Items(ctx, data, DateTime.Today));
             });
@@ -198,7 +198,7 @@ namespace RennoNiaServer
                 StartDateTime = checklist.StartDateTime,
                 FinishDateTime = checklist.FinishDateTime,
                 ChecklistReportFileName = checklist.ReportFileName,
-                ChecklistReportURL = checklist.ReportFileName == null ? null : ctx.ApiUrl + "/Checklist/Reports/" + checklist.ReportFileName,
+                ChecklistReportURL = checklist.ReportFileName == null ? null : ChecklistActions.ReportUrl(ctx, checklist.ReportFileName),
                 HasTCEditableSections = ChecklistActions.HasTCEditableSections(ctx, checklist.ChecklistTemplateId),
                 CreatedByEmployeeId = checklist.CreatedByEmployeeId,
                 CreatedByEmployeeName = checklist.CreatedByEmployeeName,

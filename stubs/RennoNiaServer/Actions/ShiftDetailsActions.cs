@@ -188,8 +188,8 @@ namespace RennoNiaServer
             {
                 if (checklist.ReportDue)
                 {
-                    checklist.ChecklistReportFileName = "Checklist" + checklist.ChecklistId + ".pdf";
-                    checklist.ChecklistReportURL = ctx.ApiUrl + "/Checklist/Reports/" + checklist.ChecklistReportFileName;
+                    checklist.ChecklistReportFileName = ChecklistActions.ReportFileName(checklist.ChecklistId.Value);
+                    checklist.ChecklistReportURL = ChecklistActions.ReportUrl(ctx, checklist.ChecklistReportFileName);
                 }
                 checklist.ReportDue = true;
             }
