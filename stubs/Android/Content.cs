@@ -89,6 +89,14 @@ namespace Android.Net
 
         public static Uri Parse(string uriString) => new Uri(uriString ?? throw new ArgumentNullException(nameof(uriString)));
 
+        public static string Encode(string s) => System.Uri.EscapeDataString(s);
+
+        /// <summary>
+        /// What the app that takes the intent reads, a dialer's number: the decoded text after the
+        /// scheme, up to a '#' that starts the fragment.
+        /// </summary>
+        public string SchemeSpecificPart => System.Uri.UnescapeDataString(text.Substring(text.IndexOf(':') + 1).Split('#')[0]);
+
         public override string ToString() => text;
     }
 }

@@ -144,6 +144,14 @@ namespace DorraNor.Tests
             screen = test.Do("tap Previous");
             Assert.Contains($"[DatePicker dpShiftDate: {Shown(-2)}]", screen);
             Assert.DoesNotContain("Depot", screen);
+
+            // Presses while the first day's request is out: the list is the last day's.
+            var workTimes = (DorraNor.ViewModels.Employee.EmployeeWorkTimeViewModel)test.Phone.CurrentPage.BindingContext;
+            for (var i = 0; i < 3; i++)
+            {
+                workTimes.PreviousShiftDateCommand.Execute(null);
+            }
+            Assert.Contains("Water Board", test.Phone.Screen());
         }
 
         [Fact]
@@ -178,17 +186,19 @@ namespace DorraNor.Tests
         }
 
         [Fact]
-        public void WalletReusesDownloadedDocumentsAndReportsMissingOnes()
+        public void WalletReusesDownloadedDocumentsOfflineAndReportsMissingOnes()
         {
             using var test = new TestPhone();
             test.LogIn();
             test.Do("tab Document Wallet", "tap View", "back");
 
-            // Gone from the server: the one not downloaded fails, the downloaded one opens from the cache.
+            // Gone from the server: online neither opens, offline the downloaded one opens from the cache.
             test.Server.Store.Data<List<WalletRecord>>("acme", "Wallet").RemoveAll(w => w.EmployeeId == 12);
             var screen = test.Do("tap View #2");
             Assert.Contains("# Document Wallet", screen);
             Assert.Contains("Invalid document. Document does not exist.", screen);
+            Assert.Contains("Invalid document. Document does not exist.", test.Do("tap View"));
+            Plugin.Settings.CrossSettings.Current.AddOrUpdateValue("StubNetworkOff", "true");
             Assert.Contains("PDF: 1 page", test.Do("tap View"));
         }
 

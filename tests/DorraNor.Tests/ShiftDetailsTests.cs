@@ -122,7 +122,11 @@ namespace DorraNor.Tests
             using var __ = test;
 
             test.Do("tap Team", "tap Call #3");
-            Assert.Equal("android.intent.action.VIEW tel:0400 111 015", test.Phone.Intents.Last().ToString());
+            var call = test.Phone.Intents.Last();
+            Assert.Equal(("android.intent.action.VIEW", "0400 111 015"), (call.Action, call.Data.SchemeSpecificPart));
+            // A '#' of an extension stays part of the number the dialer gets.
+            new DorraNor.Droid.Providers.CallProvider().MakeCall("0400 111 015#2");
+            Assert.Equal("0400 111 015#2", test.Phone.Intents.Last().Data.SchemeSpecificPart);
 
             test.Do("tap Details", "tap Map");
             Assert.Equal("[map] -33.883,151.17 Parramatta Rd, Annandale", StubLog.Opened.Last());
@@ -155,18 +159,22 @@ namespace DorraNor.Tests
         }
 
         [Fact]
-        public void DownloadedDocumentsAreReusedAndAMissingOneIsReported()
+        public void DownloadedDocumentsAreReusedOfflineOnlyAndAMissingOneIsReported()
         {
             var (test, _) = OpenShift("shiftId=104&shiftEmployeeId=1004");
             using var __ = test;
             test.Do("tap Documents", "tap " + Open + " #2", "tap Close");
 
-            // Both documents gone from the server: the one already downloaded still opens.
+            // Both documents gone from the server: online neither opens, offline the one already
+            // downloaded does.
             Shift(test, 104).Documents.Clear();
-            Assert.Contains("# Image Viewer", test.Do("tap " + Open + " #2"));
-            var screen = test.Do("tap Close", "tap " + Open + " #1");
+            var screen = test.Do("tap " + Open + " #2");
+            Assert.Contains("Document not found.", screen);
+            screen = test.Do("tap " + Open + " #1");
             Assert.Contains("Document not found.", screen);
             Assert.Contains("# Shift Details", screen);
+            Plugin.Settings.CrossSettings.Current.AddOrUpdateValue("StubNetworkOff", "true");
+            Assert.Contains("# Image Viewer", test.Do("tap " + Open + " #2"));
         }
 
         [Fact]
@@ -217,7 +225,7 @@ namespace DorraNor.Tests
         }
 
         [Fact]
-        public void SupervisorDeletesAnOpenChecklist()
+        public void SupervisorOrATeamLeaderWithoutSupervisorDeletesAnOpenChecklist()
         {
             var (test, _) = OpenShift("shiftId=103&shiftEmployeeId=1003");
             using var __ = test;
@@ -226,6 +234,13 @@ namespace DorraNor.Tests
             var screen = test.Do("answer Yes");
             Assert.Contains("No checklists available", screen);
             Assert.DoesNotContain(Checklists(test), c => c.ChecklistId == 503);
+
+            // A team leader gets the right once a reload finds no supervisor on the shift.
+            MainQueue.Post(() => Shell.Current.GoToAsync("ShiftDetails?shiftId=104&shiftEmployeeId=1004"));
+            test.Phone.Screen();
+            Assert.DoesNotContain(Delete, test.Do("tap Checklists"));
+            Shift(test, 104).Crew.RemoveAll(c => c.Supervisor);
+            Assert.Contains(Delete, test.Do("tap \uDB80\uDFEB", "back", "tap Checklists"));
         }
 
         [Fact]

@@ -183,6 +183,13 @@ namespace DorraNor.Tests
             Assert.Contains("Cancelled by the client: wet weather.", screen);
             Assert.DoesNotContain("[Button Details]", screen);
 
+            // Two presses while the first day's request is out: the list is the second day's.
+            test.Do($"pick dpShiftDate {yesterday:yyyy-MM-dd}");
+            var pastShifts = (PastShiftListViewModel)test.Phone.CurrentPage.BindingContext;
+            pastShifts.PreviousShiftDateCommand.Execute(null);
+            pastShifts.PreviousShiftDateCommand.Execute(null);
+            Assert.Contains("Cancelled by the client: wet weather.", test.Phone.Screen());
+
             screen = test.Do($"pick dpShiftDate {yesterday:yyyy-MM-dd}", "tap Details");
             Assert.True(asked("ShiftDetails?shiftId=90&shiftEmployeeId=900&readOnly=False"));
         }

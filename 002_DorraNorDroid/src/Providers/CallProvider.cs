@@ -8,8 +8,8 @@ namespace DorraNor.Droid.Providers
     {
         public void MakeCall(string phoneNumber)
         {
-            // The number is inserted unescaped into the tel URI.
-            var uri = Android.Net.Uri.Parse($"tel:{phoneNumber}");
+            // The number is encoded, so a reserved character such as '#' stays part of it.
+            var uri = Android.Net.Uri.Parse($"tel:{Android.Net.Uri.Encode(phoneNumber)}");
             var intent = new Intent(Intent.ActionView, uri);
             // NewTask is required because the activity is started from the application context
             // rather than an activity; without it StartActivity throws.

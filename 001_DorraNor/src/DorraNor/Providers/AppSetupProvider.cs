@@ -122,7 +122,7 @@ namespace DorraNor.Providers
                     SystemLabels = new List<SystemLabelItem>(),
                     AppTitle = "TRAFFIC CONTROLLER"
                 };
-                AppSetUpError = result.ScriptException?.Message;
+                AppSetUpError = result.ScriptException?.Message ?? "App setup could not be loaded.";
             }
 
             try

@@ -1430,11 +1430,11 @@ namespace DorraNor.ViewModels.Checklist
         {
             section.SetBusy(true);
 
-            // The document is cached by file name in the cache directory, so a second open skips
-            // the download. Two documents with the same name would share one cached file.
+            // The document is cached by file name in the cache directory. Two documents with the
+            // same name would share one cached file, so it is reused only while offline.
             var filePath = Path.Combine(FileSystem.CacheDirectory, DocumentFileName);
 
-            if (File.Exists(filePath))
+            if (File.Exists(filePath) && !CrossConnectivity.Current.IsConnected)
             {
                 section.SetBusy(false);
 

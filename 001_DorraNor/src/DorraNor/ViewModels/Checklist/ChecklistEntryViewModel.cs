@@ -353,12 +353,12 @@ namespace DorraNor.ViewModels.Checklist
                 return;
             }
 
-            Busy = true;
-
             var selectedSection = CheckListSections.FirstOrDefault(s => s.Selected);
 
             if (selectedSection != null)
             {
+                Busy = true;
+
                 var checklistTemplateSectionId = selectedSection.ChecklistTemplateSectionId;
 
                 // A section without a ChecklistSectionId exists only on the device, so it is

@@ -153,12 +153,12 @@ namespace DorraNor.ViewModels.Checklist
             if (CrossConnectivity.Current.IsConnected)
             {
                 // Only the template is validated. The depot is not, because of the fallback to the
-                // first depot.
+                // first depot; with no depots none is sent and the server refuses the template.
                 if (SelectedChecklistTemplateItem.Validate())
                 {
                     Busy = true;
                     var request = new CreateChecklistRequest {
-                        DepotId = SelectedDepot.Value.HasValue() ? SelectedDepot.Value.Id.GetValue<byte?>() : Depots[0].Id.GetValue<byte?>(),
+                        DepotId = SelectedDepot.Value.HasValue() ? SelectedDepot.Value.Id.GetValue<byte?>() : Depots.FirstOrDefault()?.Id.GetValue<byte?>(),
                         ChecklistTemplateId = SelectedChecklistTemplateItem.Value.Id,
                         ChecklistTemplateTitle = SelectedChecklistTemplateItem.Value.Text,
                         StartDateTime = DateTime.Now.ToDateString(Constants.DefaultDateTimeFormat),
@@ -273,17 +273,17 @@ namespace DorraNor.ViewModels.Checklist
         }
 
         /// <summary>
-        /// There is no connectivity check. A report already in the cache is returned without any
-        /// network access.
+        /// There is no connectivity check before the call. Offline, a report already in the cache is
+        /// returned without any network access.
         /// </summary>
         private void DownloadChecklistDocument(LinkedItem checklist, string documentUrl, Action<string> callback)
         {
             Busy = true;
             var fileName = Path.GetFileName(documentUrl);
             // The cache key is just the file name from the URL. Two reports whose URLs end in the
-            // same name share one cached file, and a cached file is never refreshed here.
+            // same name share one cached file, so it is reused only while offline.
             var filePath = Path.Combine(FileSystem.CacheDirectory, fileName);
-            if (File.Exists(filePath))
+            if (File.Exists(filePath) && !CrossConnectivity.Current.IsConnected)
             {
                 Busy = false;
                 callback(filePath);

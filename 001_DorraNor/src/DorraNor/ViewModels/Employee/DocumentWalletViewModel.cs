@@ -146,9 +146,7 @@ namespace DorraNor.ViewModels.Employee
             {
                 Busy = true;
 
-                // Busy is reset in every branch of the callback; an exception thrown inside it,
-                // such as a null model passed to Update, would leave Busy set and block later
-                // loads.
+                // Busy is reset in every branch of the callback.
                 applicationContext.employee.EmployeeDocumentWallet((result, error) =>
                 {
                     if (!string.IsNullOrEmpty(error))
@@ -181,24 +179,25 @@ namespace DorraNor.ViewModels.Employee
         private void Update(EmployeeDocumentWalletModel model)
         {
             SearchText = string.Empty;
-            SourceDocuments = model.Documents;
+            // A reply without a model or list is taken as an empty list.
+            SourceDocuments = model?.Documents ?? new List<DocumentItem>();
             // ReplaceRange swaps the contents and raises one reset notification instead of one per
             // item.
-            Documents.ReplaceRange(model.Documents);
+            Documents.ReplaceRange(SourceDocuments);
         }
 
         /// <summary>
         /// Calls back with the local file path, or with an empty string when the download or the
-        /// save fails. A file already in the cache directory under the same name is reused without
-        /// contacting the server.
+        /// save fails. Offline, a file already in the cache directory under the same name is reused
+        /// without contacting the server.
         /// </summary>
         private void DownloadDocument(string filename, Action<string> callback)
         {
             Busy = true;
             var filePath = Path.Combine(FileSystem.CacheDirectory, filename);
-            // Cache hits skip the network completely, so a document that changed on the server
-            // under the same name keeps its cached copy until the cache is cleared.
-            if (File.Exists(filePath))
+            // Online the document is always downloaded, so one that changed on the server under the
+            // same name is not shown from an old cached copy.
+            if (File.Exists(filePath) && !CrossConnectivity.Current.IsConnected)
             {
                 Busy = false;
                 callback(filePath);

@@ -104,8 +104,7 @@ namespace DorraNor.ViewModels.Employee
         private void GetEmployeeWorkTimes()
         {
             ClearMessage();
-            // If a fetch is running, a date change made meanwhile is shown but its records are not
-            // requested.
+            // If a fetch is running, a date change made meanwhile is requested when it ends.
             if (Busy) return;
 
             if (CrossConnectivity.Current.IsConnected)
@@ -140,6 +139,7 @@ namespace DorraNor.ViewModels.Employee
                             }
 
                             Busy = false;
+                            if (item.WorkDate != ShiftDate.ToDateString()) GetEmployeeWorkTimes();
                         });
                         // Returns early so the invalid-date message below is reached only when no
                         // request was sent.

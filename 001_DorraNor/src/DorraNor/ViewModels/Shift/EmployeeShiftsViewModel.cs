@@ -155,14 +155,13 @@ namespace DorraNor.ViewModels.Shift
         }
 
         /// <summary>
-        /// The three counts overlap: a shift that is not cancelled, not confirmed, not declined and
-        /// not acknowledged is counted twice. For example one such shift plus one unacknowledged
-        /// cancellation gives 2 + 1 = 3.
+        /// The three counts do not overlap: new shifts, answered shifts not yet acknowledged, and
+        /// cancellations not yet acknowledged.
         /// </summary>
         public void SetBadgeNumber()
         {
             var countOfNewShift = this.Shifts.Count(s => s.Cancelled == false && s.Confirmed == false && s.Declined == false);
-            var countOfUnAcknowledgedShift = this.Shifts.Count(s => s.Cancelled == false && s.Acknowledged == false);
+            var countOfUnAcknowledgedShift = this.Shifts.Count(s => s.Cancelled == false && (s.Confirmed == true || s.Declined == true) && s.Acknowledged == false);
             var countOfUnAcknowledgedShiftCancellation = this.Shifts.Count(s => s.Cancelled == true && s.Acknowledged == false);
             var totalUnacknowledgedShift = countOfNewShift + countOfUnAcknowledgedShift + countOfUnAcknowledgedShiftCancellation;
 

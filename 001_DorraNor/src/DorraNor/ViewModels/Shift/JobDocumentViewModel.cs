@@ -94,12 +94,19 @@ namespace DorraNor.ViewModels.Shift
         }
 
         /// <summary>
-        /// Async void, because a Command cannot await its action. An exception from OpenAsync is
-        /// not caught here.
+        /// Async void, because a Command cannot await its action, so an exception from OpenAsync
+        /// (an empty or malformed URL, or no app to open it) is shown as the message.
         /// </summary>
         private async void DownloadJobDocument()
         {
-            await Launcher.OpenAsync(this.DocumentUrl);
+            try
+            {
+                await Launcher.OpenAsync(this.DocumentUrl);
+            }
+            catch (Exception e)
+            {
+                this.SetMessage(e.Message, true);
+            }
         }
         #endregion
     }

@@ -161,8 +161,12 @@ namespace DorraNor.ViewModels.Shift
                                 }
                             }
                             // Reached on every result, so Busy is released whether the request
-                            // succeeded or failed.
+                            // succeeded or failed. A day picked while it ran is requested now.
                             this.Busy = false;
+                            if (parameter.ShiftDate != this.ShiftDate.ToDateString())
+                            {
+                                this.GetPastShifts();
+                            }
                         });
                     }
                     else

@@ -1632,11 +1632,11 @@ namespace DorraNor.ViewModels.Shift
             // Someone flagged both supervisor and team leader appears in both groups. Only people
             // with neither flag are listed as controllers.
             var trafficControllers = employees.Where(se => !se.Supervisor && !se.TeamLeader).OrderBy(se => se.EmployeeName);
-            // SupervisorCount is updated only when supervisors exist. A reload that drops all
-            // supervisors keeps the earlier count, which affects team leader rights.
+            // SupervisorCount is set on every load, so a reload that drops all supervisors gives
+            // team leaders their rights.
+            SupervisorCount = supervisorGroups.Count();
             if (supervisorGroups.Any())
             {
-                SupervisorCount = supervisorGroups.Count();
                 trafficControllerGroups.Add(new GroupViewModel<string, ShiftEmployeeViewModel>(GetShiftRoleDisplayName("Supervisor", true), supervisorGroups));
             }
             if (teamLeaderGroups.Any())
@@ -1900,11 +1900,11 @@ namespace DorraNor.ViewModels.Shift
         {
             Busy = true;
             // The cache file is named only after the last part of the URL, so two documents with
-            // the same file name share one cached copy. Once a file exists it is reused and never
-            // downloaded again.
+            // the same file name share one cached copy. It is opened only while offline; online
+            // the requested document is downloaded again.
             var fileName = Path.GetFileName(documentUrl);
             var filePath = Path.Combine(FileSystem.CacheDirectory, fileName);
-            if (File.Exists(filePath))
+            if (File.Exists(filePath) && !CrossConnectivity.Current.IsConnected)
             {
                 Busy = false;
                 callback(filePath);
@@ -1972,7 +1972,7 @@ namespace DorraNor.ViewModels.Shift
             Busy = true;
             var fileName = Path.GetFileName(documentUrl);
             var filePath = Path.Combine(FileSystem.CacheDirectory, fileName);
-            if (File.Exists(filePath))
+            if (File.Exists(filePath) && !CrossConnectivity.Current.IsConnected)
             {
                 Busy = false;
                 callback(filePath);

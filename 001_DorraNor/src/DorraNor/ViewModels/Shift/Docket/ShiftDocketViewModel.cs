@@ -1372,12 +1372,13 @@ namespace DorraNor.ViewModels.Shift.Docket
 
             if (CrossConnectivity.Current.IsConnected)
             {
-                // Validation happens before Busy is set. A second tap during the awaited signature
-                // read can therefore pass the Busy check.
+                // Busy is set before validation, so a second tap during the awaited signature read
+                // is ignored; it is released again when validation fails.
+                this.Busy = true;
                 var isValid = await this.ValidateDocketApproval();
+                this.Busy = isValid;
                 if (isValid)
                 {
-                    this.Busy = true;
                     var request = new ShiftDocketApprovalRequest();
                     request.ShiftDocketId = this.shiftDocketId;
                     request.SupervisorNotAvailable = this.SupervisorNotAvailable;
