@@ -151,6 +151,19 @@ namespace DorraNor.Tests
         }
 
         [Fact]
+        public void AnEmptyDrawingUrlIsDrawnOnTheQuestionPicture()
+        {
+            using var test = new TestPhone();
+            Answer(test, 712).DrawingStorageUrl = "";
+            Open(test);
+
+            test.Do("tap Sign Off", "tap imgDrawing", "draw", "tap Update");
+            // The picture's dark lines, under the blue marks.
+            using var drawing = SKBitmap.Decode(Data(test).AnswerFiles.Values.Single());
+            Assert.Contains(drawing.Pixels, p => p.Blue < 100);
+        }
+
+        [Fact]
         public void CancelAndClearDropTheMarksAndCloseUploadsNothing()
         {
             using var test = new TestPhone();

@@ -32,7 +32,8 @@ namespace DorraNor.Pages
             base.OnAppearing();
 
             // OnAppearing runs each time the page comes back into view, so tabs are built only
-            // while none exist; otherwise they would be added again.
+            // while none exist; otherwise they would be added again. An appearance during the
+            // setup download checks again once it returns, as the first may have built them.
             if (Children.Count == 0)
             {
                 if (CrossConnectivity.Current.IsConnected)
@@ -44,7 +45,8 @@ namespace DorraNor.Pages
                     // offline.
                     if (setupResult)
                         showTab = AppSetupProvider.AppSetupModel.ShowNonShiftChecklistTab;
-                    SetTabPages(showTab);
+                    if (Children.Count == 0)
+                        SetTabPages(showTab);
                 }
                 else
                     SetTabPages(false);

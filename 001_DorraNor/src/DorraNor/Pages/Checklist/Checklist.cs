@@ -49,6 +49,7 @@ namespace DorraNor.Pages.Checklist
                 Value = FindResource("colorSecondary")
             });
             var stateGroup = new VisualStateGroup();
+            stateGroup.States.Add(new VisualState { Name = "Normal" });
             stateGroup.States.Add(disabledState);
             VisualStateManager.GetVisualStateGroups(editor).Add(stateGroup);
             layout.Children.Add(editor);
@@ -92,6 +93,7 @@ namespace DorraNor.Pages.Checklist
 			setter.Value = FindResource ("colorSecondary");
 			state.Setters.Add (setter);
 			var group = new VisualStateGroup ();
+			group.States.Add (new VisualState () { Name = "Normal" });
 			group.States.Add (state);
 			VisualStateManager.GetVisualStateGroups (entry).Add (group);
 			root.Children.Add (entry);
@@ -141,8 +143,8 @@ namespace DorraNor.Pages.Checklist
             picker.Style = (Style)FindResource("selectpicker");
             picker.SetBinding(VisualElement.IsEnabledProperty, "CanEdit");
 
-            // Only a Disabled state is declared; the greyed background applies whenever CanEdit is
-            // false.
+            // The greyed background applies whenever CanEdit is false; the empty Normal state
+            // removes it when CanEdit is true again.
             var disabledState = new VisualState { Name = "Disabled" };
             disabledState.Setters.Add(new Setter
             {
@@ -150,6 +152,7 @@ namespace DorraNor.Pages.Checklist
                 Value = FindResource("colorSecondary")
             });
             var stateGroup = new VisualStateGroup();
+            stateGroup.States.Add(new VisualState { Name = "Normal" });
             stateGroup.States.Add(disabledState);
             VisualStateManager.GetVisualStateGroups(picker).Add(stateGroup);
             answerLayout.Children.Add(picker);
@@ -202,6 +205,7 @@ namespace DorraNor.Pages.Checklist
                 Value = FindResource("colorSecondary")
             });
             var stateGroup = new VisualStateGroup();
+            stateGroup.States.Add(new VisualState { Name = "Normal" });
             stateGroup.States.Add(disabledState);
             VisualStateManager.GetVisualStateGroups(timePicker).Add(stateGroup);
             timeLayout.Children.Add(timePicker);
@@ -270,6 +274,7 @@ namespace DorraNor.Pages.Checklist
                 Value = FindResource("colorSecondary")
             });
             var stateGroup = new VisualStateGroup();
+            stateGroup.States.Add(new VisualState { Name = "Normal" });
             stateGroup.States.Add(disabledState);
             VisualStateManager.GetVisualStateGroups(datePicker).Add(stateGroup);
             dateRow.Children.Add(datePicker);
@@ -345,6 +350,7 @@ namespace DorraNor.Pages.Checklist
             });
 
             var stateGroup = new VisualStateGroup();
+            stateGroup.States.Add(new VisualState { Name = "Normal" });
             stateGroup.States.Add(disabledState);
             // Only the colour changes in the disabled state; other checkbox properties keep their
             // normal values.
@@ -440,14 +446,15 @@ namespace DorraNor.Pages.Checklist
                 // Editability comes from the page-level item behind slChoices, not the choice,
                 // because the choice's own context has no CanEdit.
                 cbox.SetBinding(CheckBox.IsEnabledProperty, new Binding("BindingContext.CanEdit", source: slChoices));
-                // Only a "Disabled" state is declared, so the secondary colour applies while
-                // CanEdit is false; the lookup throws at template creation if "colorSecondary" is
-                // missing.
+                // The secondary colour applies while CanEdit is false, and the empty "Normal"
+                // state removes it again; the lookup throws at template creation if
+                // "colorSecondary" is missing.
                 VisualStateManager.GetVisualStateGroups(cbox).Add(
                new VisualStateGroup
                {
                    States =
                    {
+                       new VisualState { Name = "Normal" },
                        new VisualState
                        {
                            Name = "Disabled",
@@ -582,6 +589,7 @@ namespace DorraNor.Pages.Checklist
                 Value = FindResource("colorSecondary")
             });
             var stateGroup = new VisualStateGroup();
+            stateGroup.States.Add(new VisualState { Name = "Normal" });
             stateGroup.States.Add(disabledState);
             VisualStateManager.GetVisualStateGroups(signatoryEntry).Add(stateGroup);
             layout.Children.Add(signatoryEntry);

@@ -289,12 +289,12 @@ namespace DorraNor.Pages.Checklist
                         temporaryDrawingPaths.Remove(e.Id);
                     }
                     break;
-                // A cancelled touch drops its stroke without keeping it, and the path is not
-                // disposed here.
+                // A cancelled touch drops its stroke without keeping it, and disposes its path.
                 case SKTouchAction.Cancelled:
                     {
                         if (temporaryDrawingPaths.ContainsKey(e.Id))
                         {
+                            temporaryDrawingPaths[e.Id].Path.Dispose();
                             temporaryDrawingPaths.Remove(e.Id);
                         }
                         break;
@@ -380,7 +380,7 @@ namespace DorraNor.Pages.Checklist
                 // Previous markings are reloaded when the answer has them, otherwise the
                 // question's blank reference picture is used; clearing always goes back to that
                 // reference picture.
-                drawingStorageUrl = selectedDrawingAnswer.DrawingStorageUrl ?? selectedDrawingAnswer.QuestionDrawingStorageUrl;
+                drawingStorageUrl = string.IsNullOrEmpty(selectedDrawingAnswer.DrawingStorageUrl) ? selectedDrawingAnswer.QuestionDrawingStorageUrl : selectedDrawingAnswer.DrawingStorageUrl;
             }
 
             if (!string.IsNullOrEmpty(drawingStorageUrl))

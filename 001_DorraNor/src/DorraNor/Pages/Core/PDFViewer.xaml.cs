@@ -63,13 +63,13 @@ namespace DorraNor.Pages.Core
                 // Rewinds the fresh stream so the viewer always reads from the first byte.
                 PDFDocumentStream.Seek(0, SeekOrigin.Begin);
                 sfPdfViewer.LoadDocument(PDFDocumentStream);
+                lblMessage.IsVisible = false;
             }
             catch (Exception ex)
             {
                 // Display the error message.
                 lblMessage.Text = "Failed to load file, Please try again. " + ex.Message;
-                // The label stays visible after a later successful load, since nothing here hides
-                // it again.
+                // A later successful load hides the label again.
                 lblMessage.IsVisible = true;
             }
         }

@@ -60,11 +60,11 @@ namespace DorraNor.Pages.Shift
         protected override bool OnBackButtonPressed()
         {
             ShiftDocketViewModel theViewModel = (ShiftDocketViewModel)BindingContext;
-            // While the next step is still working, the back press is left to the platform as if
-            // it were not handled here.
+            // While the next step is still working, the back press is consumed so the page is not
+            // popped in the middle of it.
             if (theViewModel.NextButtonStatus == TrippleStatusButtonState.Working)
             {
-                return false;
+                return true;
             }
 
             // With one page or fewer there is nothing to step back through, so normal back

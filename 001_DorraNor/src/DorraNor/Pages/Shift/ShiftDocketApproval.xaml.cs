@@ -113,7 +113,7 @@ namespace DorraNor.Pages.Shift
             {
                 if (svDocketSignature.Points.Count() > 0)
                 {
-                    var stream = await svDocketSignature.GetImageStreamAsync(SignaturePad.Forms.SignatureImageFormat.Png, true, true);
+                    using (var stream = await svDocketSignature.GetImageStreamAsync(SignaturePad.Forms.SignatureImageFormat.Png, true, true))
                     using (var ms = new MemoryStream())
                     {
                         stream.CopyTo(ms);

@@ -294,7 +294,7 @@ namespace DorraNor.ViewModels.Checklist
         {
             get
             {
-                var url = DrawingStorageUrl ?? QuestionDrawingStorageUrl;
+                var url = string.IsNullOrEmpty(DrawingStorageUrl) ? QuestionDrawingStorageUrl : DrawingStorageUrl;
                 if (!string.IsNullOrEmpty(url))
                 {
                     // The changing query value makes image views reload the drawing rather than
