@@ -135,6 +135,8 @@ namespace DorraNor.Tests
         public void DrawingOnTheQuestionPictureIsUploadedAndSavedWithTheAnswer()
         {
             using var test = new TestPhone();
+            // An empty drawing URL is no drawing yet: the question's picture is drawn on.
+            Answer(test, 712).DrawingStorageUrl = "";
             Open(test);
             test.Do("tap Sign Off");
 
@@ -148,18 +150,7 @@ namespace DorraNor.Tests
             Assert.EndsWith(".png", url);
             using var drawing = SKBitmap.Decode(Data(test).AnswerFiles[Path.GetFileName(url)]);
             Assert.Contains(drawing.Pixels, p => p == SKColors.Blue);
-        }
-
-        [Fact]
-        public void AnEmptyDrawingUrlIsDrawnOnTheQuestionPicture()
-        {
-            using var test = new TestPhone();
-            Answer(test, 712).DrawingStorageUrl = "";
-            Open(test);
-
-            test.Do("tap Sign Off", "tap imgDrawing", "draw", "tap Update");
             // The picture's dark lines, under the blue marks.
-            using var drawing = SKBitmap.Decode(Data(test).AnswerFiles.Values.Single());
             Assert.Contains(drawing.Pixels, p => p.Blue < 100);
         }
 
