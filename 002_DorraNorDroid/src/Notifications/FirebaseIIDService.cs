@@ -35,8 +35,8 @@ namespace DorraNor.Droid.Notifications
             // callback.
             Task.Run(async () =>
             {
-                var res = await PushNotificationRegistration.Instance.RegisterDevice();
-                App.OnPushNotificationRegistrationDone(res);
+                var error = await PushNotificationRegistration.Instance.RegisterDevice();
+                App.OnPushNotificationRegistrationDone(error);
             });
             
         }
