@@ -58,7 +58,7 @@ namespace DorraNor.Pages.Checklist
         {
             InitializeComponent();
 
-            // The text template is AnswerTemplate of the XAML; the others are built in Checklist.cs.
+            // The text template is AnswerTemplate of the XAML; the others are built in Checklist.AnswerTemplates.cs.
             var questionTypeTemplateSelector = (QuestionTypeTemplateSelector)Resources["questionTypeTemplateSelector"];
             questionTypeTemplateSelector.DefaultTemplate = CreateUnsupportedQuestionTemplate();
             questionTypeTemplateSelector.EditorTemplate = new DataTemplate(LoadTextAnswerTemplate);
