@@ -90,18 +90,18 @@ namespace DorraNor.Pages
             try
             {
                 Color themeColour = Color.FromHex(hexColourCode);
-                string appThemeColour = Constants.AppThemePrimaryColourKey;
+                string appThemeColourKey = Constants.AppThemePrimaryColourKey;
 
                 // add resource value if it doesn't not exists; update it a value already exists
-                if (Application.Current.Resources.ContainsKey(appThemeColour))
+                if (Application.Current.Resources.ContainsKey(appThemeColourKey))
                 {
                     // The indexer replaces an existing entry, while Add would throw on a duplicate
                     // key.
-                    Application.Current.Resources[appThemeColour] = themeColour;
+                    Application.Current.Resources[appThemeColourKey] = themeColour;
                 }
                 else
                 {
-                    Application.Current.Resources.Add(appThemeColour, themeColour);
+                    Application.Current.Resources.Add(appThemeColourKey, themeColour);
                 }
             }
             catch (Exception)

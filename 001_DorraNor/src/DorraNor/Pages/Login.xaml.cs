@@ -39,7 +39,7 @@ namespace DorraNor.Pages
         private void RegisterSubscriptions()
         {
 
-            MessagingCenter.Subscribe<Application, string>(this, RennoNia.Models.Enums.MessageTypes.PushNotificationRegistrationCompleted.ToString(), (vm, error) =>
+            MessagingCenter.Subscribe<Application, string>(this, RennoNia.Models.Enums.MessageTypes.PushNotificationRegistrationCompleted.ToString(), (app, error) =>
             {
                 // MessagingCenter runs handlers on the sender's thread, so bound view-model
                 // changes are moved to the main thread.

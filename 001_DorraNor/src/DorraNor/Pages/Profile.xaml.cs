@@ -68,7 +68,7 @@ namespace DorraNor.Pages
 
             // Push Notification;
             MessagingCenter.Subscribe<Application, string>(this, RennoNia.Models.Enums.MessageTypes.PushNotificationRegistrationCompleted.ToString(),
-                (vm, error) =>
+                (app, error) =>
                 {
 
                     // The registration message may arrive off the UI thread, and these calls

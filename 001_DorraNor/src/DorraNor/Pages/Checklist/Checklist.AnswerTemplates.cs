@@ -16,7 +16,7 @@ namespace DorraNor.Pages.Checklist
     {
         #region data templates
 
-        private View LoadTextAnswerTemplate()
+        private View LoadEditorTemplate()
         {
             var layout = new StackLayout
             {
@@ -487,7 +487,7 @@ namespace DorraNor.Pages.Checklist
         /// Builds one question view per item; every binding path here is relative to that
         /// question's binding context.
         /// </summary>
-        private View LoadAnswerChoicesTemplate()
+        private View LoadOptionButtonsTemplate()
         {
             var container = new StackLayout
             {
@@ -751,7 +751,7 @@ namespace DorraNor.Pages.Checklist
             });
         }
 
-        private DataTemplate CreateTextAnswerTemplate()
+        private DataTemplate CreateUniqueIdTemplate()
         {
             return new DataTemplate(() =>
             {

@@ -61,17 +61,17 @@ namespace DorraNor.Pages.Checklist
             // The text template is AnswerTemplate of the XAML; the others are built in Checklist.AnswerTemplates.cs.
             var questionTypeTemplateSelector = (QuestionTypeTemplateSelector)Resources["questionTypeTemplateSelector"];
             questionTypeTemplateSelector.DefaultTemplate = CreateUnsupportedQuestionTemplate();
-            questionTypeTemplateSelector.EditorTemplate = new DataTemplate(LoadTextAnswerTemplate);
+            questionTypeTemplateSelector.EditorTemplate = new DataTemplate(LoadEditorTemplate);
             questionTypeTemplateSelector.NumberTemplate = new DataTemplate(LoadNumberTemplate);
             questionTypeTemplateSelector.DateTemplate = new DataTemplate(LoadDateTemplate);
             questionTypeTemplateSelector.TimeTemplate = new DataTemplate(LoadTimeTemplate);
             questionTypeTemplateSelector.TickTemplate = new DataTemplate(CreateBooleanAnswerView);
             questionTypeTemplateSelector.TickBoxesTemplate = new DataTemplate(LoadTickBoxesTemplate);
-            questionTypeTemplateSelector.OptionButtonsTemplate = new DataTemplate(LoadAnswerChoicesTemplate);
+            questionTypeTemplateSelector.OptionButtonsTemplate = new DataTemplate(LoadOptionButtonsTemplate);
             questionTypeTemplateSelector.DropDownListTemplate = new DataTemplate(LoadDropDownListTemplate);
             questionTypeTemplateSelector.SignatureTemplate = new DataTemplate(LoadSignatureTemplate);
             questionTypeTemplateSelector.DrawingTemplate = CreateDrawingAnswerTemplate();
-            questionTypeTemplateSelector.UniqueIdTemplate = CreateTextAnswerTemplate();
+            questionTypeTemplateSelector.UniqueIdTemplate = CreateUniqueIdTemplate();
             questionTypeTemplateSelector.DocumentTemplate = CreateChecklistQuestionDocumentTemplate();
             BindableLayout.SetItemTemplate(slSectionHeaders, CreateSectionHeaderTemplate());
 

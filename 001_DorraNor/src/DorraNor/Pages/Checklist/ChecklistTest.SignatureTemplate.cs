@@ -7,7 +7,7 @@ namespace DorraNor.Pages.Checklist
 {
     public partial class ChecklistTest : ContentPage
     {
-        private sealed partial class eb
+        private sealed partial class SignatureTemplateLoader
         {
             /// <summary>
             /// Builds one signature checklist item: question, pad, edit and camera icons, then the
@@ -15,7 +15,7 @@ namespace DorraNor.Pages.Checklist
             /// </summary>
             internal object LoadDataTemplate()
             {
-                var stackLayout1 = new StackLayout
+                var questionLayout = new StackLayout
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions   = LayoutOptions.StartAndExpand,
@@ -29,7 +29,7 @@ namespace DorraNor.Pages.Checklist
                     HorizontalOptions = LayoutOptions.FillAndExpand
                 };
                 label.SetBinding(Label.TextProperty, "QuestionText");
-                stackLayout1.Children.Add(label);
+                questionLayout.Children.Add(label);
 
                 var signaturePadView = new SignaturePadView
                 {
@@ -50,34 +50,34 @@ namespace DorraNor.Pages.Checklist
 
                 // Both StrokeCompleted and Cleared route to the same command, so the view model
                 // hears of every change, including clearing the pad back to empty.
-                var eventToCommandBehavior = new EventToCommandBehavior();
-                eventToCommandBehavior.SetValue(EventToCommandBehavior.EventNameProperty, "StrokeCompleted");
-                eventToCommandBehavior.SetBinding(EventToCommandBehavior.CommandProperty,
+                var strokeCompletedBehavior = new EventToCommandBehavior();
+                strokeCompletedBehavior.SetValue(EventToCommandBehavior.EventNameProperty, "StrokeCompleted");
+                strokeCompletedBehavior.SetBinding(EventToCommandBehavior.CommandProperty,
                                                   "SignaturePadViewSignatureChangedCommand");
-                signaturePadView.Behaviors.Add(eventToCommandBehavior);
+                signaturePadView.Behaviors.Add(strokeCompletedBehavior);
 
-                var eventToCommandBehavior1 = new EventToCommandBehavior();
-                eventToCommandBehavior1.SetValue(EventToCommandBehavior.EventNameProperty, "Cleared");
-                eventToCommandBehavior1.SetBinding(EventToCommandBehavior.CommandProperty,
+                var clearedBehavior = new EventToCommandBehavior();
+                clearedBehavior.SetValue(EventToCommandBehavior.EventNameProperty, "Cleared");
+                clearedBehavior.SetBinding(EventToCommandBehavior.CommandProperty,
                                                    "SignaturePadViewSignatureChangedCommand");
-                signaturePadView.Behaviors.Add(eventToCommandBehavior1);
-                stackLayout1.Children.Add(signaturePadView);
+                signaturePadView.Behaviors.Add(clearedBehavior);
+                questionLayout.Children.Add(signaturePadView);
 
-                var stackLayout = new StackLayout
+                var iconRow = new StackLayout
                 {
                     Orientation       = StackOrientation.Horizontal,
                     HorizontalOptions = LayoutOptions.FillAndExpand
                 };
 
-                var image1 = new Image
+                var editIcon = new Image
                 {
                     Source        = "Edit.png",
                     WidthRequest  = 25.0,
                     HeightRequest = 25.0
                 };
-                var tapGestureRecognizer = new TapGestureRecognizer();
-                tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, "EditSignatureCommand");
-                image1.GestureRecognizers.Add(tapGestureRecognizer);
+                var editTap = new TapGestureRecognizer();
+                editTap.SetBinding(TapGestureRecognizer.CommandProperty, "EditSignatureCommand");
+                editIcon.GestureRecognizers.Add(editTap);
 
                 // The trigger value is the string "True"; Xamarin.Forms converts it to the bound
                 // property's type before comparing, so a bool IsSignatureEnabled matches, and
@@ -93,10 +93,10 @@ namespace DorraNor.Pages.Checklist
                     Value    = new ImageSourceConverter().ConvertFromInvariantString("Save.png")
                 };
                 dataTrigger.Setters.Add(setter);
-                image1.Triggers.Add(dataTrigger);
-                stackLayout.Children.Add(image1);
+                editIcon.Triggers.Add(dataTrigger);
+                iconRow.Children.Add(editIcon);
 
-                var image2 = new Image
+                var cameraIcon = new Image
                 {
                     Source            = "Camera.png",
                     WidthRequest      = 25.0,
@@ -104,21 +104,21 @@ namespace DorraNor.Pages.Checklist
                     HorizontalOptions = LayoutOptions.Start
                 };
                 // The camera button stays in the row but is hidden unless AllowPhotos is true.
-                image2.SetBinding(VisualElement.IsVisibleProperty, "AllowPhotos");
-                var tapGestureRecognizer1 = new TapGestureRecognizer();
-                tapGestureRecognizer1.SetBinding(TapGestureRecognizer.CommandProperty, "StartCameraCommand");
-                image2.GestureRecognizers.Add(tapGestureRecognizer1);
-                stackLayout.Children.Add(image2);
-                stackLayout1.Children.Add(stackLayout);
+                cameraIcon.SetBinding(VisualElement.IsVisibleProperty, "AllowPhotos");
+                var cameraTap = new TapGestureRecognizer();
+                cameraTap.SetBinding(TapGestureRecognizer.CommandProperty, "StartCameraCommand");
+                cameraIcon.GestureRecognizers.Add(cameraTap);
+                iconRow.Children.Add(cameraIcon);
+                questionLayout.Children.Add(iconRow);
 
-                var image3 = new Image();
+                var photoImage = new Image();
                 var converter = (IValueConverter)FindStaticResource("ImagePathToImageSourceConverter");
                 // ImagePath goes through the converter to become an image source; AspectFill then
                 // fills the image bounds and may crop the photo.
-                image3.SetBinding(Image.SourceProperty, new Binding("ImagePath", converter: converter));
-                image3.Aspect = Aspect.AspectFill;
-                stackLayout1.Children.Add(image3);
-                return stackLayout1;
+                photoImage.SetBinding(Image.SourceProperty, new Binding("ImagePath", converter: converter));
+                photoImage.Aspect = Aspect.AspectFill;
+                questionLayout.Children.Add(photoImage);
+                return questionLayout;
             }
 
             private object FindStaticResource(string key)

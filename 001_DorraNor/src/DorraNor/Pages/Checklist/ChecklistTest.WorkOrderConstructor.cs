@@ -8,11 +8,11 @@ namespace DorraNor.Pages.Checklist
 		/// <summary>
 		/// Page binds to a ChecklistViewModel built from the given work order checklist.
 		/// </summary>
-		public ChecklistTest(TCWorkOrderChecklist wOChecklist)
+		public ChecklistTest(TCWorkOrderChecklist workOrderChecklist)
 		{
 			InitializeComponent();
 			// Set after InitializeComponent so XAML bindings resolve against this view model.
-			BindingContext = new ChecklistViewModel(wOChecklist);
+			BindingContext = new ChecklistViewModel(workOrderChecklist);
 		}
 	}
 }

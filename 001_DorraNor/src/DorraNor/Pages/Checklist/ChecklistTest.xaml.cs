@@ -29,18 +29,18 @@ namespace DorraNor.Pages.Checklist
             string results = string.Empty;
             foreach (ChecklistQuestionAnswerViewModel item in checklistViewModel.QuestionAnswers)
             {
-                var m2l = item.GetData();
+                var answer = item.GetData();
                 // A typed value takes precedence over a chosen option's number; an empty string
                 // counts as no value.
-                if (!string.IsNullOrEmpty(m2l.Value))
+                if (!string.IsNullOrEmpty(answer.Value))
                 {
                     // Each entry is prefixed with a comma and a new line, so the message starts
                     // with ", " and a line break before the first answer.
-                    results = $"{results},{Environment.NewLine}{m2l.Value}";
+                    results = $"{results},{Environment.NewLine}{answer.Value}";
                 }
-                else if (m2l.ChecklistMultiChoiceAnswerId.HasValue)
+                else if (answer.ChecklistMultiChoiceAnswerId.HasValue)
                 {
-                    results = $"{results},{Environment.NewLine}{m2l.ChecklistMultiChoiceAnswerId.Value}";
+                    results = $"{results},{Environment.NewLine}{answer.ChecklistMultiChoiceAnswerId.Value}";
                 }
                 else
                 {

@@ -12,7 +12,7 @@ namespace DorraNor.Pages.Core
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PDFViewer : ContentPage
     {
-        private FileStream pDFDocumentStream;
+        private FileStream pdfDocumentStream;
 
         /// <summary>
         /// Instance of PDF Doc Stream.
@@ -21,17 +21,17 @@ namespace DorraNor.Pages.Core
         {
             get
             {
-                return this.pDFDocumentStream;
+                return this.pdfDocumentStream;
             }
 
             set
             {
                 // Skips the change notification when the same stream (or null again) is assigned.
-                if (object.Equals(this.pDFDocumentStream, value))
+                if (object.Equals(this.pdfDocumentStream, value))
                 {
                     return;
                 }
-                this.pDFDocumentStream = value;
+                this.pdfDocumentStream = value;
                 this.OnPropertyChanged(nameof(PDFDocumentStream));
             }
         }

@@ -70,7 +70,7 @@ namespace DorraNor.Pages.Shift
 
             // Only the sender type Application matches here, so the same message name sent from
             // any other type is ignored.
-            MessagingCenter.Subscribe<Application>(this, MessageTypes.ForegroundPushNotificationReceived.ToString(), (vm) =>
+            MessagingCenter.Subscribe<Application>(this, MessageTypes.ForegroundPushNotificationReceived.ToString(), (app) =>
             {
                 // The full list is reloaded rather than patched, since the notification payload is
                 // not read.

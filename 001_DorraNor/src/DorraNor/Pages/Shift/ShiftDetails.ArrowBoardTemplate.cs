@@ -20,18 +20,18 @@ namespace DorraNor.Pages.Shift
                 grid.RowDefinitions.Add(new Forms.RowDefinition { Height = new Forms.GridLength(2) });
                 grid.ColumnDefinitions.Add(new Forms.ColumnDefinition { Width = Forms.GridLength.Star });
 
-                var title = AddTitle();
+                var title = CreateTitle();
                 Forms.Grid.SetRow(title, 0);
                 grid.Children.Add(title);
 
-                var separator = AddSeparator();
+                var separator = CreateSeparator();
                 Forms.Grid.SetRow(separator, 1);
                 grid.Children.Add(separator);
 
                 return grid;
             });
         }
-        private Forms.Label AddTitle()
+        private Forms.Label CreateTitle()
         {
             // "dt" is an application style, so the lookup falls back to the application's resources.
             var label = new Forms.Label
@@ -45,13 +45,12 @@ namespace DorraNor.Pages.Shift
             label.SetBinding(Forms.Label.TextProperty, new Forms.Binding("ArrowBoard"));
             return label;
         }
-        private Forms.BoxView AddSeparator()
+        private Forms.BoxView CreateSeparator()
         {
-            var separator = new Forms.BoxView
+            return new Forms.BoxView
             {
                 Style = FindStaticResource<Forms.Style>("separator")
             };
-            return separator;
         }
     }
 }

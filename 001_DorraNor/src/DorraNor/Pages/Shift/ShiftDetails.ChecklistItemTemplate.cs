@@ -106,7 +106,7 @@ namespace DorraNor.Pages.Shift
                 // Resolved once per row so the three report buttons can bind their commands to the
                 // page-level view model through this element's BindingContext instead of the row's
                 // checklist item.
-                var checklistItems = root.FindByName<object>("slChecklistItems");
+                var checklistItemsLayout = root.FindByName<object>("slChecklistItems");
 
                 var editButton = CreateIconButton("\uDB80\uDFEB");
                 editButton.SetBinding(VisualElement.IsVisibleProperty, "CanEdit");
@@ -125,7 +125,7 @@ namespace DorraNor.Pages.Shift
 
                 var loadMissingReportButton = CreateIconButton("\uDB84\uDF77");
                 loadMissingReportButton.SetBinding(VisualElement.IsVisibleProperty, "CanLoadMissingChecklistReport");
-                loadMissingReportButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.ChecklistDetailsCommand", source: checklistItems));
+                loadMissingReportButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.ChecklistDetailsCommand", source: checklistItemsLayout));
                 // This button receives the fixed string "Checklists" rather than a checklist id,
                 // so ChecklistDetailsCommand must accept that string as its parameter.
                 loadMissingReportButton.CommandParameter = "Checklists";
@@ -136,13 +136,13 @@ namespace DorraNor.Pages.Shift
                 // Viewing and opening in the app share the CanDownloadChecklistReport flag, so
                 // both buttons are always shown or hidden together.
                 viewReportButton.SetBinding(VisualElement.IsVisibleProperty, "CanDownloadChecklistReport");
-                viewReportButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.ViewChecklistReportCommand", source: checklistItems));
+                viewReportButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.ViewChecklistReportCommand", source: checklistItemsLayout));
                 viewReportButton.SetBinding(Button.CommandParameterProperty, "ChecklistId");
                 buttons.Children.Add(viewReportButton);
 
                 var openReportInAppButton = CreateIconButton("\uDB80\uDFCB");
                 openReportInAppButton.SetBinding(VisualElement.IsVisibleProperty, "CanDownloadChecklistReport");
-                openReportInAppButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.OpenChecklistReportInAppCommand", source: checklistItems));
+                openReportInAppButton.SetBinding(Button.CommandProperty, new Binding("BindingContext.OpenChecklistReportInAppCommand", source: checklistItemsLayout));
                 openReportInAppButton.SetBinding(Button.CommandParameterProperty, "ChecklistId");
                 buttons.Children.Add(openReportInAppButton);
 

@@ -10,42 +10,42 @@ namespace DorraNor.Pages.Shift
             stack.Style = FindStaticResource<Style>("sl-listitem");
             stack.GestureRecognizers.Add(new TapGestureRecognizer { NumberOfTapsRequired = 1 });
 
-            var label1 = new Label();
-            label1.SetBinding(Label.TextProperty, new Binding("Vehicle"));
-            label1.Style = FindStaticResource<Style>("dd");
-            label1.Margin = new Thickness(0, 0, 0, 10);
-            stack.Children.Add(label1);
+            var vehicleLabel = new Label();
+            vehicleLabel.SetBinding(Label.TextProperty, new Binding("Vehicle"));
+            vehicleLabel.Style = FindStaticResource<Style>("dd");
+            vehicleLabel.Margin = new Thickness(0, 0, 0, 10);
+            stack.Children.Add(vehicleLabel);
 
-            var label2 = new Label();
-            label2.SetBinding(Label.TextProperty, new Binding("OnProjectSiteText"));
+            var onProjectSiteLabel = new Label();
+            onProjectSiteLabel.SetBinding(Label.TextProperty, new Binding("OnProjectSiteText"));
             // The label hides itself through the converter when the warning text is absent, so the
             // row doesn't keep an empty bold line and its margin.
-            label2.SetBinding(Label.IsVisibleProperty, new Binding("OnProjectSiteText",
+            onProjectSiteLabel.SetBinding(Label.IsVisibleProperty, new Binding("OnProjectSiteText",
                 converter: FindStaticResource<IValueConverter>("StringToBooleanConverter")));
-            label2.Style = FindStaticResource<Style>("error");
-            label2.FontAttributes = FontAttributes.Bold;
-            label2.Margin = new Thickness(0, 0, 0, 10);
-            stack.Children.Add(label2);
+            onProjectSiteLabel.Style = FindStaticResource<Style>("error");
+            onProjectSiteLabel.FontAttributes = FontAttributes.Bold;
+            onProjectSiteLabel.Margin = new Thickness(0, 0, 0, 10);
+            stack.Children.Add(onProjectSiteLabel);
 
-            var label3 = new Label();
-            label3.Text = "Driver";
-            label3.Style = FindStaticResource<Style>("dt");
-            stack.Children.Add(label3);
+            var driverCaption = new Label();
+            driverCaption.Text = "Driver";
+            driverCaption.Style = FindStaticResource<Style>("dt");
+            stack.Children.Add(driverCaption);
 
-            var label4 = new Label();
-            label4.SetBinding(Label.TextProperty, new Binding("Driver"));
-            label4.Style = FindStaticResource<Style>("dd");
-            label4.Margin = new Thickness(0, 0, 0, 10);
-            stack.Children.Add(label4);
+            var driverLabel = new Label();
+            driverLabel.SetBinding(Label.TextProperty, new Binding("Driver"));
+            driverLabel.Style = FindStaticResource<Style>("dd");
+            driverLabel.Margin = new Thickness(0, 0, 0, 10);
+            stack.Children.Add(driverLabel);
 
-            var label5 = new Label();
-            label5.SetBinding(Label.TextProperty, new Binding("TakePassengerDescription"));
+            var passengerLabel = new Label();
+            passengerLabel.SetBinding(Label.TextProperty, new Binding("TakePassengerDescription"));
             // The passenger line appears only when a description exists. Like the warning above,
             // its visibility follows the same bound text.
-            label5.SetBinding(Label.IsVisibleProperty, new Binding("TakePassengerDescription",
+            passengerLabel.SetBinding(Label.IsVisibleProperty, new Binding("TakePassengerDescription",
                 converter: FindStaticResource<IValueConverter>("StringToBooleanConverter")));
-            label5.Style = FindStaticResource<Style>("dd");
-            stack.Children.Add(label5);
+            passengerLabel.Style = FindStaticResource<Style>("dd");
+            stack.Children.Add(passengerLabel);
 
             var boxView = new BoxView();
             boxView.Style = FindStaticResource<Style>("separator");

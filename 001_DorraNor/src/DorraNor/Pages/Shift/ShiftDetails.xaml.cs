@@ -190,14 +190,14 @@ namespace DorraNor.Pages.Shift
         /// </summary>
         private async void btnAddDocket_Clicked(object sender, EventArgs e)
         {
-            var idsNotAttached = shiftDetailsViewModel.GetMissingRequiredChecklistTemplates();
-            if (idsNotAttached.Any())
+            var missingChecklistTitles = shiftDetailsViewModel.GetMissingRequiredChecklistTemplates();
+            if (missingChecklistTitles.Any())
             {
                 // DisplayAlert returns true for the accept button ("Continue to Docket") and false
                 // for the cancel button ("Go to Checklists").
                 var confirmed = await DisplayAlert(
                     "Add Docket",
-                    $"The following Checklists are mandatory:{Environment.NewLine}{Environment.NewLine}{StringExtensions.Concat(Environment.NewLine + Environment.NewLine, true, idsNotAttached.ToArray())}{Environment.NewLine}{Environment.NewLine}" +
+                    $"The following Checklists are mandatory:{Environment.NewLine}{Environment.NewLine}{StringExtensions.Concat(Environment.NewLine + Environment.NewLine, true, missingChecklistTitles.ToArray())}{Environment.NewLine}{Environment.NewLine}" +
                     $"You can create and save the Docket without these Checklists but you will not be able to approve it.",
                     "Continue to Docket",
                     "Go to Checklists");
@@ -223,12 +223,12 @@ namespace DorraNor.Pages.Shift
         /// </summary>
         private async void btnEditDocket_Clicked(object sender, EventArgs e)
         {
-            var idsNotAttached = shiftDetailsViewModel.GetMissingRequiredChecklistTemplates();
-            if (idsNotAttached.Any())
+            var missingChecklistTitles = shiftDetailsViewModel.GetMissingRequiredChecklistTemplates();
+            if (missingChecklistTitles.Any())
             {
                 var confirmed = await DisplayAlert(
                     "Edit Docket",
-                    $"The following Checklists are mandatory:{Environment.NewLine}{Environment.NewLine}{StringExtensions.Concat(Environment.NewLine + Environment.NewLine, true, idsNotAttached.ToArray())}{Environment.NewLine}{Environment.NewLine}" +
+                    $"The following Checklists are mandatory:{Environment.NewLine}{Environment.NewLine}{StringExtensions.Concat(Environment.NewLine + Environment.NewLine, true, missingChecklistTitles.ToArray())}{Environment.NewLine}{Environment.NewLine}" +
                     $"You can create and save the Docket without these Checklists but you will not be able to approve it.",
                     "Continue to Docket",
                     "Go to Checklists");

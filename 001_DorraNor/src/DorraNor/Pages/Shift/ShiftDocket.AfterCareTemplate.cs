@@ -15,7 +15,7 @@ namespace DorraNor.Pages.Shift
         /// list and a BindingContext holding Equipments and ShiftDocketVehicleItems must exist
         /// before this runs.
         /// </summary>
-        private CustomCell LoadDataTemplate()
+        private CustomCell LoadAfterCareTemplate()
         {
             var equipmentTitle = new RequiredLabel
             {

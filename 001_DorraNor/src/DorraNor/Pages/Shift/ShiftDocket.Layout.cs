@@ -144,7 +144,7 @@ namespace DorraNor.Pages.Shift
                     Text = (string)((IMarkupExtension)arrowBoardsLabel).ProvideValue(null),
                     Style = GetStyle("groupheader")
                 },
-                ItemTemplate = (DataTemplate)Resources["LoadDataTemplate"]
+                ItemTemplate = (DataTemplate)Resources["ArrowBoardTemplate"]
             };
             arrowBoardList.SetBinding(VisualElement.IsVisibleProperty, "ShowArrowBoards");
             arrowBoardList.SetBinding(ListView.ItemsSourceProperty, "ArrowBoards");
@@ -167,7 +167,7 @@ namespace DorraNor.Pages.Shift
                 SeparatorVisibility = SeparatorVisibility.None,
                 HasUnevenRows = true,
                 Header = new Label { Text = "After Care", Style = GetStyle("groupheader") },
-                ItemTemplate = new DataTemplate(LoadDataTemplate)
+                ItemTemplate = new DataTemplate(LoadAfterCareTemplate)
             };
             AfterCaresList.SetBinding(ListView.ItemsSourceProperty, "VisibleAfterCares");
             afterCaresGrid.Children.Add(AfterCaresList, 0, 0);

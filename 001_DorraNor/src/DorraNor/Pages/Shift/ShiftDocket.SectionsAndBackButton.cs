@@ -59,27 +59,27 @@ namespace DorraNor.Pages.Shift
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
-            ShiftDocketViewModel theViewModel = (ShiftDocketViewModel)BindingContext;
+            ShiftDocketViewModel viewModel = (ShiftDocketViewModel)BindingContext;
             // While the next step is still working, the back press is consumed so the page is not
             // popped in the middle of it.
-            if (theViewModel.NextButtonStatus == TrippleStatusButtonState.Working)
+            if (viewModel.NextButtonStatus == TrippleStatusButtonState.Working)
             {
                 return true;
             }
 
             // With one page or fewer there is nothing to step back through, so normal back
             // navigation applies.
-            if (theViewModel.Pages <= 1)
+            if (viewModel.Pages <= 1)
             {
                 return base.OnBackButtonPressed();
             }
 
             // Steps back one PageStatus value; on the first page the index goes below zero, the
             // page stays put, and the back press is still consumed.
-            int newPageIndex = (int)theViewModel.CurrentPage - 1;
+            int newPageIndex = (int)viewModel.CurrentPage - 1;
             if (newPageIndex >= 0)
             {
-                theViewModel.CurrentPage = (ShiftDocketViewModel.PageStatus)newPageIndex;
+                viewModel.CurrentPage = (ShiftDocketViewModel.PageStatus)newPageIndex;
             }
 
             return true;

@@ -6,7 +6,7 @@ namespace DorraNor.Pages.Shift
 {
     public partial class ShiftDocketApproval : ContentPage
     {
-        private DataTemplate CreateEquipmentItemTemplate()
+        private DataTemplate CreateAfterCareItemTemplate()
         {
             return new DataTemplate(() =>
             {

@@ -4,7 +4,7 @@ namespace DorraNor.Pages.Shift
 {
     public partial class ShiftDocketApproval : ContentPage
     {
-        private sealed partial class fw
+        private sealed partial class EmployeeItemTemplate
         {
             /// <summary>
             /// The elements whose resources a row reads before the application's, nearest first.

@@ -44,10 +44,10 @@ namespace DorraNor.Pages.Shift
         public ShiftDocketApproval()
         {
             InitializeComponent();
-            lvEmployees.ItemTemplate = new DataTemplate(new fw { parentValues = new object[] { this } }.LoadDataTemplate);
+            lvEmployees.ItemTemplate = new DataTemplate(new EmployeeItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
             lvVehicles.ItemTemplate = CreateVehicleItemTemplate();
             lvArrowBoards.ItemTemplate = CreateArrowBoardItemTemplate();
-            lvAfterCares.ItemTemplate = CreateEquipmentItemTemplate();
+            lvAfterCares.ItemTemplate = CreateAfterCareItemTemplate();
             shiftDocketViewModel = new ShiftDocketViewModel();
             BindingContext = shiftDocketViewModel;
 
@@ -151,16 +151,16 @@ namespace DorraNor.Pages.Shift
         private async Task NavigateToShiftList()
         {
             var stackLength = Navigation.NavigationStack.Count;
-            var deviation = string.Empty;
+            var backRoute = string.Empty;
 
             for (int i = 1; i < stackLength; i++)
             {
-                deviation = string.IsNullOrEmpty(deviation) ? ".." : deviation + "/..";
+                backRoute = string.IsNullOrEmpty(backRoute) ? ".." : backRoute + "/..";
             }
 
-            if (!string.IsNullOrEmpty(deviation))
+            if (!string.IsNullOrEmpty(backRoute))
             {
-                await NavigationService.NavigateTo(deviation);
+                await NavigationService.NavigateTo(backRoute);
             } else
             {
                 await NavigationService.NavigateTo("..");
