@@ -155,7 +155,7 @@ namespace DorraNor.ViewModels
         /// Shows a downloaded document inside the app: a PDF in the PDF viewer, anything else in
         /// the image viewer.
         /// </summary>
-        public async Task OpenDodument(string filePath)
+        public async Task OpenDocument(string filePath)
         {
             if (string.Equals(Path.GetExtension(filePath), ".pdf", StringComparison.OrdinalIgnoreCase))
             {
@@ -174,7 +174,7 @@ namespace DorraNor.ViewModels
         /// <summary>
         /// Hands a downloaded document to another app of the device.
         /// </summary>
-        public async Task OpenDodumentInApp(string filePath)
+        public async Task OpenDocumentInApp(string filePath)
         {
             await Launcher.OpenAsync(new OpenFileRequest { File = new ReadOnlyFile(filePath) });
         }

@@ -326,7 +326,7 @@ namespace DorraNor.ViewModels.Account
         private bool GetCanLogin()
         {
             // Make sure push notification registration is completed before Login is allowed.
-            var isDeviceRegisteredToPN = CrossSettings.Current.GetValueOrDefault(Constants.NotificationHubInstallationIdKey, null);
+            var notificationHubInstallationId = CrossSettings.Current.GetValueOrDefault(Constants.NotificationHubInstallationIdKey, null);
             var pushNotificationReadinessStatus = CrossSettings.Current.GetValueOrDefault(Constants.PushNotificationRegistrationStatusKey, null);
 
             var devicePushChannelToken = "";
@@ -344,7 +344,7 @@ namespace DorraNor.ViewModels.Account
                     break;
             }
                         
-            if ((string.IsNullOrEmpty(isDeviceRegisteredToPN) && string.IsNullOrEmpty(devicePushChannelToken)) || 
+            if ((string.IsNullOrEmpty(notificationHubInstallationId) && string.IsNullOrEmpty(devicePushChannelToken)) || 
                 pushNotificationReadinessStatus == PushNotificationRegistrationStatus.InProgress.ToString())
             {
                 SetMessage("Waiting for Push Notification Registration to complete.", false);

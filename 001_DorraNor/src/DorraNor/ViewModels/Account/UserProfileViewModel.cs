@@ -79,14 +79,14 @@ namespace DorraNor.ViewModels.Account
             }
         }
 
-        private string aPIVersion;
+        private string apiVersion;
         public string APIVersion
         {
-            get => aPIVersion;
+            get => apiVersion;
             set
             {
-                if (string.Equals(aPIVersion, value)) return;
-                aPIVersion = value;
+                if (string.Equals(apiVersion, value)) return;
+                apiVersion = value;
                 OnPropertyChanged(nameof(APIVersion));
             }
         }

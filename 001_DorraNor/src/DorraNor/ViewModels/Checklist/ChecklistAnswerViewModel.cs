@@ -35,7 +35,7 @@ namespace DorraNor.ViewModels.Checklist
 
             applicationContext = new ApplicationModule.ApplicationContext();
 
-            Initilise();
+            Initialize();
         }
 
         public int? ChecklistAnswerId { get; set; }
@@ -563,7 +563,7 @@ namespace DorraNor.ViewModels.Checklist
 
         public void UpdateAnswerChoices(List<PhraseItemModel> models)
         {
-            var phaseItems = new List<PhraseItemViewModel>();
+            var phraseItems = new List<PhraseItemViewModel>();
 
             if (models != null)
             {
@@ -573,18 +573,18 @@ namespace DorraNor.ViewModels.Checklist
 
                 foreach (var model in models)
                 {
-                    var phaseItem = new PhraseItemViewModel();
+                    var phraseItem = new PhraseItemViewModel();
 
-                    phaseItem.Update(model);
+                    phraseItem.Update(model);
 
-                    phaseItems.Add(phaseItem);
+                    phraseItems.Add(phraseItem);
 
                     // Only tick boxes and option buttons change their answer by toggling an item,
                     // so only those items call back into OnAnswerValueChanged. A drop-down list
                     // reports through SelectedChoice instead.
                     if (dataType.ToEnumValue<DataTypes>() == DataTypes.MultiSelectTickBoxes || dataType.ToEnumValue<DataTypes>() == DataTypes.OptionButtons)
                     {
-                        phaseItem.OnSelectionChanged = OnAnswerValueChanged;
+                        phraseItem.OnSelectionChanged = OnAnswerValueChanged;
                     }
                 }
             }
@@ -592,7 +592,7 @@ namespace DorraNor.ViewModels.Checklist
             // The reference of AnswerChoices.Value is kept and its contents replaced, so bindings
             // and the validatable wrapper keep pointing at the same collection. An empty or null
             // model list leaves it empty.
-            AnswerChoices.Value.ReplaceRange(phaseItems);
+            AnswerChoices.Value.ReplaceRange(phraseItems);
         }
 
         public void UpdateAnswerPhotos(List<ChecklistAnswerPhotoModel> models)
@@ -750,7 +750,7 @@ namespace DorraNor.ViewModels.Checklist
 
         public void SetVisibility()
         {
-            var currenValue = true;
+            var visible = true;
 
             if (VisibleQuestionId.HasValue)
             {
@@ -765,15 +765,15 @@ namespace DorraNor.ViewModels.Checklist
                     // comma-joined list, such as "A,B", must equal VisibleAnswerValue. A
                     // controlling question that is not found in this section leaves the answer
                     // visible.
-                    currenValue = answer.GetAnswerValueAsString() == VisibleAnswerValue;
+                    visible = answer.GetAnswerValueAsString() == VisibleAnswerValue;
                 }
             }
 
             // Validation rules are rebuilt only when visibility actually flips, so a hidden
             // required question stops blocking validation.
-            if (currenValue != IsVisible)
+            if (visible != IsVisible)
             {
-                IsVisible = currenValue;
+                IsVisible = visible;
 
                 SetValidationRules();
             }
@@ -1010,7 +1010,7 @@ namespace DorraNor.ViewModels.Checklist
             }
         }
 
-        private void Initilise()
+        private void Initialize()
         {
             IsSignatureEnabled = false;
 
@@ -1540,7 +1540,7 @@ namespace DorraNor.ViewModels.Checklist
                     {
                         if (!string.IsNullOrEmpty(filePath))
                         {
-                            await OpenDodument(filePath);
+                            await OpenDocument(filePath);
                         }
                     });
                 }
@@ -1556,7 +1556,7 @@ namespace DorraNor.ViewModels.Checklist
                     {
                         if (!string.IsNullOrEmpty(filePath))
                         {
-                            await OpenDodumentInApp(filePath);
+                            await OpenDocumentInApp(filePath);
                         }
                     });
                 }

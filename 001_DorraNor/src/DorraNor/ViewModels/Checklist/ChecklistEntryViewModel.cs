@@ -307,7 +307,7 @@ namespace DorraNor.ViewModels.Checklist
         public ChecklistEntryViewModel()
         {
             applicationContext = new ApplicationContext();
-            Initilise();
+            Initialize();
         }
 
         public override void OnLoad()
@@ -921,7 +921,7 @@ namespace DorraNor.ViewModels.Checklist
             }
         }
 
-        private void Initilise()
+        private void Initialize()
         {
             CheckListSections = new ObservableRangeCollection<ChecklistSectionViewModel>();
             CurrentAnswers = new ObservableRangeCollection<ChecklistAnswerViewModel>();

@@ -27,7 +27,7 @@ namespace DorraNor.ViewModels.Checklist
         public ChecklistPhotoViewerViewModel()
         {
             applicationContext = new ApplicationContext();
-            Initilise();
+            Initialize();
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace DorraNor.ViewModels.Checklist
 
         }
 
-        void Initilise()
+        void Initialize()
         {
             ChecklistPhotos = new ObservableRangeCollection<ChecklistAnswerPhotoViewModel>();
         }

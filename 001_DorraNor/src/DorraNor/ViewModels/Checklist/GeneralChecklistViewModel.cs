@@ -62,7 +62,7 @@ namespace DorraNor.ViewModels.Checklist
         public GeneralChecklistViewModel()
         {
             applicationContext = new ApplicationContext();
-            Initilise();
+            Initialize();
         }
 
         public override void OnLoad()
@@ -78,7 +78,7 @@ namespace DorraNor.ViewModels.Checklist
 
         #region Methods
 
-        private void Initilise()
+        private void Initialize()
         {
             Depots = new ObservableRangeCollection<PhraseItemModel>();
             ChecklistTemplates = new ObservableRangeCollection<PhraseItemModel>();
@@ -342,7 +342,7 @@ namespace DorraNor.ViewModels.Checklist
                     // The async lambda is passed as Action<string>, so open failures are not
                     // observed by DownloadChecklistDocument.
                     DownloadChecklistDocument(checklistItem.Checklist, checklistItem.ChecklistReportURL, async (string filePath) => {
-                        if(!string.IsNullOrEmpty(filePath)) { await OpenDodument(filePath); }
+                        if(!string.IsNullOrEmpty(filePath)) { await OpenDocument(filePath); }
                     });
                 }
             });
@@ -354,7 +354,7 @@ namespace DorraNor.ViewModels.Checklist
                 if (checklistItem != null && checklistItem.CanDownloadChecklistReport)
                 {
                     DownloadChecklistDocument(checklistItem.Checklist, checklistItem.ChecklistReportURL, async (string filePath) => {
-                        if (!string.IsNullOrEmpty(filePath)) { await OpenDodumentInApp(filePath); }
+                        if (!string.IsNullOrEmpty(filePath)) { await OpenDocumentInApp(filePath); }
                     });
                 }
             });

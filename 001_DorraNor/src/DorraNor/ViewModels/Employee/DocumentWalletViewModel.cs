@@ -107,7 +107,7 @@ namespace DorraNor.ViewModels.Employee
         {
             applicationContext = new ApplicationContext();
 
-            Initilise();
+            Initialize();
         }
 
         public override void OnLoad()
@@ -126,7 +126,7 @@ namespace DorraNor.ViewModels.Employee
             base.OnUnload();
         }
 
-        private void Initilise()
+        private void Initialize()
         {
             SourceDocuments = new List<DocumentItem>();
             Documents = new ObservableRangeCollection<DocumentItem>();
@@ -261,7 +261,7 @@ namespace DorraNor.ViewModels.Employee
                 {
                     if (!string.IsNullOrEmpty(filePath))
                     {
-                        await OpenDodument(filePath);
+                        await OpenDocument(filePath);
                     }
                 });
             });
@@ -274,7 +274,7 @@ namespace DorraNor.ViewModels.Employee
                 {
                     if (!string.IsNullOrEmpty(filePath))
                     {
-                        await OpenDodumentInApp(filePath);
+                        await OpenDocumentInApp(filePath);
                     }
                 });
             });

@@ -77,7 +77,7 @@ namespace DorraNor.ViewModels.Employee
         public EmployeeWorkTimeViewModel()
         {
             applicationContext = new ApplicationContext();
-            Initilise();
+            Initialize();
         }
 
         public override void OnLoad()
@@ -91,7 +91,7 @@ namespace DorraNor.ViewModels.Employee
         }
 
         // Private methods
-        private void Initilise()
+        private void Initialize()
         {
             EmployeeWorkTimes = new ObservableRangeCollection<EmployeeWorkTimeItem>();
             RegisterCommands();
@@ -116,11 +116,11 @@ namespace DorraNor.ViewModels.Employee
                     if (ShiftDate.Value < DateTime.Now.Date)
                     {
                         Busy = true;
-                        var item = new EmployeeWorkTimeRequest
+                        var request = new EmployeeWorkTimeRequest
                         {
                             WorkDate = ShiftDate.ToDateString()
                         };
-                        applicationContext.employee.EmployeeWorkTimes(item, (result, error) => {
+                        applicationContext.employee.EmployeeWorkTimes(request, (result, error) => {
                             if (!string.IsNullOrEmpty(error))
                             {
                                 SetMessage(error, true);
@@ -139,7 +139,7 @@ namespace DorraNor.ViewModels.Employee
                             }
 
                             Busy = false;
-                            if (item.WorkDate != ShiftDate.ToDateString()) GetEmployeeWorkTimes();
+                            if (request.WorkDate != ShiftDate.ToDateString()) GetEmployeeWorkTimes();
                         });
                         // Returns early so the invalid-date message below is reached only when no
                         // request was sent.

@@ -96,7 +96,7 @@ namespace DorraNor.ViewModels.Shift
         public EmployeeShiftsViewModel()
         {
             this.applicationContext = new ApplicationContext();
-            this.Initilise();
+            this.Initialize();
         }
         #endregion
 
@@ -113,7 +113,7 @@ namespace DorraNor.ViewModels.Shift
             base.OnUnload();
         }
 
-        private void Initilise()
+        private void Initialize()
         {
             this.Shifts = new ObservableRangeCollection<ShiftEmployeeViewModel>();
             this.Refreshing = false;

@@ -65,7 +65,7 @@ namespace DorraNor.ViewModels.Shift
         public LinkedShiftListViewModel()
         {
             this.applicationContext = new ApplicationContext();
-            this.Initilise();
+            this.Initialize();
         }
         #endregion
 
@@ -82,7 +82,7 @@ namespace DorraNor.ViewModels.Shift
             base.OnUnload();
         }
 
-        private void Initilise()
+        private void Initialize()
         {
             this.LinkedShifts = new ObservableRangeCollection<LinkedShiftItemViewModel>();
             this.Refreshing = false;

@@ -98,7 +98,7 @@ namespace DorraNor.ViewModels.Shift
         public PastShiftListViewModel()
         {
             this.applicationContext = new ApplicationContext();
-            this.Initilise();
+            this.Initialize();
         }
         #endregion
 
@@ -114,7 +114,7 @@ namespace DorraNor.ViewModels.Shift
             base.OnUnload();
         }
 
-        private void Initilise()
+        private void Initialize()
         {
             this.PastShifts = new ObservableRangeCollection<PastShiftItem>();
             this.RegisterCommands();

@@ -485,18 +485,18 @@ namespace DorraNor.ViewModels.Shift
             }
         }
 
-        string _deportStartTime;
-        public string DeportStartTime
+        string _depotStartTime;
+        public string DepotStartTime
         {
             get
             {
-                return _deportStartTime;
+                return _depotStartTime;
             }
             set
             {
-                if (string.Equals(_deportStartTime, value, StringComparison.Ordinal)) return;
-                _deportStartTime = value;
-                OnPropertyChanged(nameof(DeportStartTime));
+                if (string.Equals(_depotStartTime, value, StringComparison.Ordinal)) return;
+                _depotStartTime = value;
+                OnPropertyChanged(nameof(DepotStartTime));
             }
         }
 
@@ -1143,7 +1143,7 @@ namespace DorraNor.ViewModels.Shift
         readonly ApplicationContext applicationContext;
 
         /// <summary>
-        /// Initilise runs in the constructor, so all collections exist and the commands are bound
+        /// Initialize runs in the constructor, so all collections exist and the commands are bound
         /// before the view attaches. PreventDocketBeforeShiftStart starts true, so adding is
         /// blocked until the first load.
         /// </summary>
@@ -1151,7 +1151,7 @@ namespace DorraNor.ViewModels.Shift
         {
             ShiftViewModel = new ShiftViewModel();
             applicationContext = new ApplicationContext();
-            Initilise();
+            Initialize();
         }
 
         #region Public Methods
@@ -1546,7 +1546,7 @@ namespace DorraNor.ViewModels.Shift
 
         #region Private Methods
 
-        private void Initilise()
+        private void Initialize()
         {
             ShowShiftDetails = true;
             Supervisor = false;
@@ -1621,27 +1621,27 @@ namespace DorraNor.ViewModels.Shift
                     SiteStartTime = shiftEmployeeModel.StartSiteTimeText;
                     // Employees who meet at site get no depot date or time at all.
                     DepotStartDateText = shiftEmployeeModel.MeetAtSite ? string.Empty : !string.IsNullOrEmpty(shiftEmployeeModel.DepotStartDate) && shiftEmployeeModel.DepotStartDate != shiftDate ? shiftEmployeeModel.DepotStartDate : string.Empty;
-                    DeportStartTime = shiftEmployeeModel.MeetAtSite ? string.Empty : shiftEmployeeModel.StartDepotTimeText;
+                    DepotStartTime = shiftEmployeeModel.MeetAtSite ? string.Empty : shiftEmployeeModel.StartDepotTimeText;
                     WorkType = shiftEmployeeModel.WorkType;
                     PersonalProtectionEquipments = shiftEmployeeModel.PersonalProtectionEquipments;
                 }
             }
             var trafficControllerGroups = new List<GroupViewModel<string, ShiftEmployeeViewModel>>();
-            var supervisorGroups = employees.Where(se => se.Supervisor).OrderBy(se => se.EmployeeName);
-            var teamLeaderGroups = employees.Where(se => se.TeamLeader).OrderBy(se => se.EmployeeName);
+            var supervisors = employees.Where(se => se.Supervisor).OrderBy(se => se.EmployeeName);
+            var teamLeaders = employees.Where(se => se.TeamLeader).OrderBy(se => se.EmployeeName);
             // Someone flagged both supervisor and team leader appears in both groups. Only people
             // with neither flag are listed as controllers.
             var trafficControllers = employees.Where(se => !se.Supervisor && !se.TeamLeader).OrderBy(se => se.EmployeeName);
             // SupervisorCount is set on every load, so a reload that drops all supervisors gives
             // team leaders their rights.
-            SupervisorCount = supervisorGroups.Count();
-            if (supervisorGroups.Any())
+            SupervisorCount = supervisors.Count();
+            if (supervisors.Any())
             {
-                trafficControllerGroups.Add(new GroupViewModel<string, ShiftEmployeeViewModel>(GetShiftRoleDisplayName("Supervisor", true), supervisorGroups));
+                trafficControllerGroups.Add(new GroupViewModel<string, ShiftEmployeeViewModel>(GetShiftRoleDisplayName("Supervisor", true), supervisors));
             }
-            if (teamLeaderGroups.Any())
+            if (teamLeaders.Any())
             {
-                trafficControllerGroups.Add(new GroupViewModel<string, ShiftEmployeeViewModel>(GetShiftRoleDisplayName("TeamLeader", true), teamLeaderGroups));
+                trafficControllerGroups.Add(new GroupViewModel<string, ShiftEmployeeViewModel>(GetShiftRoleDisplayName("TeamLeader", true), teamLeaders));
             }
             if (trafficControllers.Any())
             {
@@ -1916,7 +1916,7 @@ namespace DorraNor.ViewModels.Shift
                 var shiftDocument = ShiftDocuments.FirstOrDefault(d => d.DocumentUrl == documentUrl);
                 if (shiftDocument != null)
                 {
-                    var fileapath = string.Empty;
+                    var downloadedFilePath = string.Empty;
                     var request = new DownloadDocumentRequest { DocumentRecord = shiftDocument.Document };
                     applicationContext.shiftController.DownloadShiftDocument(request, (result, error) =>
                     {
@@ -1932,10 +1932,10 @@ namespace DorraNor.ViewModels.Shift
                                 {
                                     try
                                     {
-                                        // If the write fails, fileapath stays empty, so the
+                                        // If the write fails, downloadedFilePath stays empty, so the
                                         // callback does not try to open a partial file.
                                         File.WriteAllBytes(filePath, result.Model);
-                                        fileapath = filePath;
+                                        downloadedFilePath = filePath;
                                     }
                                     catch (Exception ex)
                                     {
@@ -1955,7 +1955,7 @@ namespace DorraNor.ViewModels.Shift
                         Busy = false;
                         // The callback always runs once. It gets an empty path on any failure,
                         // which the open handlers treat as nothing to open.
-                        callback(fileapath);
+                        callback(downloadedFilePath);
                     });
                 }
                 else
@@ -2083,7 +2083,7 @@ namespace DorraNor.ViewModels.Shift
                     {
                         if (!string.IsNullOrEmpty(filePath))
                         {
-                            await OpenDodument(filePath);
+                            await OpenDocument(filePath);
                         }
                     });
                 }
@@ -2098,7 +2098,7 @@ namespace DorraNor.ViewModels.Shift
                     {
                         if (!string.IsNullOrEmpty(filePath))
                         {
-                            await OpenDodumentInApp(filePath);
+                            await OpenDocumentInApp(filePath);
                         }
                     });
                 }
@@ -2116,7 +2116,7 @@ namespace DorraNor.ViewModels.Shift
                     {
                         if (!string.IsNullOrEmpty(filePath))
                         {
-                            await OpenDodument(filePath);
+                            await OpenDocument(filePath);
                         }
                     });
                 }
@@ -2132,7 +2132,7 @@ namespace DorraNor.ViewModels.Shift
                     {
                         if (!string.IsNullOrEmpty(filePath))
                         {
-                            await OpenDodumentInApp(filePath);
+                            await OpenDocumentInApp(filePath);
                         }
                     });
                 }

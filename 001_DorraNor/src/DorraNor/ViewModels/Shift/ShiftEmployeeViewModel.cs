@@ -116,7 +116,7 @@ namespace DorraNor.ViewModels.Shift
         // The crew row of shift details
         public bool MeetAtSite { get; set; }
         public string MeetAtSiteText { get; set; }
-        public string DeportStartTime { get; set; }
+        public string DepotStartTime { get; set; }
         public string DepotStartDateText { get; set; }
         public string SiteStartTime { get; set; }
         public string SiteStartDateText { get; set; }
@@ -173,7 +173,7 @@ namespace DorraNor.ViewModels.Shift
             this.MeetAtSiteText = model.MeetAtSiteText;
             this.SiteStartTime = model.StartSiteTimeText;
             this.SiteStartDateText = !string.IsNullOrEmpty(model.SiteStartDate) && model.SiteStartDate != model.ShiftDate ? model.SiteStartDate : string.Empty;
-            this.DeportStartTime = model.MeetAtSite ? string.Empty : model.StartDepotTimeText;
+            this.DepotStartTime = model.MeetAtSite ? string.Empty : model.StartDepotTimeText;
             this.DepotStartDateText = !model.MeetAtSite && !string.IsNullOrEmpty(model.DepotStartDate) && model.DepotStartDate != model.ShiftDate ? model.DepotStartDate : string.Empty;
             this.PhoneNumber = model.PhoneNumber;
             this.HidePhoneNumber = model.HidePhoneNumber;

@@ -1898,19 +1898,19 @@ namespace DorraNor.ViewModels.Shift.Docket
         {
             if (this.Updating == false)
             {
-                var firstApproval = !this.SupervisorNotAvailable;
+                var supervisorAvailable = !this.SupervisorNotAvailable;
                 var docketApprovalNameRequired = this.DocketApprovalNameRequired;
                 var supervisorNotAvailableReasonCode = this.DocketSupervisorNotAvailableReasonCode;
 
                 var supervisorVerbalApproval = this.DocketSupervisorVerbalApproval;
                 var verbalApproval = this.VerbalApproval;
-                this.ApprovedBy.SetRequired(firstApproval && !this.DocketApprovalNameRequired);
-                this.ApprovedByFirstName.SetRequired(firstApproval && docketApprovalNameRequired);
-                this.ApprovedByLastName.SetRequired(firstApproval && docketApprovalNameRequired);
-                this.SignatureNotAvailableReason.SetRequired(firstApproval && supervisorVerbalApproval && verbalApproval);
+                this.ApprovedBy.SetRequired(supervisorAvailable && !this.DocketApprovalNameRequired);
+                this.ApprovedByFirstName.SetRequired(supervisorAvailable && docketApprovalNameRequired);
+                this.ApprovedByLastName.SetRequired(supervisorAvailable && docketApprovalNameRequired);
+                this.SignatureNotAvailableReason.SetRequired(supervisorAvailable && supervisorVerbalApproval && verbalApproval);
 
-                this.ApprovalCode.SetRequired(!firstApproval && supervisorNotAvailableReasonCode);
-                this.NotAvailableReason.SetRequired(!firstApproval && supervisorNotAvailableReasonCode);
+                this.ApprovalCode.SetRequired(!supervisorAvailable && supervisorNotAvailableReasonCode);
+                this.NotAvailableReason.SetRequired(!supervisorAvailable && supervisorNotAvailableReasonCode);
             }
         }        
     }
