@@ -27,18 +27,18 @@ namespace DorraNor.ApplicationModule
 
         public readonly ShiftController shiftController;
         public readonly ChecklistController checklistController;
-        public readonly EmployeeController employee;
+        public readonly EmployeeController employeeController;
         public readonly UserController userController;
-        public readonly UIController ui;
+        public readonly UIController uiController;
         public readonly SMSController smsController;
 
         public ApplicationContext()
         {
             shiftController = new ShiftController(this);
             checklistController = new ChecklistController(this);
-            employee = new EmployeeController(this);
+            employeeController = new EmployeeController(this);
             userController = new UserController(this);
-            ui = new UIController(this);
+            uiController = new UIController(this);
             smsController = new SMSController(this);
         }
 

@@ -47,7 +47,7 @@ namespace DorraNor.Providers
                 if (appSetupLastUpdatedDateTimeUTCLocal != null)
                 {
                     // get ui last update datetime from database - will be database datetime not client datetime
-                    var lastUpdatedResult = await context.ui.GetTCAppSetupLastUpdatedDateTime();
+                    var lastUpdatedResult = await context.uiController.GetTCAppSetupLastUpdatedDateTime();
                     if (lastUpdatedResult.IsSuccess)
                     {
                         databaseLastUpdatedDateTimeUTC = lastUpdatedResult.Model.ToDateTime(Constants.DefaultDateTimeFormat);
@@ -104,7 +104,7 @@ namespace DorraNor.Providers
         private static async Task LoadAppSetupModel(ApplicationModule.ApplicationContext context)
         {
             // load app setup from web
-            var result = await context.ui.AppSetupModel();
+            var result = await context.uiController.AppSetupModel();
             if (result.IsSuccess)
             {
                 AppSetupModel = result.Model;
@@ -116,8 +116,8 @@ namespace DorraNor.Providers
                 // load default values if error
                 AppSetupModel = new AppSetupModel
                 {
-                    DateCulture = "en-AU",
-                    DisplayTimeFormat = "24H",
+                    DateCulture = DateCultures.AU,
+                    DisplayTimeFormat = DisplayTimeFormats.TwentyFourHour,
                     ShiftRoleDisplayItems = new List<ShiftRoleDisplayItem>(),
                     SystemLabels = new List<SystemLabelItem>(),
                     AppTitle = "TRAFFIC CONTROLLER"
@@ -150,20 +150,20 @@ namespace DorraNor.Providers
             var displayName = string.Empty;
             if (AppSetupModel != null && AppSetupModel.ShiftRoleDisplayItems != null && !string.IsNullOrEmpty(shiftRoleType))
             {
-                var srs = AppSetupModel.ShiftRoleDisplayItems;
+                var shiftRoleItems = AppSetupModel.ShiftRoleDisplayItems;
                 switch(shiftRoleType)
                 {
                     case "Supervisor":
                         // If the server sends the same role more than once, the first entry wins.
-                        var supervisorRole = srs.FirstOrDefault(r => r.RoleType == "Supervisor");
+                        var supervisorRole = shiftRoleItems.FirstOrDefault(r => r.RoleType == "Supervisor");
                         displayName = supervisorRole != null ? supervisorRole.Name : "Supervisor";
                         break;
                     case "TeamLeader":
-                        var teamLeaderRole = srs.FirstOrDefault(r => r.RoleType == "TeamLeader");
+                        var teamLeaderRole = shiftRoleItems.FirstOrDefault(r => r.RoleType == "TeamLeader");
                         displayName = teamLeaderRole != null ? teamLeaderRole.Name : "Team Leader";
                         break;
                     case "Controller":
-                        var controllerRole = srs.FirstOrDefault(r => r.RoleType == "Controller");
+                        var controllerRole = shiftRoleItems.FirstOrDefault(r => r.RoleType == "Controller");
                         displayName = controllerRole != null ? controllerRole.Name : "Traffic Controller";
                         break;
                 }

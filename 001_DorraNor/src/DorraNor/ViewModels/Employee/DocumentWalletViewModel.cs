@@ -147,7 +147,7 @@ namespace DorraNor.ViewModels.Employee
                 Busy = true;
 
                 // Busy is reset in every branch of the callback.
-                applicationContext.employee.EmployeeDocumentWallet((result, error) =>
+                applicationContext.employeeController.EmployeeDocumentWallet((result, error) =>
                 {
                     if (!string.IsNullOrEmpty(error))
                     {
@@ -212,7 +212,7 @@ namespace DorraNor.ViewModels.Employee
                 DocumentName = filename
             };
 
-            applicationContext.employee.DownloadEmployeeWalletDocument(downloadDocumentRequest, (result, error) =>
+            applicationContext.employeeController.DownloadEmployeeWalletDocument(downloadDocumentRequest, (result, error) =>
             {
                 if (!string.IsNullOrEmpty(error))
                 {

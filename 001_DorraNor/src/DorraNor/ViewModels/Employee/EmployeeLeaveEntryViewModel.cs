@@ -273,7 +273,7 @@ namespace DorraNor.ViewModels.Employee
                     Busy = true;
 
                     var model = GetData();
-                    applicationContext.employee.SaveEmployeeLeave(model, (result, error) =>
+                    applicationContext.employeeController.SaveEmployeeLeave(model, (result, error) =>
                     {
                         // Cleared before the outcome is checked, so it is reset on both success
                         // and error paths.
@@ -425,7 +425,7 @@ namespace DorraNor.ViewModels.Employee
 
                 // EmployeeUnavailableItem selects the entry to edit; the same call serves a new
                 // request when it holds no entry.
-                applicationContext.employee.EmployeeLeaveEntryModel(EmployeeUnavailableItem, (result, error) =>
+                applicationContext.employeeController.EmployeeLeaveEntryModel(EmployeeUnavailableItem, (result, error) =>
                 {
                     if (!string.IsNullOrEmpty(error))
                     {

@@ -70,7 +70,7 @@ namespace DorraNor.ViewModels.Employee
                 if (leaveRequest != null)
                 {
                     Busy = true;
-                    applicationContext.employee.DeleteEmployeeLeave(leaveRequest.EmployeeUnavailableItem, (result, error) => {
+                    applicationContext.employeeController.DeleteEmployeeLeave(leaveRequest.EmployeeUnavailableItem, (result, error) => {
                         if (!string.IsNullOrEmpty(error))
                         {
                             SetMessage(error, true);
@@ -125,7 +125,7 @@ namespace DorraNor.ViewModels.Employee
                         Entity = Entities.Employee.ToString(),
                         Id = Convert.ToInt32(employeeId)
                     };
-                    applicationContext.employee.EmployeeLeaveItems(item, (result, error) => {
+                    applicationContext.employeeController.EmployeeLeaveItems(item, (result, error) => {
                         if (!string.IsNullOrEmpty(error))
                         {
                             SetMessage(error, true);

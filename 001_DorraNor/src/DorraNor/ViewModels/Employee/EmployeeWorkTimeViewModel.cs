@@ -120,7 +120,7 @@ namespace DorraNor.ViewModels.Employee
                         {
                             WorkDate = ShiftDate.ToDateString()
                         };
-                        applicationContext.employee.EmployeeWorkTimes(request, (result, error) => {
+                        applicationContext.employeeController.EmployeeWorkTimes(request, (result, error) => {
                             if (!string.IsNullOrEmpty(error))
                             {
                                 SetMessage(error, true);
