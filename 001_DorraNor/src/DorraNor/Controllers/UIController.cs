@@ -19,15 +19,12 @@ namespace DorraNor.Controllers
 
         public async Task<GenericScriptResult<AppSetupModel>> AppSetupModel()
         {
-            // The null is cast to object so the call picks the overload taking a request body.
-            return await ExecutePostAPIAction<AppSetupModel>("AppSetupModel", (object)null);
+            return await ExecutePostAPIAction<AppSetupModel>("AppSetupModel", null);
         }
 
         public async Task<GenericScriptResult<string>> GetTCAppSetupLastUpdatedDateTime()
         {
-            // The null is cast to a dictionary so the GET overload is chosen, sending no query
-            // parameters.
-            return await ExecuteGetAPIAction<string>("GetTCAppSetupLastUpdatedDateTime", (Dictionary<string, string>)null);
+            return await ExecuteGetAPIAction<string>("GetTCAppSetupLastUpdatedDateTime", null);
         }
     }
 }

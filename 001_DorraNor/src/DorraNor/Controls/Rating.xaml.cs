@@ -171,7 +171,7 @@ namespace DorraNor.Controls
                 label.Text = "\uDB81\uDCCE"; //nf-md-star
                 // Throws when the application resources have no "colorPrimary" or "textcolor"
                 // entry.
-                label.TextColor = (Color)Application.Current.Resources["colorPrimary"];
+                label.TextColor = (Color)Application.Current.Resources[Constants.AppThemePrimaryColourKey];
             }
             else
             {

@@ -11,7 +11,7 @@ namespace DorraNor.Converter
     /// </summary>
     public abstract class DisplayDateTimeConverterBase : IValueConverter
     {
-        private static readonly string[] TextFormats = { Constants.DefaultDateTimeFormat, "dd/MM/yyyy HH:mm", "dd/MM/yyyy", Constants.InternationalDateFormat, "HH:mm", "H:mm" };
+        private static readonly string[] TextFormats = { Constants.DefaultDateTimeFormat, "dd/MM/yyyy HH:mm", "dd/MM/yyyy", Constants.InternationalDateFormat, Constants.DefaultTimeFormat, "H:mm" };
 
         protected static bool USCulture => CrossSettings.Current.GetValueOrDefault(Constants.DateCultureKey, DateCultures.AU) == DateCultures.US;
 

@@ -260,7 +260,7 @@ namespace DorraNor.Pages.Shift
             selected.Setters.Add(new Setter
             {
                 Property = VisualElement.BackgroundColorProperty,
-                Value = FindResource("colorPrimary")
+                Value = FindResource(Constants.AppThemePrimaryColourKey)
             });
             button.Triggers.Add(selected);
             return button;

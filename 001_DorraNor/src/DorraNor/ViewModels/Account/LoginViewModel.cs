@@ -241,7 +241,7 @@ namespace DorraNor.ViewModels.Account
             else
             {
                 // The offline message is shown without touching Busy.
-                SetMessage("Network connection is required.", true);                
+                SetMessage(Constants.NoNetworkMessage, true);                
             }
         }
 

@@ -248,7 +248,7 @@ namespace DorraNor.ViewModels.Shift
             else
             {
                 this.Refreshing = false;
-                this.SetMessage("Network connection is required.", true);
+                this.SetMessage(DorraNor.Constants.NoNetworkMessage, true);
             }
         }
 
