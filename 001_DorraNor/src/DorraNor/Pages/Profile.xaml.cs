@@ -129,7 +129,7 @@ namespace DorraNor.Pages
             // Toggles between two states: if the Essentials plugin is stored, null is written to
             // fall back to the old plugin; any other value, including the empty default, switches
             // to the Essentials plugin.
-            string newPlugin = (currentPlugin == Constants.XamarinEssentialsMediaPlugin) ? (string)null : Constants.XamarinEssentialsMediaPlugin;
+            string newPlugin = (currentPlugin == Constants.XamarinEssentialsMediaPlugin) ? null : Constants.XamarinEssentialsMediaPlugin;
             Plugin.Settings.CrossSettings.Current.AddOrUpdateValue(Constants.XamarinMediaPluginKey, newPlugin);
             // Uses the value just written rather than re-reading settings, so the label matches
             // what was stored.

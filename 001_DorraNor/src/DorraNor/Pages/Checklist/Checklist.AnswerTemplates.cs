@@ -938,7 +938,7 @@ namespace DorraNor.Pages.Checklist
         private DataTemplate CreateSectionHeaderTemplate()
         {
             //setup header template
-            var headerTemplate = new DataTemplate(() =>
+            return new DataTemplate(() =>
             {
                 var header = new StackLayout() { Orientation = StackOrientation.Vertical, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
                 header.SetBinding(StackLayout.IsVisibleProperty, new Binding("IsVisible"));
@@ -988,8 +988,6 @@ namespace DorraNor.Pages.Checklist
                 header.Children.Add(lineView);
                 return header;
             });
-
-            return headerTemplate;
         }
 
         /// <summary>

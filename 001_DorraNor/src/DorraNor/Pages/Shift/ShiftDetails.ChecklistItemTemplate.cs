@@ -113,13 +113,13 @@ namespace DorraNor.Pages.Shift
                 // Edit and delete go through page Clicked handlers rather than commands, so the
                 // handlers must read the checklist id from the button's CommandParameter, which is
                 // bound to ChecklistId.
-                editButton.Clicked += new EventHandler(root.EditChecklistItem_Clicked);
+                editButton.Clicked += root.EditChecklistItem_Clicked;
                 editButton.SetBinding(Button.CommandParameterProperty, "ChecklistId");
                 buttons.Children.Add(editButton);
 
                 var deleteButton = CreateIconButton("\uDB80\uDDB4");
                 deleteButton.SetBinding(VisualElement.IsVisibleProperty, "CanDelete");
-                deleteButton.Clicked += new EventHandler(root.DeleteChecklistItem_Clicked);
+                deleteButton.Clicked += root.DeleteChecklistItem_Clicked;
                 deleteButton.SetBinding(Button.CommandParameterProperty, "ChecklistId");
                 buttons.Children.Add(deleteButton);
 

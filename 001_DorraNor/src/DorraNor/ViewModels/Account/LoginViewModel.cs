@@ -134,9 +134,7 @@ namespace DorraNor.ViewModels.Account
         #region Validation Commands
         public void CheckLoginStatus()
         {
-            var canLogin = GetCanLogin();
-
-            SetCanLogin(canLogin);
+            SetCanLogin(GetCanLogin());
         }
         #endregion
 
@@ -270,7 +268,7 @@ namespace DorraNor.ViewModels.Account
                 }
                 else
                 {
-                    var response = result.Model as APIUrlResponse;
+                    var response = result.Model;
                     if (!string.IsNullOrEmpty(response.APIUrl))
                     {
                         CrossSettings.Current.AddOrUpdateValue(Constants.apiUrlKey, response.APIUrl);

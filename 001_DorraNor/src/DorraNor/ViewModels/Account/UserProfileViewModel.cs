@@ -285,8 +285,7 @@ namespace DorraNor.ViewModels.Account
         /// </summary>
         public void SetPushNotificationRegistration()
         {
-            var error = CrossSettings.Current.GetValueOrDefault(Constants.PushNotificationRegistrationErrorKey, "");
-            this.PushNotificationError = error;
+            this.PushNotificationError = CrossSettings.Current.GetValueOrDefault(Constants.PushNotificationRegistrationErrorKey, "");
 
             var currentStatus = CrossSettings.Current.GetValueOrDefault(Constants.PushNotificationRegistrationStatusKey, "Unknown");
             this.PushNotificationStatus = currentStatus;
@@ -356,8 +355,7 @@ namespace DorraNor.ViewModels.Account
             // Clear access token along with its expiry date.
             var tokenExpiryDateTime = DateTime.Now.AddMinutes(-1);
 
-            // The cast picks the string overload so null can be stored.
-            settings.AddOrUpdateValue(Constants.AccessTokenKey, (string)null);
+            settings.AddOrUpdateValue(Constants.AccessTokenKey, null);
             settings.AddOrUpdateValue(Constants.TokenExpiryDateTimeKey, tokenExpiryDateTime);
             
 

@@ -580,8 +580,7 @@ namespace DorraNor.ViewModels.Checklist
                     }
                     else
                     {
-                        var model = result.Model;
-                        Update(model);
+                        Update(result.Model);
                     }
 
                     // Loaded is set even when the load fails, so the screen counts as loaded after
@@ -667,7 +666,7 @@ namespace DorraNor.ViewModels.Checklist
                     // becomes number 2.
                     if (lastSection.MultiNumber == null)
                     {
-                        lastSection.MultiNumber = (short)1;
+                        lastSection.MultiNumber = 1;
                     }
 
                     var model = lastSection.GetNewChecklistSectionModel(StartDateTime);
@@ -830,9 +829,7 @@ namespace DorraNor.ViewModels.Checklist
                             return;
                         }
 
-                        var model = result.Model;
-
-                        callback(true, model);
+                        callback(true, result.Model);
                     });
                 }
                 else

@@ -109,8 +109,7 @@ namespace DorraNor.ViewModels.Checklist
                     else if (!result.IsSuccess) { SetMessage(result.ScriptException.Message, true); }
                     else
                     {
-                        var model = result.Model;
-                        Update(model);
+                        Update(result.Model);
                     }
                     Busy = false;
                 });
@@ -186,10 +185,9 @@ namespace DorraNor.ViewModels.Checklist
             ChecklistTemplates.ReplaceRange(model.ChecklistTemplates);
             UpdateChecklists(model.ChecklistItems);
             EmployeeActiveShifts = model.EmployeeActiveShifts;
-            var count = Depots.Count;
             // The depot picker appears only with two or more depots. With one depot,
             // StartNewChecklist falls back to Depots[0].
-            ShowDepotSelection = count > 1;
+            ShowDepotSelection = Depots.Count > 1;
             // Any open create form is closed on each full reload.
             ShowCreateChecklist = false;
         }
@@ -234,8 +232,7 @@ namespace DorraNor.ViewModels.Checklist
                         else if (!result.IsSuccess) { SetMessage(result.ScriptException.Message, true); }
                         else
                         {
-                            var model = result.Model;
-                            ChecklistTemplates.ReplaceRange(model);
+                            ChecklistTemplates.ReplaceRange(result.Model);
                         }
                         Busy = false;
                     });
@@ -263,8 +260,7 @@ namespace DorraNor.ViewModels.Checklist
                     else if (!result.IsSuccess) { SetMessage(result.ScriptException.Message, true); }
                     else
                     {
-                        var models = result.Model;
-                        UpdateChecklists(models);
+                        UpdateChecklists(result.Model);
                     }
                     Busy = false;
                 });

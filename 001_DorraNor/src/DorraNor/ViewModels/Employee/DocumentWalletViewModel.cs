@@ -159,8 +159,7 @@ namespace DorraNor.ViewModels.Employee
                     }
                     else
                     {
-                        var model = result.Model as EmployeeDocumentWalletModel;
-                        Update(model);
+                        Update(result.Model);
                     }
 
                     Busy = false;

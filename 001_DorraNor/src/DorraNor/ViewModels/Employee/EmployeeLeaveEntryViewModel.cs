@@ -245,10 +245,8 @@ namespace DorraNor.ViewModels.Employee
             var valid = base.Validate();
             if(valid)
             {
-                var finishDate = FinishDate.Value;
-                var startDate = StartDate.Value;
                 // Equal dates are allowed, so a single-day leave is valid.
-                if (finishDate < startDate)
+                if (FinishDate.Value < StartDate.Value)
                 {
                     valid = false;
                     SetMessage("Finish Date must be greater than or equal to Start Date.", true);
@@ -437,8 +435,7 @@ namespace DorraNor.ViewModels.Employee
                     }
                     else
                     {
-                        var model = result.Model as EmployeeLeaveEntryModel;
-                        Update(model);
+                        Update(result.Model);
                     }
 
                     Busy = false;

@@ -129,8 +129,7 @@ namespace DorraNor.ViewModels.Employee
                             {
                                 if (result.IsSuccess)
                                 {
-                                    var employeeWorkTimeModel = result.Model;
-                                    EmployeeWorkTimes.ReplaceRange(employeeWorkTimeModel.EmployeeWorkTimeItems);
+                                    EmployeeWorkTimes.ReplaceRange(result.Model.EmployeeWorkTimeItems);
                                 }
                                 else
                                 {

@@ -202,8 +202,7 @@ namespace DorraNor.ViewModels.Shift
                     callback.Invoke(null);
                     return;
                 }
-                List<ShiftEmployeeModel> response = result.Model;
-                callback.Invoke(response);
+                callback.Invoke(result.Model);
             });
         }
 

@@ -142,8 +142,7 @@ namespace DorraNor.ViewModels.Shift
                     callback.Invoke(null);
                     return;
                 }
-                LinkedShiftListModel response = result.Model;
-                callback.Invoke(response);
+                callback.Invoke(result.Model);
             });
         }
 

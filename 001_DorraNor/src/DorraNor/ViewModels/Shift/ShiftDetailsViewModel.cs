@@ -1199,8 +1199,7 @@ namespace DorraNor.ViewModels.Shift
                     {
                         if (result.IsSuccess)
                         {
-                            var model = result.Model;
-                            Update(model);
+                            Update(result.Model);
                         }
                         else
                         {

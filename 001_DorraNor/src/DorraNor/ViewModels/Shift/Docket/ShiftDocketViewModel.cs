@@ -1137,8 +1137,7 @@ namespace DorraNor.ViewModels.Shift.Docket
                     }
                     else
                     {
-                        ShiftDocketModel shiftDocket = result.Model;
-                        this.Update(shiftDocket);
+                        this.Update(result.Model);
                         this.Loaded = true;
                     }
 
