@@ -22,13 +22,13 @@ namespace DorraNor.Validations
             // A null value counts as valid and leaves Error empty.
             if (value == null) { return true; }
             var isDecimalNumber = decimal.TryParse(value.ToString(), out var decimalVal);
-            var IsNonDecimalValue = true;
+            var isNonDecimalValue = true;
 
             if (isDecimalNumber && !AllowDecimal)
             {
                 // With decimals disallowed, "12.0" parses as decimal but fails long.TryParse, so
                 // it is rejected as having a decimal point.
-                IsNonDecimalValue = long.TryParse(value.ToString(), out var longValue);
+                isNonDecimalValue = long.TryParse(value.ToString(), out var longValue);
             }
 
             // Range validation.
@@ -36,7 +36,7 @@ namespace DorraNor.Validations
 
             // Range is checked only for a parsed, allowed number; a null bound means that side is
             // open, so with MinValue 1 and MaxValue null, 1000 passes.
-            if (isDecimalNumber && IsNonDecimalValue && ValidateRange)
+            if (isDecimalNumber && isNonDecimalValue && ValidateRange)
             {
                 if (MinValue != null) { isValidRange = decimalVal >= MinValue && MinValue != null; }
 
@@ -55,7 +55,7 @@ namespace DorraNor.Validations
             {
                 this.Error = this.RangeError;
             }
-            else if (isDecimalNumber && !IsNonDecimalValue)
+            else if (isDecimalNumber && !isNonDecimalValue)
             {
                 this.Error = "Invalid number value. Decimal point not allowed.";
             }            
@@ -64,7 +64,7 @@ namespace DorraNor.Validations
                 this.Error = "Invalid number value.";
             }
 
-            return isDecimalNumber && IsNonDecimalValue && isValidRange;
+            return isDecimalNumber && isNonDecimalValue && isValidRange;
         }
     }
 }

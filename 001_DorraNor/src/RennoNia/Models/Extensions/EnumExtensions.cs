@@ -73,8 +73,8 @@ namespace RennoNia.Models.Extensions
         public static List<string> GetEnumValues<T>()
         {
             var result = new List<string>();
-            var enumaretes = Enum.GetValues(typeof(T));
-            foreach (Enum item in enumaretes)
+            var values = Enum.GetValues(typeof(T));
+            foreach (Enum item in values)
             {
                 result.Add(item.ToString());
             }
@@ -109,7 +109,7 @@ namespace RennoNia.Models.Extensions
             foreach (Enum value in values)
             {
                 string displayName = value.GetDisplayName();
-                string template = string.IsNullOrEmpty(displayName) ? value.ToStringValue() : displayName;
+                string text = string.IsNullOrEmpty(displayName) ? value.ToStringValue() : displayName;
                 string stringValue = value.ToStringValue();
                 // For an enum, GetHashCode gives the underlying integer, so Id holds the member's
                 // numeric value.
@@ -117,7 +117,7 @@ namespace RennoNia.Models.Extensions
                 var item = new PhraseItemModel
                 {
                     Id = intValue,
-                    Text = template,
+                    Text = text,
                     Value = stringValue
                 };
                 result.Add(item);

@@ -96,8 +96,8 @@ namespace RennoNia.Models.Extensions
             // the input for any valid zone id.
             var timeZone = TzdbDateTimeZoneSource.Default.ForId(timeZoneValue);
             var instant = Instant.FromUnixTimeTicks(value);
-            var zoneTicks = instant.InZone(timeZone);
-            return zoneTicks.ToZonedTicks();
+            var zonedDateTime = instant.InZone(timeZone);
+            return zonedDateTime.ToZonedTicks();
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace RennoNia.Models.Extensions
         {
             // Dividing 100-nanosecond ticks by 10000 gives milliseconds since the Unix epoch, e.g.
             // 10000000 ticks become 1000.
-            return (value.ToZonedTicks(timeZoneValue) / 10000);
+            return (value.ToZonedTicks(timeZoneValue) / NodaConstants.TicksPerMillisecond);
         }
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace RennoNia.Models.Extensions
         {
             // Same millisecond scaling as above; the zone does not change the instant, so the
             // value is the input divided by 10000.
-            return (value.ToZonedTicks(timeZoneValue) / 10000);
+            return (value.ToZonedTicks(timeZoneValue) / NodaConstants.TicksPerMillisecond);
         }
 
         /// <summary>
@@ -277,21 +277,21 @@ namespace RennoNia.Models.Extensions
             // conversion.
             var valueMinute = dateTime.Minute;
 
-            var timeZoneValue = TzdbDateTimeZoneSource.Default.ForId(timeZoneId);
+            var timeZone = TzdbDateTimeZoneSource.Default.ForId(timeZoneId);
             var localDate = LocalDateTime.FromDateTime(valueDate).Date;
             var localTime = LocalTime.FromHourMinuteSecondTick(valueHour, valueMinute, 0, 0);
             var localDateTime = localDate.At(localTime);
             // InZoneStrictly throws SkippedTimeException for a time inside a forward clock change
             // and AmbiguousTimeException for one that occurs twice; ValidateTime relies on these
             // exceptions.
-            var zonedDateTime = localDateTime.InZoneStrictly(timeZoneValue);
+            var zonedDateTime = localDateTime.InZoneStrictly(timeZone);
 
             zoneTime.Ticks = zonedDateTime.ToInstant().ToUnixTimeTicks();
 
             // Offset text such as "+10" parses, but a fractional offset such as "+05:30" fails,
             // which leaves Offset at its default while OffsetDecimal still holds 5.5.
-            if (int.TryParse(zonedDateTime.Offset.ToString(), out int offsetLocalTime))
-                zoneTime.Offset = offsetLocalTime;
+            if (int.TryParse(zonedDateTime.Offset.ToString(), out int offsetHours))
+                zoneTime.Offset = offsetHours;
 
             zoneTime.OffsetDecimal = zonedDateTime.ToDecimalOffsetHours();
             zoneTime.TimeZone = timeZoneId;
@@ -385,7 +385,7 @@ namespace RennoNia.Models.Extensions
                     {
                         // Hours include whole days, e.g. 26h30m becomes 26 hours and 30 minutes
                         // rather than 2 hours; seconds are dropped.
-                        model.Hours += timeSpan.Days * 24;
+                        model.Hours += timeSpan.Days * NodaConstants.HoursPerDay;
                     }
                     model.Mins = timeSpan.Minutes;
                 }
@@ -400,7 +400,7 @@ namespace RennoNia.Models.Extensions
         {
             // Offset milliseconds divided by 3600000 gives hours, e.g. 19800000 ms becomes 5.5.
             var offset = Convert.ToDecimal(zonedDateTime.Offset.Milliseconds);
-            var divisor = Convert.ToDecimal(3600000);
+            var divisor = Convert.ToDecimal(NodaConstants.MillisecondsPerHour);
             return (offset / divisor);
         }
     }

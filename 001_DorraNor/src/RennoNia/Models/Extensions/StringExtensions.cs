@@ -25,7 +25,7 @@ namespace RennoNia.Models.Extensions
         /// <summary>
         /// Writes a date in the given format (the day's date by default), the form the API reads.
         /// </summary>
-        public static string ToDateString(this DateTime value, string format = "dd/MM/yyyy")
+        public static string ToDateString(this DateTime value, string format = DefaultDateFormat)
         {
             return value.ToString(format, CultureInfo.InvariantCulture);
         }
@@ -33,7 +33,7 @@ namespace RennoNia.Models.Extensions
         /// <summary>
         /// As above; null when there is no date.
         /// </summary>
-        public static string ToDateString(this DateTime? value, string format = "dd/MM/yyyy")
+        public static string ToDateString(this DateTime? value, string format = DefaultDateFormat)
         {
             return value?.ToDateString(format);
         }
@@ -124,7 +124,7 @@ namespace RennoNia.Models.Extensions
         /// </summary>
         public static string GetDisplayDate(this string value)
         {
-            var date = value.ToDateTime(Constants.DefaultDateTimeFormat) ?? value.ToDateTime("dd/MM/yyyy");
+            var date = value.ToDateTime(Constants.DefaultDateTimeFormat) ?? value.ToDateTime(DefaultDateFormat);
             return date.HasValue ? date.Value.ToString("ddd dd/MM/yyyy", CultureInfo.InvariantCulture) : value;
         }
 
